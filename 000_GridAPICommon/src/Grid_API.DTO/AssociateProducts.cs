@@ -1,0 +1,7 @@
+namespace Grid_API.DTO
+{
+    public class AssociateProducts
+    {
+        public string TokenID { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Grid_API.DTO
+{
+    public class BrokerVolume
+    {
+    }
+}

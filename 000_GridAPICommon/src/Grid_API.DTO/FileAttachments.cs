@@ -1,0 +1,8 @@
+namespace Grid_API.DTO
+{
+    public class FileAttachments
+    {
+        public string FileName { get; set; }
+        public string FilePath { get; set; }
+    }
+}

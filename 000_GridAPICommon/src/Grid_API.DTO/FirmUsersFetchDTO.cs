@@ -1,0 +1,7 @@
+namespace Grid_API.DTO
+{
+    public class FirmUsersFetchDTO
+    {
+        public string TokenId { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Grid_API.DTO
+{
+    public class PackageInfo<T>
+    {
+        public string Message { get; set; }
+    }
+}

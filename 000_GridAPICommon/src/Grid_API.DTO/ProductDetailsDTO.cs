@@ -1,0 +1,7 @@
+namespace Grid_API.DTO
+{
+    public class ProductDetailsDTO
+    {
+        public string ProductID { get; set; }
+    }
+}
