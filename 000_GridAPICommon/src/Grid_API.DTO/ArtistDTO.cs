@@ -1,8 +1,9 @@
+using Brarolio.Service_DTO;
 using System.Collections.Generic;
 
 namespace Grid_API.DTO
 {
-    public class ArtistDTO
+    public class ArtistDTO : UserDTO
     {
         public AddressDTO Address { get; set; }
         public int AddressID { get; set; }
@@ -16,14 +17,10 @@ namespace Grid_API.DTO
         public string BioVideoURL { get; set; }
         public string ClientID { get; set; }
         public string CoverImageURL { get; set; }
-        public string CreatedBy { get; set; }
         public string CreatedOn { get; set; }
         public string DateOfBirth { get; set; }
         public string Description { get; set; }
-        public string DisplayName { get; set; }
-        public string EmailID { get; set; }
         public ArtistEquipment Equipment { get; set; }
-        public string FirstName { get; set; }
         public string Gender { get; set; }
         public ArtistInfo Info { get; set; }
         public bool Isactive { get; set; }
@@ -46,11 +43,7 @@ namespace Grid_API.DTO
         public string ServiceProvider { get; set; }
         public string SmsAddress { get; set; }
         public string Title { get; set; }
-        public string TokenID { get; set; }
-        public string UserID { get; set; }
         public string UserName { get; set; }
-        public string UserPhoto { get; set; }
-        public string UserType { get; set; }
         public List<WorkOrderBasicInfo> WorkOrderComplete { get; set; }
         public List<WorkOrderBasicInfo> WorkOrderInComplete { get; set; }
     }

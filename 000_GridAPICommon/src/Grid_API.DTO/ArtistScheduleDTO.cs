@@ -22,16 +22,11 @@ namespace Grid_API.DTO
         public string CSNote { get; set; }
         public string CustomerSupportID { get; set; }
         public string CustomerSupportReason { get; set; }
-        public string DisplayName { get; set; }
-        public string EmailID { get; set; }
-        public string FirstName { get; set; }
         public string GeneralDetails { get; set; }
         public bool IsFullDay { get; set; }
         public string LastName { get; set; }
         public string ProductTypeID { get; set; }
-        public string UserID { get; set; }
         public string UserName { get; set; }
-        public string UserPhoto { get; set; }
         public string WorkOrderEndDate { get; set; }
         public string WorkOrderProductTypes { get; set; }
         public string WorkOrderStartDate { get; set; }

@@ -1,8 +1,9 @@
+using Brarolio.Service_DTO;
 using System.Collections.Generic;
 
 namespace Grid_API.DTO
 {
-    public class CustomerDTO
+    public class CustomerDTO : UserDTO
     {
         public AddressDTO Address { get; set; }
         public string AgentId { get; set; }
@@ -18,10 +19,7 @@ namespace Grid_API.DTO
         public AddressDTO BusinessAddress { get; set; }
         public string ClientID { get; set; }
         public string CreatedByUserID { get; set; }
-        public string DisplayName { get; set; }
         public string EditPreference { get; set; }
-        public string EmailID { get; set; }
-        public string FirstName { get; set; }
         public bool HasBrokerCredit { get; set; }
         public bool Isactive { get; set; }
         public bool IsMailingAddressSameAsHome { get; set; }
@@ -44,12 +42,8 @@ namespace Grid_API.DTO
         public string SharedVolumeBuyAvailableAmount10 { get; set; }
         public string SharedVolumeBuyAvailableAmount15 { get; set; }
         public string SharedVolumeBuyAvailableAmount20 { get; set; }
-        public string TokenID { get; set; }
-        public string UserID { get; set; }
         public string UserName { get; set; }
-        public string UserPhoto { get; set; }
         public string UserTitle { get; set; }
-        public string UserType { get; set; }
         public string UserWebsite { get; set; }
         public string VolumeBuyAvailableAmount { get; set; }
         public string VolumeBuyAvailableAmount10 { get; set; }

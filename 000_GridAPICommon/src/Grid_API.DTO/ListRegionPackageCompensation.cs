@@ -6,6 +6,5 @@ namespace Grid_API.DTO
     public class ListRegionPackageCompensation : UserDTO
     {
         public List<RegionPackageCompensation> CompList { get; set; }
-        public string TokenID { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using Brarolio.Service_DTO;
 namespace Grid_API.DTO
 {
     public class UserRegistrationDTO

@@ -1,6 +1,0 @@
-namespace Grid_API.DTO
-{
-    public class ProductDetailsDtoList
-    {
-    }
-}
