@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using Brarolio.Service_DataAccessLayer;
 using System.Data;
-using Grid_API.Utility;
+using Grid_API.DTO;
 using Brarolio.Helper;
 using Brarolio.Service_DTO;
 

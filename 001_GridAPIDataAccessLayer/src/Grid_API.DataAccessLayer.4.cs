@@ -10,7 +10,6 @@ using System.Net.Mail;
 using System.Security.Cryptography;
 using System.Web;
 using Grid_API.DTO;
-using Brarolio.EmailService;
 using Brarolio.Helper;
 using Brarolio.Service_DataAccessLayer;
 using Brarolio.Service_DTO;

@@ -7,7 +7,6 @@ using System.Data;
 using Grid_API.DTO;
 using Brarolio.Service_DTO;
 using Brarolio.UserManagement_BusinessLayer;
-using Brarolio.Service_BusinessLayer;
 using Brarolio.Service_DataAccessLayer;
 using Brarolio.Email_Service;
 using Brarolio.Helper;

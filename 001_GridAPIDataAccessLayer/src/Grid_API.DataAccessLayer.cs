@@ -7,10 +7,8 @@ using System.ServiceModel.Web;
 using Grid_API.DTO;
 using Brarolio.Service_DataAccessLayer;
 using Brarolio.Service_DTO;
-using Brarolio.EmailService;
 using Brarolio.Helper;
 using Brarolio_Email;
-using Select.HtmlToPdf;
 using ZXing;
 
 namespace Grid_API.DataAccessLayer

@@ -1,11 +1,8 @@
 using Grid_API.DTO;
-using Grid_API.DTO.Common;
-using Grid_API.DTO.ViewModels;
 using Brarolio.Helper;
 using Brarolio.Service_DataAccessLayer;
 using Brarolio.Service_DTO;
 using Newtonsoft.Json;
-using Select.HtmlToPdf;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -13,7 +10,6 @@ using System.Data.SqlClient;
 using System.Linq;
 
 using System.Drawing.Imaging;
-using Brarolio_Email.Models;
 
 
 namespace Grid_API.DataAccessLayer

@@ -1,5 +1,4 @@
 using Grid_API.DTO;
-using Brarolio.EmailService;
 using Brarolio.Helper;
 using Brarolio.Service_DataAccessLayer;
 using Brarolio.Service_DTO;
@@ -8,7 +7,6 @@ using System.Collections.Generic;
 using System.Web;
 using System.Data;
 using System.Data.SqlClient;
-using Brarolio.Service_DTO.Brarolio.Service_DTO;
 using System.ServiceModel.Web; 
 
 

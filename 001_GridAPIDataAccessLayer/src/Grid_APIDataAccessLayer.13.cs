@@ -8,10 +8,7 @@ using Brarolio.Helper;
 using Brarolio.Service_DTO;
 using Brarolio.Service_DataAccessLayer;
 using Brarolio_Email;
-using Brarolio.EmailService;
 using System.Xml;
-using BRAROLIO.Helper;
-using Brarolio.Service_BusinessLayer;
 
 namespace Grid_API.DataAccessLayer
 {

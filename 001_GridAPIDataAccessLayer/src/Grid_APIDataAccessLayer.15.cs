@@ -1,5 +1,4 @@
 using Grid_API.DTO;
-using Brarolio.EmailService;
 using Brarolio.Helper;
 using Brarolio.Service_DataAccessLayer;
 using Brarolio.Service_DTO;

@@ -8,7 +8,6 @@ using System.Data;
 using Grid_API.DTO;
 using Brarolio.Service_DTO;
 using Brarolio.Helper;
-using BRAROLIO.Helper;
 
 using System.Net.Mail;
 using System.Configuration;

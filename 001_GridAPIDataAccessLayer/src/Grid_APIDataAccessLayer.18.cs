@@ -1,15 +1,12 @@
 using Brarolio.Helper;
 using Grid_API.DTO;
-using Brarolio.Service_BusinessLayer;
 using Brarolio.Service_DataAccessLayer;
 using Brarolio.Service_DTO;
-using Brarolio.Service_DTO.EmailReportDTO;
 using Brarolio_Email;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using Select.HtmlToPdf;
 using System.Net.Mail;
 using System.Web;
 using System.Xml.Serialization;

@@ -6,7 +6,6 @@ using System.Web;
 using System.Web.Script.Serialization;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using Brarolio.EmailService;
 using Brarolio.Helper;
 using System.Web.Configuration;
 
@@ -19,7 +18,6 @@ using PayPal.Api;
 
 using Stripe;
 using ZXing;
-using Brarolio.Service_BusinessLayer;
 
 
 using Brarolio.Service_DTO;

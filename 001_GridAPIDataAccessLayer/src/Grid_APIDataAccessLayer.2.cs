@@ -1,8 +1,9 @@
 using Grid_API.DTO;
-using Houselens.Helper;
-using Houselens.Service_DataAccessLayer;
-using Houselens.Service_DTO;
-using Houselens_Email;
+using Brarolio.Helper;
+using Brarolio.Service_DataAccessLayer;
+using Brarolio.Service_DTO;
+using HouselensExt_EmailDTO = Brarolio_Email.BrarolioExt_EmailDTO;
+using HouselensExt_EmailService_Ent = Brarolio_Email.BrarolioExt_EmailService_Ent;
 using System;
 using System.Collections.Generic;
 using System.Configuration;

@@ -14,7 +14,6 @@ using System.Net.Mail;
 using System.ServiceModel.Web;
 using System.Web;
 using System.Xml.Serialization;
-using Select.HtmlToPdf;
 using PayPal;
 using PayPal.Api;
 using Brarolio.Email_Service;

@@ -1,11 +1,9 @@
 using Grid_API.DTO;
-using Houselens.EmailService;
-using Houselens.Helper;
-using Houselens.Service_DataAccessLayer;
-using Houselens.Service_DTO;
+using Brarolio.Helper;
+using Brarolio.Service_DataAccessLayer;
+using Brarolio.Service_DTO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Select.HtmlToPdf;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,5 +1,4 @@
 using Grid_API.DTO;
-using Brarolio.EmailService.SendGridEmailService;
 using Brarolio.Helper;
 using Brarolio.Service_DataAccessLayer;
 using Brarolio.Service_DTO;
@@ -11,14 +10,12 @@ using System.Data.SqlClient;
 using System.Web;
 using System.Xml;
 using Brarolio_Email;
-using Select.HtmlToPdf;
 using System.Net.Mail;
 using PayPal.Api;
 using System.Web.Script.Serialization;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using ZXing.QrCode;
-using Brarolio.EmailService;
 
 
 namespace Grid_API.DataAccessLayer

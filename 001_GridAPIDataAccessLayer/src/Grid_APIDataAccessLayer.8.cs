@@ -7,8 +7,6 @@ using Brarolio.Service_DTO;
 using Brarolio.Helper;
 using Brarolio.Service_DataAccessLayer;
 using System.Web.Script.Serialization;
-using Brarolio.ClientManagement_BusinessLayer;
-using Brarolio.Service_BusinessLayer;
 using System.Web;
 using Grid_API.DTO;
 

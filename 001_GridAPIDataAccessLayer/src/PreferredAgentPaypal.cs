@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using PayPal.Api;
 using Grid_API.DTO;
-using Brarolio.EmailService;
 using System.Data.SqlClient;
 using Brarolio.Helper;
 namespace Grid_API.DataAccessLayer

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 
 using System.Net;
 using System.Net.Http;
-using Brarolio.Service_BusinessLayer;
 using Brarolio.Service_DTO;
 using System.Net.Http.Headers;
 using Brarolio.Service_DataAccessLayer;

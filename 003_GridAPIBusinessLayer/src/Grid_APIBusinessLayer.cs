@@ -1,13 +1,14 @@
 using System;
 using System.Text.RegularExpressions;
-using BOS_UserManagementDataAccessLayer;
+using BOS_UserManagementDAL = Brarolio.Service_DataAccessLayer.UserManagementDataAccessLayer;
 using BOS_UserManagementDTO;
+using BOS_UserSearchDTO = Grid_API.DTO.UserSearchDTO;
 using Grid_API;
 using Grid_API.DataAccessLayer;
 using Grid_API.DTO;
-using LogUtility;
+using Brarolio.Helper;
+using Brarolio.Service_DTO;
 using BOS_CalendarDataAccessLayer;
-using BOS_CalendarDTO;
 using System.Collections.Generic;
 
 namespace Grid_API.BusinessLayer
@@ -1356,7 +1357,7 @@ namespace Grid_API.BusinessLayer
         public WorkOrderResponse<CustomerDTO> AddUpdateCustomer(CustomerDTO agent, string operationType, AddressDTO addressDtoObj)
         {
             WorkOrderResponse<CustomerDTO> result = new WorkOrderResponse<CustomerDTO>();
-            BOS_UserDTO<UserDTO> userResult = new BOS_UserDTO<UserDTO>();
+            Brarolio.Service_DTO.UserResponse<UserDTO> userResult = new Brarolio.Service_DTO.UserResponse<UserDTO>();
             try
             {
                 if (operationType == "Add")
@@ -1422,7 +1423,7 @@ namespace Grid_API.BusinessLayer
             {
                 if (operationType == "Add")
                 {
-                    BOS_UserDTO<UserDTO> userResult = new BOS_UserDTO<UserDTO>();
+                    Brarolio.Service_DTO.UserResponse<UserDTO> userResult = new Brarolio.Service_DTO.UserResponse<UserDTO>();
                     userResult = new BOS_UserManagementDAL().AddUserInformation(artist);
 
                     if ((userResult.UserData != null))

@@ -1,16 +1,17 @@
 using Grid_API.DataAccessLayer;
 using Grid_API.DTO;
-using LogUtility;
+using Brarolio.Helper;
+using Brarolio.Service_DTO;
 using Stripe;
 using System;
 using System.Collections.Generic;
 using BOS_UserManagementDTO;
-using BOS_CalendarDTO;
 using BOS_CalendarDataAccessLayer;
 
 using System.Configuration;
 using System.Net;
-using BOS_Email;
+using BOS_EmailDTO = Brarolio_Email.BrarolioExt_EmailDTO;
+using BOS_EmailService_ArtistPro = Brarolio_Email.BrarolioExt_EmailService_Ent;
 
 
 namespace Grid_API.BusinessLayer

@@ -3,6 +3,8 @@ using System.IO;
 using System.Net;
 using System.Security;
 using System.Text;
+using Grid_API.DTO;
+using LogUtility = Brarolio.Service_DTO;
 
 namespace Grid_API.BusinessLayer
 {
