@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.IO;
+using System.Net.Configuration;
 using System.Net.Mail;
 using System.Text;
 using Brarolio.Email_Service.DTO;
@@ -79,6 +81,16 @@ namespace Brarolio.Email_Service
                 }
                 using (SmtpClient client = new SmtpClient())
                 {
+                    // Mono's SmtpClient takes only host and port from mailSettings, so a pickup
+                    // directory is applied here; a relative one lies beside the program.
+                    SmtpSection settings = ConfigurationManager.GetSection("system.net/mailSettings/smtp") as SmtpSection;
+                    if (settings != null && settings.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
+                    {
+                        string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, settings.SpecifiedPickupDirectory.PickupDirectoryLocation);
+                        Directory.CreateDirectory(folder);
+                        client.DeliveryMethod = SmtpDeliveryMethod.SpecifiedPickupDirectory;
+                        client.PickupDirectoryLocation = folder;
+                    }
                     client.Send(message);
                 }
             }
