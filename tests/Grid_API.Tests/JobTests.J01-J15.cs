@@ -1,7 +1,7 @@
 using System;
 using System.Data.SqlClient;
+using System.Linq;
 using Brarolio.Service_DataAccessLayer;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -11,27 +11,31 @@ namespace Grid_API.Tests
     [Collection("Service")]
     public class JobTestsJ01toJ15
     {
-        const string Unauthorized = "Unauthorized request: the token is not valid.";
+        const string Unauthorized = "'Unauthorized request: the token is not valid.'";
         const string Guid1 = "6f1c2a9e-3b7d-4c1a-9e2f-0a1b2c3d4e5f";
         readonly ServiceFixture svc;
         public JobTestsJ01toJ15(ServiceFixture s) { svc = s; }
 
-        // The message of the SqlException the configured GridConnection raises here.
+        // First line of the SqlException the configured GridConnection raises here (later lines repeat it
+        // a varying number of times while the connection pool blocks), written <SqlException> in expected replies.
         static readonly Lazy<string> SqlError = new Lazy<string>(() =>
         {
             try { new CommonDataAccessLayer().FetchData("Proc_Grid_FetchArea", new SqlCommand()); return null; }
-            catch (SqlException ex) { return ex.Message; }
+            catch (SqlException ex) { return ex.Message.Split('\n')[0]; }
         });
 
         // Bodies are written with single quotes for brevity.
         HttpReply Post(string operation, string json) { return svc.Post(operation, json.Replace('\'', '"')); }
 
-        static string Q(string s) { return JsonConvert.ToString(s); }
-
         static void Expect(HttpReply r, int status, string json)
         {
             Assert.Equal(status, r.Status);
-            Assert.True(JToken.DeepEquals(JToken.Parse(json), r.Json), r.Body);
+            JToken actual = r.Json.DeepClone();
+            foreach (JValue v in actual.Descendants().OfType<JValue>().Where(x => x.Type == JTokenType.String && ((string)x).Split('\n')[0] == SqlError.Value).ToList())
+            {
+                v.Value = "<SqlException>";
+            }
+            Assert.True(JToken.DeepEquals(JToken.Parse(json), actual), r.Body);
         }
 
         [Fact]
@@ -41,7 +45,7 @@ namespace Grid_API.Tests
             var r = Post("AddOnlineSchedulingWorkOrder", "{'agent':{'FirstName':'Ann','EmailID':'ann@example.com'},"
                 + "'workOrderObj':{'basicWorkOrderInfo':{},'workOrderDTO':{'PackageId':'" + Guid1 + "','PropertyObj':{'PropertyTitle':'12 Oak St'},'AddresObj':{'ZipCode':'20001'}}},"
                 + "'newagentObj':{'TotalDuration':'2'}}");
-            Expect(r, 454, "{'Data':null,'Message':" + Q(SqlError.Value) + ",'RCode':null}");
+            Expect(r, 454, "{'Data':null,'Message':'<SqlException>','RCode':null}");
         }
 
         [Fact]
@@ -49,7 +53,7 @@ namespace Grid_API.Tests
         {
             // The work order comes from the database; the data layer keeps the SQL message and swallows the error.
             var r = svc.Get("FetchWorkOrderDetails?workOrderId=" + Guid1 + "&tokenId=t&clientId=1&operation=VIEW");
-            Expect(r, 200, "{'Data':null,'Message':" + Q(SqlError.Value) + ",'RCode':null}");
+            Expect(r, 200, "{'Data':null,'Message':'<SqlException>','RCode':null}");
         }
 
         [Fact]
@@ -66,7 +70,7 @@ namespace Grid_API.Tests
         {
             // The available artists come from the database; the open of the connection fails.
             var r = Post("FetchArtistsByScheduleDateOnline", "{'inputObj':{'StartDate':'2024-05-02 09:00','EndDate':'2024-05-02 11:00','AreaId':'1','Latitude':'38.9','Longitude':'-77.0'},'TokenId':'t'}");
-            Expect(r, 200, "{'Data':null,'Message':" + Q(SqlError.Value) + ",'RCode':null}");
+            Expect(r, 200, "{'Data':null,'Message':'<SqlException>','RCode':null}");
         }
 
         [Fact]
@@ -74,7 +78,7 @@ namespace Grid_API.Tests
         {
             // The upload record is written to the database; its failure comes back with Status 0.
             var r = Post("SaveUploadedFile", "{'uploadFileInfo':{'UploadId':'u1','FileId':'f1','FileExtension':'jpg','OriginalFileName':'front.jpg','ThumbNailURL':'http://t/f1.jpg','UneditedUpload':'1'}}");
-            Expect(r, 200, "{'SaveUploadedFileResult':{'RCode':null,'RData':" + Q(SqlError.Value) + ",'Status':0}}");
+            Expect(r, 200, "{'SaveUploadedFileResult':{'RCode':null,'RData':'<SqlException>','Status':0}}");
         }
 
         [Fact]
@@ -90,7 +94,7 @@ namespace Grid_API.Tests
         {
             // The token is checked in the database.
             var r = Post("AddProduct", "{'product':{'ProductName':'Drone','IsPackage':true},'tokenID':'t'}");
-            Expect(r, 200, "{'AddProductResult':{'Message':" + Q(Unauthorized) + ",'ProductData':null}}");
+            Expect(r, 200, "{'AddProductResult':{'Message':" + Unauthorized + ",'ProductData':null}}");
         }
 
         [Fact]
@@ -135,7 +139,7 @@ namespace Grid_API.Tests
         {
             // The token is checked in the database.
             var r = Post("AddArtistFirm", "{'artistFirm':{'ArtistFirmName':'Bright Shots','TokenID':'t'}}");
-            Expect(r, 200, "{'AddArtistFirmResult':{'RCode':" + Q(Unauthorized) + ",'RData':" + Q(Unauthorized) + ",'Status':1}}");
+            Expect(r, 200, "{'AddArtistFirmResult':{'RCode':" + Unauthorized + ",'RData':" + Unauthorized + ",'Status':1}}");
         }
 
         [Fact]
