@@ -30,7 +30,7 @@ namespace Grid_API.Tests
         static void Expect(HttpReply r, int status, string json)
         {
             Assert.Equal(status, r.Status);
-            JToken actual = r.Json.DeepClone();
+            JContainer actual = (JContainer)r.Json.DeepClone();
             foreach (JValue v in actual.Descendants().OfType<JValue>().Where(x => x.Type == JTokenType.String && ((string)x).Split('\n')[0] == SqlError.Value).ToList())
             {
                 v.Value = "<SqlException>";
