@@ -7,7 +7,7 @@ using Grid_API.DTO;
 using Grid_API.BusinessLayer;
 using Grid_API.DataAccessLayer;
 using Brarolio.Helper;
-using Brarolio.Service_BusinessLayer;
+using LogHelper = Brarolio.Helper.LogHelper;
 using Brarolio.Service_DataAccessLayer;
 using System.ServiceModel.Web;
 using System.Net;

@@ -2,7 +2,7 @@ using Grid_API.BusinessLayer;
 using Grid_API.DataAccessLayer;
 using Grid_API.DTO;
 using Brarolio.Helper;
-using Brarolio.Service_BusinessLayer;
+using LogHelper = Brarolio.Helper.LogHelper;
 using Brarolio.Service_DataAccessLayer;
 using Brarolio.Service_DTO;
 using System;

@@ -2,6 +2,7 @@ using Grid_API.BusinessLayer;
 using Grid_API.DTO;
 using Grid_API.ServiceLayer;
 using Brarolio.Helper;
+using LogHelper = Brarolio.Helper.LogHelper;
 using Brarolio.Service_DataAccessLayer;
 using Brarolio.Service_DTO;
 using System;

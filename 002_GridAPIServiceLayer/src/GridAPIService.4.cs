@@ -8,9 +8,9 @@ using System.ServiceModel.Web;
 using System.ServiceModel.Activation;
 
 using Brarolio.Service_DTO;
-using Brarolio.Service_BusinessLayer;
 using Brarolio.Service_DataAccessLayer;
 using Brarolio.Helper;
+using LogHelper = Brarolio.Helper.LogHelper;
 using Stripe;
 
 

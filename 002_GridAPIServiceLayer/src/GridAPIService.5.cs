@@ -13,8 +13,8 @@ using Grid_API.BusinessLayer;
 using System.ServiceModel.Activation;
 using Brarolio.Service_DataAccessLayer;
 using Brarolio.Helper;
+using LogHelper = Brarolio.Helper.LogHelper;
 using System.Configuration;
-using Brarolio.Service_BusinessLayer;
 
 
 namespace Grid_API.ServiceLayer

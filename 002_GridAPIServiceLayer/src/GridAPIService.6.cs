@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Net;
 
 using Brarolio.Helper;
+using LogHelper = Brarolio.Helper.LogHelper;
 
 using Grid_API.BusinessLayer;
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Brarolio.Service_DataAccessLayer;
 using Brarolio.Helper;
+using LogHelper = Brarolio.Helper.LogHelper;
 using Brarolio.Service_DTO;
 using Grid_API.DTO;
 using Grid_API.BusinessLayer;
@@ -15,11 +16,17 @@ using System.Data.SqlClient;
 
 namespace Grid_API.ServiceLayer
 {
-    public class GridAPIService:IGridAPIService 
+    public partial class GridAPIService:IGridAPIService 
     {
         CommonDataAccessLayer CommonUtility;
         private readonly WebOperationContext responseCtx;
         private readonly string unAuthorized=Brarolio.Service_Helper.Constant.UnAuthorized;
+
+        public GridAPIService()
+        {
+            CommonUtility = new CommonDataAccessLayer();
+            responseCtx = WebOperationContext.Current;
+        }
 
         #region "Reports"
 

@@ -5,13 +5,13 @@ using System.Web;
 using System.Net;
 using System.Security.Cryptography;
 using Brarolio.Helper;
+using LogHelper = Brarolio.Helper.LogHelper;
 using System.Net.Mail;
 using Grid_API.DataAccessLayer;
 using Grid_API.DTO;
 using Grid_API.BusinessLayer;
 using Brarolio.Service_DTO;
 using Brarolio.Service_DataAccessLayer;
-using Brarolio.Service_BusinessLayer;
 namespace Grid_API.ServiceLayer
 {
     public partial class GridAPIService : IGridAPIService

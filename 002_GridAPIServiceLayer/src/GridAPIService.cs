@@ -1,7 +1,7 @@
 using Grid_API.BusinessLayer;
 using Grid_API.DTO;
 using Brarolio.Helper;
-using Brarolio.Service_BusinessLayer;
+using LogHelper = Brarolio.Helper.LogHelper;
 using Brarolio.Service_DTO;
 using System;
 using System.Collections.Generic;
