@@ -2013,7 +2013,7 @@ namespace Grid_API.ServiceLayer
         /// This operation answers HTTP GET only and takes a single string, timebefore.
         /// </summary>
         [OperationContract]
-        [WebInvoke(Method = "GET", BodyStyle = WebMessageBodyStyle.Wrapped, ResponseFormat = WebMessageFormat.Json)]
+        [WebInvoke(Method = "GET", UriTemplate = "SendWorkOrderRemainderEmail?timebefore={timebefore}", BodyStyle = WebMessageBodyStyle.Wrapped, ResponseFormat = WebMessageFormat.Json)]
         CustomResponse<string> SendWorkOrderRemainderEmail(string timebefore);
 
         /// <summary>
@@ -2319,7 +2319,7 @@ namespace Grid_API.ServiceLayer
         /// This operation answers GET only and returns no body.
         /// </summary>
         [OperationContract]
-        [WebInvoke(Method = "GET", BodyStyle = WebMessageBodyStyle.Wrapped, ResponseFormat = WebMessageFormat.Json)]
+        [WebInvoke(Method = "GET", UriTemplate = "ConfirmWorkOrderByEmail?W={W}&U={U}&A={A}", BodyStyle = WebMessageBodyStyle.Wrapped, ResponseFormat = WebMessageFormat.Json)]
         void ConfirmWorkOrderByEmail(string W, string U, string A);
 
         /// <summary>

@@ -1,0 +1,514 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using Brarolio.Email_Service;
+using Brarolio.Email_Service.DTO;
+using Brarolio.Helper;
+using Brarolio.Service_DTO;
+using Grid_API.DTO;
+
+namespace Grid_API.DataAccessLayer
+{
+    /// <summary>
+    /// The data side of the service operations that no written method served: brand ambassadors,
+    /// work order confirmation and completion, credits and refunds.
+    /// </summary>
+    public partial class Grid_APIDataAccessLayer
+    {
+        #region Brand Ambassador
+
+        public CustomResponse<List<BrandAmbassadorEarning>> FetchBrandAmbassadorPaymentReport(SearchByQueryDTO searchObj)
+        {
+            return FetchAmbassadorEarnings("Proc_Grid_BrandAmbassador_FetchPaymentReport", searchObj);
+        }
+
+        public CustomResponse<List<BrandAmbassadorEarning>> FetchAgentsSignedByBrandAmbassador(SearchByQueryDTO searchObj)
+        {
+            return FetchAmbassadorEarnings("Proc_Grid_BrandAmbassador_FetchSignedAgents", searchObj);
+        }
+
+        public CustomResponse<List<BrandAmbassadorEarning>> FetchAgentListingsSignedByBrandAmbassador(SearchByQueryDTO searchObj)
+        {
+            return FetchAmbassadorEarnings("Proc_Grid_BrandAmbassador_FetchSignedAgentListings", searchObj);
+        }
+
+        public CustomResponse<BrandAmbassadorSummary> FetchBrandAmbassadorSummaryReport(SearchByQueryDTO searchObj)
+        {
+            CustomResponse<BrandAmbassadorSummary> response = new CustomResponse<BrandAmbassadorSummary>();
+            try
+            {
+                ResponseDTO<DataSet> result = commonUtilityDal.FetchData("Proc_Grid_BrandAmbassador_FetchSummaryReport", ReportCommand(searchObj), true, true);
+                response.Status = result.Status;
+                response.RCode = result.RCode;
+                response.RData = new BrandAmbassadorSummary();
+            }
+            catch (Exception ex)
+            {
+                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+            }
+            return response;
+        }
+
+        /// <summary>
+        /// Sets how the ambassador is paid: paymentType and the PayPal address emailId, as RequestForBrandAmbassador stores them.
+        /// </summary>
+        public CustomResponse<string> BrandAmbassadorPaymentMethod(string userID, string emailId, string operationType, int paymentType)
+        {
+            try
+            {
+                SqlCommand sqlCmd = new SqlCommand();
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userID", Value = Guid.Parse(userID), DbType = DbType.Guid });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "emailId", Value = emailId, DbType = DbType.String });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "operationType", Value = operationType, DbType = DbType.String });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "paymentType", Value = paymentType, DbType = DbType.Int32 });
+                return RunGridProcedure("Proc_Grid_BrandAmbassador_PaymentMethod", sqlCmd);
+            }
+            catch (Exception ex)
+            {
+                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+            }
+        }
+
+        /// <summary>
+        /// The ambassador's own use of earned credit to pay a work order.
+        /// </summary>
+        public WorkOrderResponse<string> PaymentEntryForWorkOrderFromAmbassadorCredit(string workOrderId, string workOrderTitle, string agentUserId)
+        {
+            try
+            {
+                SqlCommand sqlCmd = new SqlCommand();
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workOrderId", Value = workOrderId, DbType = DbType.String });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workOrderTitle", Value = workOrderTitle, DbType = DbType.String });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "agentUserId", Value = agentUserId, DbType = DbType.String });
+                return ToWorkOrderResult(RunGridProcedure("Proc_Grid_BrandAmbassador_PaymentFromCredit", sqlCmd));
+            }
+            catch (Exception ex)
+            {
+                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+            }
+        }
+
+        public CustomResponse<BrandAmbassador> FetchBrandAmbassadorByID(string userID)
+        {
+            CustomResponse<BrandAmbassador> response = new CustomResponse<BrandAmbassador>();
+            try
+            {
+                SqlCommand sqlCmd = new SqlCommand();
+                sqlCmd.CommandType = CommandType.StoredProcedure;
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userID", Value = Guid.Parse(userID), DbType = DbType.Guid });
+                ResponseDTO<DataSet> result = commonUtilityDal.FetchData("Proc_Grid_BrandAmbassador_FetchByID", sqlCmd, true, true);
+                response.Status = result.Status;
+                response.RCode = result.RCode;
+                if (result.RData.Tables.Count > 0 && result.RData.Tables[0].Rows.Count > 0)
+                {
+                    // The columns of Proc_Fetch_Brand_Ambassador, as FetchBrandAmbassador reads them.
+                    DataRow row = result.RData.Tables[0].Rows[0];
+                    response.RData = new BrandAmbassador()
+                    {
+                        UserId = row["UserId"].ToString(),
+                        UserName = row["UserName"].ToString(),
+                        UserType = row["UserType"].ToString(),
+                        IsApproved = Convert.ToBoolean(row["IsApproved"].ToString()),
+                        IsActive = Convert.ToBoolean(row["IsActive"].ToString()),
+                        Email = row["Email"].ToString(),
+                        PaypalEmail = row["PaypalAccount"].ToString(),
+                        TotalEarned = string.Format("{0:0.00}", Convert.ToDouble(row["TotalEarned"].ToString())),
+                        PaidAmount = string.Format("{0:0.00}", Convert.ToDouble(row["PaidAmount"].ToString())),
+                        DueAmount = string.Format("{0:0.00}", Convert.ToDouble(row["DueAmount"].ToString())),
+                        Agreement = row["Agreement"].ToString(),
+                        LastModifiedOn = row["LastModifiedOn"].ToString()
+                    };
+                }
+            }
+            catch (Exception ex)
+            {
+                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+            }
+            return response;
+        }
+
+        public WorkOrderResponse<string> UpdateBrandAmbassador(BrandAmbassador ambassador)
+        {
+            try
+            {
+                SqlCommand sqlCmd = new SqlCommand();
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userId", Value = Guid.Parse(ambassador.UserId), DbType = DbType.Guid });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userName", Value = ambassador.UserName, DbType = DbType.String });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "email", Value = ambassador.Email, DbType = DbType.String });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "paypalEmail", Value = ambassador.PaypalEmail, DbType = DbType.String });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "isActive", Value = ambassador.IsActive, DbType = DbType.Boolean });
+                return ToWorkOrderResult(RunGridProcedure("Proc_Grid_BrandAmbassador_Update", sqlCmd));
+            }
+            catch (Exception ex)
+            {
+                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+            }
+        }
+
+        /// <summary>
+        /// Records a payout to the ambassador: PaidAmount is the amount paid.
+        /// </summary>
+        public WorkOrderResponse<string> UpdateBrandAmbassadorPayment(BrandAmbassador ambassador)
+        {
+            try
+            {
+                SqlCommand sqlCmd = new SqlCommand();
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userId", Value = Guid.Parse(ambassador.UserId), DbType = DbType.Guid });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "paidAmount", Value = Convert.ToDecimal(ambassador.PaidAmount), DbType = DbType.Decimal });
+                return ToWorkOrderResult(RunGridProcedure("Proc_Grid_BrandAmbassador_UpdatePayment", sqlCmd));
+            }
+            catch (Exception ex)
+            {
+                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+            }
+        }
+
+        public WorkOrderResponse<List<CustomerDTO>> SearchBrandAmbassador(string searchText)
+        {
+            WorkOrderResponse<List<CustomerDTO>> response = new WorkOrderResponse<List<CustomerDTO>>();
+            response.Data = new List<CustomerDTO>();
+            try
+            {
+                SqlCommand sqlCmd = new SqlCommand();
+                sqlCmd.CommandType = CommandType.StoredProcedure;
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "searchText", Value = searchText, DbType = DbType.String });
+                DataSet ds = commonUtilityDal.FetchData("Proc_Grid_BrandAmbassador_Search", sqlCmd, true, true).RData;
+                if (ds.Tables.Count > 0)
+                {
+                    foreach (DataRow row in ds.Tables[0].Rows)
+                    {
+                        response.Data.Add(new CustomerDTO()
+                        {
+                            UserID = Convert.ToString(row["UserID"]),
+                            FirstName = Convert.ToString(row["FirstName"]),
+                            LastName = Convert.ToString(row["LastName"]),
+                            DisplayName = Convert.ToString(row["DisplayName"]),
+                            EmailID = Convert.ToString(row["EmailID"]),
+                            PhoneNumber = Convert.ToString(row["PhoneNumber"])
+                        });
+                    }
+                }
+                response.Message = "Fetched Succesfully";
+            }
+            catch (Exception ex)
+            {
+                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+            }
+            return response;
+        }
+
+        // The earning rows as FetchBrandAmbassadorReportByUserId reads them, for one page of searchObj.
+        private CustomResponse<List<BrandAmbassadorEarning>> FetchAmbassadorEarnings(string procedureName, SearchByQueryDTO searchObj)
+        {
+            CustomResponse<List<BrandAmbassadorEarning>> response = new CustomResponse<List<BrandAmbassadorEarning>>();
+            List<BrandAmbassadorEarning> earnings = new List<BrandAmbassadorEarning>();
+            try
+            {
+                ResponseDTO<DataSet> result = commonUtilityDal.FetchData(procedureName, ReportCommand(searchObj), true, true);
+                if (result.RData.Tables.Count > 0)
+                {
+                    foreach (DataRow row in result.RData.Tables[0].Rows)
+                    {
+                        earnings.Add(new BrandAmbassadorEarning()
+                        {
+                            UserId = row["UserId"].ToString(),
+                            UserName = row["UserName"].ToString(),
+                            Type = row["Type"].ToString(),
+                            IncomeType = row["IncomeType"].ToString(),
+                            Amount = string.Format("{0:0.00}", Convert.ToDouble(row["Amount"].ToString())),
+                            CreditedOn = Convert.ToDateTime(row["CreditedOn"]).ToString("MM/dd/yyyy")
+                        });
+                    }
+                }
+                response.Status = result.Status;
+                response.RCode = result.RCode;
+                response.RData = earnings;
+            }
+            catch (Exception ex)
+            {
+                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+            }
+            return response;
+        }
+
+        #endregion
+
+        #region Work orders
+
+        /// <summary>
+        /// The counterpart of MarkWorkOrderAsComplete: the work order goes back to not complete.
+        /// </summary>
+        public CustomResponse<string> MarkWorkOrderAsInComplete(WorkOrderFolderDetails workOrderForm, string textSent)
+        {
+            try
+            {
+                SqlCommand sqlCmd = new SqlCommand();
+                sqlCmd.Parameters.AddWithValue("@WorkOrderId", Guid.Parse(workOrderForm.WorkOrderId));
+                sqlCmd.Parameters.AddWithValue("@ClientID", Guid.Parse(workOrderForm.ClientId));
+                sqlCmd.Parameters.AddWithValue("@userId", workOrderForm.UserID);
+                if (!string.IsNullOrEmpty(textSent))
+                    sqlCmd.Parameters.AddWithValue("@textSent", textSent);
+                return RunGridProcedure("Proc_Grid_WorkOrder_MarkInComplete", sqlCmd);
+            }
+            catch (Exception ex)
+            {
+                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+            }
+        }
+
+        /// <summary>
+        /// The artist confirms the scheduled work order (the confirm link of the 48-hour reminder, or the artist portal).
+        /// </summary>
+        public ResponseDTO<string> ConfirmWorkOrderByArtist(string workOrderID, string artistID)
+        {
+            try
+            {
+                SqlCommand sqlCmd = new SqlCommand();
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workOrderID", Value = Guid.Parse(workOrderID), DbType = DbType.Guid });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "artistID", Value = Guid.Parse(artistID), DbType = DbType.Guid });
+                return ToResponseDTO(RunGridProcedure("Proc_Grid_WorkOrder_ConfirmByArtist", sqlCmd));
+            }
+            catch (Exception ex)
+            {
+                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+            }
+        }
+
+        /// <summary>
+        /// RData is "true" when a work order of that name exists, else "false".
+        /// </summary>
+        public CustomResponse<string> HasDuplicateWorkOrder(string woname)
+        {
+            CustomResponse<string> response = new CustomResponse<string>();
+            try
+            {
+                SqlCommand sqlCmd = new SqlCommand();
+                sqlCmd.CommandType = CommandType.StoredProcedure;
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "woname", Value = woname, DbType = DbType.String });
+                ResponseDTO<DataSet> result = commonUtilityDal.FetchData("Proc_Grid_WorkOrder_HasDuplicate", sqlCmd, true, true);
+                response.Status = result.Status;
+                response.RCode = result.RCode;
+                response.RData = Convert.ToString(result.RData.Tables.Count > 0 && result.RData.Tables[0].Rows.Count > 0).ToLower();
+            }
+            catch (Exception ex)
+            {
+                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+            }
+            return response;
+        }
+
+        /// <summary>
+        /// The artist has finished uploading the work order's media.
+        /// </summary>
+        public ResponseDTO<string> FinishArtistUpload(string workOrderId, string userId, string clientId)
+        {
+            try
+            {
+                SqlCommand sqlCmd = new SqlCommand();
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workOrderId", Value = Guid.Parse(workOrderId), DbType = DbType.Guid });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userId", Value = Guid.Parse(userId), DbType = DbType.Guid });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "clientId", Value = Guid.Parse(clientId), DbType = DbType.Guid });
+                return ToResponseDTO(RunGridProcedure("Proc_Grid_WorkOrder_FinishArtistUpload", sqlCmd));
+            }
+            catch (Exception ex)
+            {
+                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+            }
+        }
+
+        /// <summary>
+        /// Mails the artist the upload status; type names the mail template.
+        /// </summary>
+        public CustomResponse<bool> SendUploadStatusMailToArtist(string name, string receiverMailId, string ccList, string type, string workorderIdentity, string workorderName)
+        {
+            CustomResponse<bool> response = new CustomResponse<bool>();
+            try
+            {
+                EmailDTO emailObj = new EmailDTO();
+                emailObj.Type = type;
+                emailObj.ToList = new List<string>() { receiverMailId };
+                emailObj.CcList = string.IsNullOrEmpty(ccList) ? new List<string>() : new List<string>(ccList.Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries));
+                emailObj.Parameters = new Dictionary<string, string>() { { "Name", name }, { "WorkOrderIdentity", workorderIdentity }, { "WorkOrderName", workorderName } };
+                emailObj.IsAttachment = false;
+                response.RData = new EmailService().SendEmail(emailObj);
+                response.Status = response.RData ? 1 : 0;
+            }
+            catch (Exception ex)
+            {
+                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+            }
+            return response;
+        }
+
+        /// <summary>
+        /// Hides or shows a claimable task.
+        /// </summary>
+        public ResponseDTO<string> HideClaimTask(TaskDetailsDTO taskDetails, bool hide)
+        {
+            try
+            {
+                // TaskDetailsDTO declares no members, so only the flag is sent.
+                SqlCommand sqlCmd = new SqlCommand();
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "hide", Value = hide, DbType = DbType.Boolean });
+                return ToResponseDTO(RunGridProcedure("Proc_Grid_Task_HideClaim", sqlCmd));
+            }
+            catch (Exception ex)
+            {
+                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+            }
+        }
+
+        #endregion
+
+        #region Reports, credits and refunds
+
+        public CustomResponse<RevenueShootGraphData> FetchRevenueShootReport(SearchByQueryDTO searchObj)
+        {
+            CustomResponse<RevenueShootGraphData> response = new CustomResponse<RevenueShootGraphData>();
+            try
+            {
+                ResponseDTO<DataSet> result = commonUtilityDal.FetchData("Proc_Grid_Reports_FetchRevenueShoots", ReportCommand(searchObj), true, true);
+                response.Status = result.Status;
+                response.RCode = result.RCode;
+                response.RData = new RevenueShootGraphData();
+            }
+            catch (Exception ex)
+            {
+                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+            }
+            return response;
+        }
+
+        public CustomResponse<List<CreditRefundReport>> FetchCreditRefundReport(SearchByQueryDTO searchObj)
+        {
+            CustomResponse<List<CreditRefundReport>> response = new CustomResponse<List<CreditRefundReport>>();
+            try
+            {
+                ResponseDTO<DataSet> result = commonUtilityDal.FetchData("Proc_Grid_Reports_FetchCreditRefunds", ReportCommand(searchObj), true, true);
+                response.Status = result.Status;
+                response.RCode = result.RCode;
+                response.RData = new List<CreditRefundReport>();
+                if (result.RData.Tables.Count > 0)
+                {
+                    foreach (DataRow row in result.RData.Tables[0].Rows)
+                    {
+                        response.RData.Add(new CreditRefundReport());
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+            }
+            return response;
+        }
+
+        public CustomResponse<FinanceInvoice> FetchWorkOrderCreditInformation(string workorderId)
+        {
+            CustomResponse<FinanceInvoice> response = new CustomResponse<FinanceInvoice>();
+            try
+            {
+                SqlCommand sqlCmd = new SqlCommand();
+                sqlCmd.CommandType = CommandType.StoredProcedure;
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workorderId", Value = Guid.Parse(workorderId), DbType = DbType.Guid });
+                ResponseDTO<DataSet> result = commonUtilityDal.FetchData("Proc_Grid_WorkOrder_FetchCreditInformation", sqlCmd, true, true);
+                response.Status = result.Status;
+                response.RCode = result.RCode;
+                response.RData = new FinanceInvoice();
+            }
+            catch (Exception ex)
+            {
+                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+            }
+            return response;
+        }
+
+        /// <summary>
+        /// The money values arrive as strings and are sent as decimals.
+        /// </summary>
+        public CustomResponse<string> EditWorkOrderCreditInformation(string userId, string workorderId, string workorderPrice, string workorderDiscount, string brokerVolumeAmount, string brokerVolumeDiscount, string agentAmountPaid)
+        {
+            try
+            {
+                SqlCommand sqlCmd = new SqlCommand();
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userId", Value = Guid.Parse(userId), DbType = DbType.Guid });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workorderId", Value = Guid.Parse(workorderId), DbType = DbType.Guid });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workorderPrice", Value = Convert.ToDecimal(workorderPrice), DbType = DbType.Decimal });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workorderDiscount", Value = Convert.ToDecimal(workorderDiscount), DbType = DbType.Decimal });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "brokerVolumeAmount", Value = Convert.ToDecimal(brokerVolumeAmount), DbType = DbType.Decimal });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "brokerVolumeDiscount", Value = Convert.ToDecimal(brokerVolumeDiscount), DbType = DbType.Decimal });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "agentAmountPaid", Value = Convert.ToDecimal(agentAmountPaid), DbType = DbType.Decimal });
+                return RunGridProcedure("Proc_Grid_WorkOrder_EditCreditInformation", sqlCmd);
+            }
+            catch (Exception ex)
+            {
+                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+            }
+        }
+
+        /// <summary>
+        /// Changes the amount and discount of a broker volume transaction; newAmount and newDiscount are parsed as decimals.
+        /// </summary>
+        public ResponseDTO<string> FinanceEditBrokerTransactionInvoice(string workOrderId, string userId, string transactionId, string newAmount, string newDiscount, string operationType)
+        {
+            try
+            {
+                SqlCommand sqlCmd = new SqlCommand();
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workOrderId", Value = Guid.Parse(workOrderId), DbType = DbType.Guid });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userId", Value = Guid.Parse(userId), DbType = DbType.Guid });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "transactionId", Value = transactionId, DbType = DbType.String });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "newAmount", Value = Convert.ToDecimal(newAmount), DbType = DbType.Decimal });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "newDiscount", Value = Convert.ToDecimal(newDiscount), DbType = DbType.Decimal });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "operationType", Value = operationType, DbType = DbType.String });
+                return ToResponseDTO(RunGridProcedure("Proc_Grid_Finance_EditBrokerTransactionInvoice", sqlCmd));
+            }
+            catch (Exception ex)
+            {
+                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+            }
+        }
+
+        #endregion
+
+        #region Helpers of this file
+
+        // Paging, user and date filters of a report, as the brand ambassador reports send them.
+        private static SqlCommand ReportCommand(SearchByQueryDTO searchObj)
+        {
+            SqlCommand sqlCmd = new SqlCommand();
+            sqlCmd.CommandType = CommandType.StoredProcedure;
+            sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "pageSize", Value = searchObj.Pagesize, DbType = DbType.String });
+            sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "pageNumber", Value = searchObj.PageNumber, DbType = DbType.String });
+            if (!string.IsNullOrEmpty(searchObj.UserId))
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userId", Value = Guid.Parse(searchObj.UserId), DbType = DbType.Guid });
+            if (!string.IsNullOrEmpty(searchObj.SearchType))
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "searchType", Value = searchObj.SearchType, DbType = DbType.String });
+            if (!string.IsNullOrEmpty(searchObj.StartDate))
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "startDate", Value = searchObj.StartDate, DbType = DbType.String });
+            if (!string.IsNullOrEmpty(searchObj.EndDate))
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "endDate", Value = searchObj.EndDate, DbType = DbType.String });
+            return sqlCmd;
+        }
+
+        // Runs a writing procedure that reports through @returnMessage / @statusCode: Status, and RCode as RData too.
+        private CustomResponse<string> RunGridProcedure(string procedureName, SqlCommand sqlCmd)
+        {
+            sqlCmd.CommandType = CommandType.StoredProcedure;
+            ResponseDTO<int> result = commonUtilityDal.AddUpdateData(procedureName, sqlCmd, true, true);
+            return new CustomResponse<string> { Status = result.Status, RCode = result.RCode, RData = result.RCode };
+        }
+
+        private static ResponseDTO<string> ToResponseDTO(CustomResponse<string> result)
+        {
+            return new ResponseDTO<string> { Status = result.Status, RCode = result.RCode, RData = result.RData };
+        }
+
+        private static WorkOrderResponse<string> ToWorkOrderResult(CustomResponse<string> result)
+        {
+            return new WorkOrderResponse<string> { Message = result.RCode, Data = Convert.ToString(result.Status) };
+        }
+
+        #endregion
+    }
+}
