@@ -200,7 +200,7 @@ namespace Grid_API.ServiceLayer
                 var businessObj = new Grid_APIBusinessLayer();
                 if (userSearchObj != null)
                 {
-                    response = businessObj.SearchUser(userSearchObj);
+                    response = new Grid_APIDataAccessLayer().SearchUser(userSearchObj);
                 }
             }
             catch (CustomApplicationException ex)
