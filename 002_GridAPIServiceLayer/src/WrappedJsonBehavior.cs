@@ -79,9 +79,9 @@ namespace Grid_API.ServiceLayer
                     parameters[part.Index] = new DataContractJsonSerializer(part.Type, part.Name).ReadObject(reader, false);
                 }
             }
-            catch (XmlException ex)
+            catch (Exception ex)
             {
-                // Mono answers an XmlException with an empty reply; this one gets the error reply.
+                // A body that cannot be read is the client's error (400); Mono would answer an XmlException with an empty reply.
                 throw new SerializationException(ex.Message, ex);
             }
         }
