@@ -24,7 +24,7 @@ using Brarolio.Email_Service;
 
 namespace Grid_API.DataAccessLayer
 {
-    public class Grid_APIDataAccessLayer
+    public partial class Grid_APIDataAccessLayer
     {
         readonly SqlConnection sqlCon;
 
