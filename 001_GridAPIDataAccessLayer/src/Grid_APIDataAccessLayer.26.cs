@@ -308,6 +308,9 @@ namespace Grid_API.DataAccessLayer
         }
         #endregion
 
+        // ArtistDashboard, ArtistProducts, CustomerPrimaryInfo, CustomerDetails, ArtistWOEmbedCode,
+        // BillingHistoryList and BrokerVolume declare no members: the methods below return one
+        // empty object per row (or per result) and the procedure's result code.
         #region Artists
         public WorkOrderResponse<ArtistDashboard> ArtistDashBoard(string userId, string artistId)
         {

@@ -103,6 +103,7 @@ namespace Grid_API.DataAccessLayer
                 SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.AddWithValue("@artistFirmID", artistFirmID);
                 FetchProc("Proc_Grid_Product_FetchAllProducts", sqlCmd);
+                // The DTO declares no members, so no row value can be carried back.
                 return new ProductDetailsDtoList();
             }
             catch (Exception ex)
@@ -158,6 +159,7 @@ namespace Grid_API.DataAccessLayer
                 SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.AddWithValue("@artistFirmID", artistFirmID);
                 FetchProc("Proc_Grid_Package_FetchAllPackages", sqlCmd);
+                // The DTO declares no members, so no row value can be carried back.
                 return new PackageDetailsDTOList();
             }
             catch (Exception ex)
