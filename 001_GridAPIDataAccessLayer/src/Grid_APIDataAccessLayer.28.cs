@@ -68,7 +68,7 @@ namespace Grid_API.DataAccessLayer
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException(ex.Message, ex) { IsApplicationError = false, IsHandled = false };
+                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
             }
             return response;
         }
