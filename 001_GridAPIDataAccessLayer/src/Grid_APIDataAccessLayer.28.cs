@@ -7,7 +7,6 @@ using System.IO;
 using Grid_API.DTO;
 using Brarolio.Email_Service;
 using Brarolio.Email_Service.DTO;
-using Brarolio.Helper;
 using Brarolio.Service_DTO;
 using Newtonsoft.Json;
 
@@ -19,14 +18,14 @@ namespace Grid_API.DataAccessLayer
 
         public CustomResponse<List<PreferredBrokerNeighborhood>> FetchPreferredBrokerBioListings(string brokerageFirmId)
         {
-            SqlCommand sqlCmd = new SqlCommand();
+            SqlCommand sqlCmd = ProcCommand();
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "BrokerageFirmId", Value = brokerageFirmId, DbType = DbType.String });
             return FetchNeighborhoodList("Proc_Grid_PreferredBroker_FetchBioListings", sqlCmd);
         }
 
         public CustomResponse<List<PreferredBrokerNeighborhood>> FetchPreferredBrokerNeighborhoods(string brokerID)
         {
-            SqlCommand sqlCmd = new SqlCommand();
+            SqlCommand sqlCmd = ProcCommand();
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "BrokerID", Value = brokerID, DbType = DbType.String });
             return FetchNeighborhoodList("Proc_Grid_PreferredBroker_FetchNeighborhoods", sqlCmd);
         }
@@ -38,7 +37,7 @@ namespace Grid_API.DataAccessLayer
             try
             {
                 List<PreferredBrokerNeighborhood> neighborhoods = new List<PreferredBrokerNeighborhood>();
-                foreach (DataRow row in FetchFirstTable(procedureName, sqlCmd).Rows)
+                foreach (DataRow row in FirstTable(FetchProc(procedureName, sqlCmd)).Rows)
                 {
                     neighborhoods.Add(new PreferredBrokerNeighborhood());
                 }
@@ -48,7 +47,7 @@ namespace Grid_API.DataAccessLayer
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
@@ -58,17 +57,16 @@ namespace Grid_API.DataAccessLayer
             CustomResponse<PreferredBrokerCount> response = new CustomResponse<PreferredBrokerCount>();
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
-                sqlCmd.CommandType = CommandType.StoredProcedure;
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "BrokerID", Value = brokerID, DbType = DbType.String });
-                commonUtilityDal.FetchData("Proc_Grid_PreferredBroker_FetchCountReport", sqlCmd, true, true);
+                FetchProc("Proc_Grid_PreferredBroker_FetchCountReport", sqlCmd);
                 response.RData = new PreferredBrokerCount();
                 response.RCode = "success";
                 response.Status = 0;
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
@@ -78,8 +76,7 @@ namespace Grid_API.DataAccessLayer
             CustomResponse<List<PreferredBrokerVolumeTransaction>> result = new CustomResponse<List<PreferredBrokerVolumeTransaction>>();
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
-                sqlCmd.CommandType = CommandType.StoredProcedure;
+                SqlCommand sqlCmd = ProcCommand();
                 if (!string.IsNullOrEmpty(brokerID))
                 {
                     sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "BrokerID", Value = brokerID, DbType = DbType.String });
@@ -111,7 +108,7 @@ namespace Grid_API.DataAccessLayer
                 sqlCmd.Parameters.Add("@RowCount", SqlDbType.Int, 4);
                 sqlCmd.Parameters["@RowCount"].Direction = ParameterDirection.Output;
 
-                DataSet ds = commonUtilityDal.FetchData("Proc_Grid_PreferredBroker_FetchVolumeTransactions", sqlCmd, true, true).RData;
+                DataSet ds = FetchProc("Proc_Grid_PreferredBroker_FetchVolumeTransactions", sqlCmd).RData;
 
                 List<PreferredBrokerVolumeTransaction> transactions = new List<PreferredBrokerVolumeTransaction>();
                 if (ds.Tables.Count > 0)
@@ -144,7 +141,7 @@ namespace Grid_API.DataAccessLayer
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return result;
         }
@@ -154,26 +151,25 @@ namespace Grid_API.DataAccessLayer
             CustomResponse<string> returnData = new CustomResponse<string>();
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
-                sqlCmd.CommandType = CommandType.StoredProcedure;
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "BrokerID", Value = brokerID, DbType = DbType.String });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "Nickname", Value = nickname, DbType = DbType.String });
                 sqlCmd.Parameters.Add("@returnMessage", SqlDbType.NVarChar, 100);
                 sqlCmd.Parameters["@returnMessage"].Direction = ParameterDirection.Output;
-                commonUtilityDal.AddUpdateData("Proc_Grid_PreferredBroker_UpdateNickname", sqlCmd, true, true);
+                AddUpdateProc("Proc_Grid_PreferredBroker_UpdateNickname", sqlCmd);
                 returnData.RData = sqlCmd.Parameters["@returnMessage"].Value.ToString();
                 returnData.RCode = "Success";
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return returnData;
         }
 
         public CustomResponse<string> UpdateNeighborhoodHero(string neighborhoodID, string heroUrl)
         {
-            SqlCommand sqlCmd = new SqlCommand();
+            SqlCommand sqlCmd = ProcCommand();
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "NeighborhoodID", Value = neighborhoodID, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "HeroUrl", Value = heroUrl, DbType = DbType.String });
             return ExecuteUpdateProcedure("Proc_Grid_PreferredBroker_UpdateNeighborhoodHero", sqlCmd);
@@ -181,7 +177,7 @@ namespace Grid_API.DataAccessLayer
 
         public CustomResponse<string> UpdateBrokerVolumePurchaseInfo(BrokerVolume brokerVolume)
         {
-            return ExecuteUpdateProcedure("Proc_Grid_PreferredBroker_UpdateVolumePurchaseInfo", new SqlCommand());
+            return ExecuteUpdateProcedure("Proc_Grid_PreferredBroker_UpdateVolumePurchaseInfo", ProcCommand());
         }
 
         #endregion
@@ -190,7 +186,7 @@ namespace Grid_API.DataAccessLayer
 
         public CustomResponse<string> UpdatePaymentStatus(string workOrderId, bool status)
         {
-            SqlCommand sqlCmd = new SqlCommand();
+            SqlCommand sqlCmd = ProcCommand();
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workOrderID", Value = workOrderId, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "status", Value = status, DbType = DbType.Boolean });
             return ExecuteUpdateProcedure("Proc_Grid_WorkOrder_UpdatePaymentStatus", sqlCmd);
@@ -198,7 +194,7 @@ namespace Grid_API.DataAccessLayer
 
         public CustomResponse<string> UpdatePropertyVisibilityStatus(string workOrderId, bool status)
         {
-            SqlCommand sqlCmd = new SqlCommand();
+            SqlCommand sqlCmd = ProcCommand();
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workOrderID", Value = workOrderId, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "status", Value = status, DbType = DbType.Boolean });
             return ExecuteUpdateProcedure("Proc_Grid_WorkOrder_UpdatePropertyVisibility", sqlCmd);
@@ -210,7 +206,7 @@ namespace Grid_API.DataAccessLayer
         /// </summary>
         public CustomResponse<string> RefundWorkorderVolume(WorkOrderBasicInfo refund)
         {
-            SqlCommand sqlCmd = new SqlCommand();
+            SqlCommand sqlCmd = ProcCommand();
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workOrderID", Value = refund.WorkOrderId, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userID", Value = refund.UserId, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "agentID", Value = refund.AgentId, DbType = DbType.String });
@@ -228,9 +224,9 @@ namespace Grid_API.DataAccessLayer
             response.RCode = "";
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "artistFirmID", Value = artistFirmId, DbType = DbType.String });
-                DataTable dt = FetchFirstTable("Proc_Grid_ArtistFirm_FetchTourPrice", sqlCmd);
+                DataTable dt = FirstTable(FetchProc("Proc_Grid_ArtistFirm_FetchTourPrice", sqlCmd));
                 if (dt.Rows.Count > 0)
                 {
                     response.RCode = Convert.ToString(dt.Rows[0]["TourPrice"]);
@@ -239,7 +235,7 @@ namespace Grid_API.DataAccessLayer
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
@@ -249,21 +245,20 @@ namespace Grid_API.DataAccessLayer
             CustomResponse<string> response = new CustomResponse<string>();
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
-                sqlCmd.CommandType = CommandType.StoredProcedure;
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "artistFirmID", Value = artistFirmId, DbType = DbType.String });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userID", Value = userId, DbType = DbType.String });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "couponCode", Value = couponCode, DbType = DbType.String });
                 sqlCmd.Parameters.Add("@returnMessage", SqlDbType.NVarChar, 100);
                 sqlCmd.Parameters["@returnMessage"].Direction = ParameterDirection.Output;
-                ResponseDTO<int> result = commonUtilityDal.AddUpdateData("Proc_Grid_Coupon_Validate", sqlCmd, true, true);
+                ResponseDTO<int> result = AddUpdateProc("Proc_Grid_Coupon_Validate", sqlCmd);
                 response.Status = result.Status;
                 response.RCode = result.RCode;
                 response.RData = sqlCmd.Parameters["@returnMessage"].Value.ToString();
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
@@ -274,11 +269,10 @@ namespace Grid_API.DataAccessLayer
             CustomResponse<WhiteLabelDTO> response = new CustomResponse<WhiteLabelDTO>();
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
-                sqlCmd.CommandType = CommandType.StoredProcedure;
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "searchID", Value = searchid, DbType = DbType.String });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "searchType", Value = searchtype, DbType = DbType.String });
-                ResponseDTO<DataSet> result = commonUtilityDal.FetchData("Proc_Grid_WhiteLabel_FetchRecord", sqlCmd, true, true);
+                ResponseDTO<DataSet> result = FetchProc("Proc_Grid_WhiteLabel_FetchRecord", sqlCmd);
                 if (result.RData.Tables.Count > 0 && result.RData.Tables[0].Rows.Count > 0)
                 {
                     DataRow row = result.RData.Tables[0].Rows[0];
@@ -293,7 +287,7 @@ namespace Grid_API.DataAccessLayer
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
@@ -303,18 +297,17 @@ namespace Grid_API.DataAccessLayer
             CustomResponse<BillingHistoryList> response = new CustomResponse<BillingHistoryList>();
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
-                sqlCmd.CommandType = CommandType.StoredProcedure;
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "tokenID", Value = transaction.TokenID, DbType = DbType.String });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "operation", Value = transaction.Operation, DbType = DbType.String });
-                ResponseDTO<DataSet> result = commonUtilityDal.FetchData("Proc_Grid_Billing_FetchServiceCharges", sqlCmd, true, true);
+                ResponseDTO<DataSet> result = FetchProc("Proc_Grid_Billing_FetchServiceCharges", sqlCmd);
                 response.RData = new BillingHistoryList();
                 response.Status = result.Status;
                 response.RCode = result.RCode;
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
@@ -357,9 +350,9 @@ namespace Grid_API.DataAccessLayer
         /// </summary>
         private void SendEmailForArtistInvoice(int invoiceNo, string emailType)
         {
-            SqlCommand sqlCmd = new SqlCommand();
+            SqlCommand sqlCmd = ProcCommand();
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "invoiceNo", Value = invoiceNo, DbType = DbType.Int32 });
-            DataTable dt = FetchFirstTable("Proc_Grid_Artist_FetchInvoiceDetail", sqlCmd);
+            DataTable dt = FirstTable(FetchProc("Proc_Grid_Artist_FetchInvoiceDetail", sqlCmd));
             if (dt.Rows.Count > 0)
             {
                 DataRow dr = dt.Rows[0];
@@ -402,9 +395,9 @@ namespace Grid_API.DataAccessLayer
             CustomResponse<string> response = new CustomResponse<string>();
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workOrderIDs", Value = string.Join(",", workOrderIds), DbType = DbType.String });
-                foreach (DataRow row in FetchFirstTable("Proc_Grid_FetchWorkSchedulesByWorkOrderIDs", sqlCmd).Rows)
+                foreach (DataRow row in FirstTable(FetchProc("Proc_Grid_FetchWorkSchedulesByWorkOrderIDs", sqlCmd)).Rows)
                 {
                     SendEmailToAgent(row, "24 hours");
                     SendEmailToArtist(row, "24 hours");
@@ -414,7 +407,7 @@ namespace Grid_API.DataAccessLayer
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
@@ -427,8 +420,7 @@ namespace Grid_API.DataAccessLayer
         /// </summary>
         private void UpdateInvoiceDetail(string userID, string invoiceNo, InvoiceDetailDTO invoiceDetails)
         {
-            SqlCommand sqlCmd = new SqlCommand();
-            sqlCmd.CommandType = CommandType.StoredProcedure;
+            SqlCommand sqlCmd = ProcCommand();
             if (!string.IsNullOrEmpty(userID))
             {
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userID", Value = userID, DbType = DbType.String });
@@ -436,28 +428,20 @@ namespace Grid_API.DataAccessLayer
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "invoiceNo", Value = invoiceNo, DbType = DbType.Int32 });
             string invoiceXml = JsonConvert.DeserializeXmlNode(JsonConvert.SerializeObject(invoiceDetails), "Invoice").OuterXml;
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "invoiceDetail", Value = invoiceXml, DbType = DbType.String });
-            commonUtilityDal.AddUpdateData("Proc_Grid_Artist_UpdateInvoiceDetail", sqlCmd, true, true);
+            AddUpdateProc("Proc_Grid_Artist_UpdateInvoiceDetail", sqlCmd);
         }
 
-        /// <summary>
-        /// Runs a write procedure and returns its result code as RData and RCode, as UpdateArea does.
-        /// </summary>
+        // A write procedure's result as RCodeResponse gives it; failures become GenericException.
         private CustomResponse<string> ExecuteUpdateProcedure(string procedureName, SqlCommand sqlCmd)
         {
-            CustomResponse<string> responseObj = new CustomResponse<string>();
             try
             {
-                sqlCmd.CommandType = CommandType.StoredProcedure;
-                ResponseDTO<int> response = commonUtilityDal.AddUpdateData(procedureName, sqlCmd, true, true);
-                responseObj.Status = response.Status;
-                responseObj.RData = response.RCode;
-                responseObj.RCode = response.RCode;
+                return RCodeResponse(AddUpdateProc(procedureName, sqlCmd));
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
-            return responseObj;
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using Grid_API.DTO;
-using Brarolio.Helper;
 using Brarolio.Service_DTO;
 
 namespace Grid_API.DataAccessLayer
@@ -18,9 +17,9 @@ namespace Grid_API.DataAccessLayer
             result.AreaAdOnList = new List<AreaAdOnDTO>();
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "areaID", Value = areaID, DbType = DbType.String });
-                foreach (DataRow row in FetchFirstTable("Proc_Grid_Area_FetchProductAdOns", sqlCmd).Rows)
+                foreach (DataRow row in FirstTable(FetchProc("Proc_Grid_Area_FetchProductAdOns", sqlCmd)).Rows)
                 {
                     AreaAdOnDTO areaAdOn = new AreaAdOnDTO();
                     areaAdOn.ProductID = Convert.ToString(row["ProductID"]);
@@ -32,7 +31,7 @@ namespace Grid_API.DataAccessLayer
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return result;
         }
@@ -46,10 +45,9 @@ namespace Grid_API.DataAccessLayer
             CustomResponse<ProductDTO> response = new CustomResponse<ProductDTO>();
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
-                sqlCmd.CommandType = CommandType.StoredProcedure;
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "productID", Value = productID, DbType = DbType.String });
-                ResponseDTO<DataSet> result = commonUtilityDal.FetchData("Proc_Grid_Product_FetchByID", sqlCmd, true, true);
+                ResponseDTO<DataSet> result = FetchProc("Proc_Grid_Product_FetchByID", sqlCmd);
                 DataSet dataset = result.RData;
                 if (dataset.Tables.Count > 0 && dataset.Tables[0].Rows.Count > 0)
                 {
@@ -84,7 +82,7 @@ namespace Grid_API.DataAccessLayer
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
@@ -94,7 +92,7 @@ namespace Grid_API.DataAccessLayer
         /// </summary>
         public string UpdateProduct(ProductDTO product)
         {
-            SqlCommand sqlCmd = new SqlCommand();
+            SqlCommand sqlCmd = ProcCommand();
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "productID", Value = product.ProductID, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "productName", Value = product.ProductName, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "productDescription", Value = product.ProductDescription, DbType = DbType.String });
@@ -117,7 +115,7 @@ namespace Grid_API.DataAccessLayer
         /// </summary>
         public string UpdatePackage(PackageDTO package)
         {
-            SqlCommand sqlCmd = new SqlCommand();
+            SqlCommand sqlCmd = ProcCommand();
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "packageID", Value = package.PackageID, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "packageName", Value = package.PackageName, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "packageDescription", Value = package.PackageDescription, DbType = DbType.String });
@@ -136,7 +134,7 @@ namespace Grid_API.DataAccessLayer
             response.Data = new List<PackageDTO>();
             try
             {
-                foreach (DataRow row in FetchFirstTable("Proc_Grid_Package_Search", SearchCommand(searchText)).Rows)
+                foreach (DataRow row in FirstTable(FetchProc("Proc_Grid_Package_Search", SearchCommand(searchText))).Rows)
                 {
                     PackageDTO package = new PackageDTO();
                     package.PackageID = Convert.ToString(row["PackageID"]);
@@ -150,7 +148,7 @@ namespace Grid_API.DataAccessLayer
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
@@ -164,8 +162,7 @@ namespace Grid_API.DataAccessLayer
             CustomResponse<GenericUserDTO> response = new CustomResponse<GenericUserDTO>();
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
-                sqlCmd.CommandType = CommandType.StoredProcedure;
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.AddWithValue("@userID", Guid.Parse(userId));
                 ResponseDTO<DataSet> result = commonUtilityDal.FetchData("Proc_BOS_User_FetchBasicInformation", sqlCmd, false, false);
                 if (result.RData.Tables.Count > 0 && result.RData.Tables[0].Rows.Count > 0)
@@ -177,7 +174,7 @@ namespace Grid_API.DataAccessLayer
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
@@ -188,8 +185,7 @@ namespace Grid_API.DataAccessLayer
             List<ArtistDTO> userList = new List<ArtistDTO>();
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
-                sqlCmd.CommandType = CommandType.StoredProcedure;
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "pageSize", Value = searchObj.Pagesize, DbType = DbType.String });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "pageNumber", Value = searchObj.PageNumber, DbType = DbType.String });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "firmId", Value = firmId, DbType = DbType.String });
@@ -205,7 +201,7 @@ namespace Grid_API.DataAccessLayer
                 {
                     sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userTypes", Value = userTypes, DbType = DbType.String });
                 }
-                ResponseDTO<DataSet> result = commonUtilityDal.FetchData("Proc_Grid_Reports_FetchUsers", sqlCmd, true, true);
+                ResponseDTO<DataSet> result = FetchProc("Proc_Grid_Reports_FetchUsers", sqlCmd);
                 if (result.RData.Tables.Count > 0)
                 {
                     foreach (DataRow userRow in result.RData.Tables[0].Rows)
@@ -231,14 +227,14 @@ namespace Grid_API.DataAccessLayer
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
 
         public CustomResponse<string> ManageUserUserTypes(UserDTO user)
         {
-            SqlCommand sqlCmd = new SqlCommand();
+            SqlCommand sqlCmd = ProcCommand();
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userID", Value = user.UserID, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userTypes", Value = user.UserType, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "modifiedBy", Value = user.CreatedBy, DbType = DbType.String });
@@ -251,7 +247,7 @@ namespace Grid_API.DataAccessLayer
             response.Data = new List<ArtistDTO>();
             try
             {
-                foreach (DataRow row in FetchFirstTable("Proc_Grid_Artist_Search", SearchCommand(searchText)).Rows)
+                foreach (DataRow row in FirstTable(FetchProc("Proc_Grid_Artist_Search", SearchCommand(searchText))).Rows)
                 {
                     ArtistDTO artist = new ArtistDTO();
                     artist.ArtistId = Convert.ToString(row["ArtistID"]);
@@ -268,7 +264,7 @@ namespace Grid_API.DataAccessLayer
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
@@ -279,7 +275,7 @@ namespace Grid_API.DataAccessLayer
             response.Data = new List<CustomerDTO>();
             try
             {
-                foreach (DataRow row in FetchFirstTable("Proc_Grid_Customer_Search", SearchCommand(searchText)).Rows)
+                foreach (DataRow row in FirstTable(FetchProc("Proc_Grid_Customer_Search", SearchCommand(searchText))).Rows)
                 {
                     CustomerDTO customer = new CustomerDTO();
                     customer.AgentId = Convert.ToString(row["AgentID"]);
@@ -296,7 +292,7 @@ namespace Grid_API.DataAccessLayer
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
@@ -307,7 +303,7 @@ namespace Grid_API.DataAccessLayer
             response.Data = new List<SalesAssociateDTO>();
             try
             {
-                foreach (DataRow row in FetchFirstTable("Proc_Grid_SalesAssociate_Search", SearchCommand(searchText)).Rows)
+                foreach (DataRow row in FirstTable(FetchProc("Proc_Grid_SalesAssociate_Search", SearchCommand(searchText))).Rows)
                 {
                     SalesAssociateDTO salesAssociate = new SalesAssociateDTO();
                     salesAssociate.SalesAssociateID = Convert.ToString(row["SalesAssociateID"]);
@@ -324,14 +320,14 @@ namespace Grid_API.DataAccessLayer
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
 
         public WorkOrderResponse<string> MapCustomerSalesAssociate(string agentID, string saleID)
         {
-            SqlCommand sqlCmd = new SqlCommand();
+            SqlCommand sqlCmd = ProcCommand();
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "agentID", Value = agentID, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "salesAssociateID", Value = saleID, DbType = DbType.String });
             return ToWorkOrderResponse(ExecuteUpdateProcedure("Proc_Grid_Customer_MapSalesAssociate", sqlCmd));
@@ -343,7 +339,7 @@ namespace Grid_API.DataAccessLayer
         /// </summary>
         public WorkOrderResponse<CustomerDTO> UpdateCustomer(CustomerDTO agent)
         {
-            SqlCommand sqlCmd = new SqlCommand();
+            SqlCommand sqlCmd = ProcCommand();
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "agentID", Value = agent.AgentId, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userID", Value = agent.UserID, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "clientID", Value = agent.ClientID, DbType = DbType.String });
@@ -369,7 +365,7 @@ namespace Grid_API.DataAccessLayer
         /// </summary>
         public WorkOrderResponse<ArtistDTO> UpdateArtistDetails(ArtistDTO artist)
         {
-            SqlCommand sqlCmd = new SqlCommand();
+            SqlCommand sqlCmd = ProcCommand();
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "artistID", Value = artist.ArtistId, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userID", Value = artist.UserID, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "artistFirmID", Value = artist.ArtistFirmID, DbType = DbType.String });
@@ -394,7 +390,7 @@ namespace Grid_API.DataAccessLayer
         /// </summary>
         public WorkOrderResponse<string> UpdateArtistBioVideoOrText(string bioValue, string artistId, string userId, string tokenId, bool isBio)
         {
-            SqlCommand sqlCmd = new SqlCommand();
+            SqlCommand sqlCmd = ProcCommand();
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = isBio ? "description" : "bioVideoUrl", Value = bioValue, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "artistID", Value = artistId, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userID", Value = userId, DbType = DbType.String });
@@ -404,7 +400,7 @@ namespace Grid_API.DataAccessLayer
 
         public WorkOrderResponse<string> UpdateArtistCoverImage(string coverImageUrl, string artistId, string clientId, string userId, string tokenId)
         {
-            SqlCommand sqlCmd = new SqlCommand();
+            SqlCommand sqlCmd = ProcCommand();
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "coverImageUrl", Value = coverImageUrl, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "artistID", Value = artistId, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "clientID", Value = clientId, DbType = DbType.String });
@@ -421,10 +417,10 @@ namespace Grid_API.DataAccessLayer
             response.Data = new List<ArtistArea>();
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "artistRegionID", Value = artistRegionId, DbType = DbType.Int32 });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "artistID", Value = artistId, DbType = DbType.String });
-                foreach (DataRow row in FetchFirstTable("Proc_Grid_Artist_RemoveArea", sqlCmd).Rows)
+                foreach (DataRow row in FirstTable(FetchProc("Proc_Grid_Artist_RemoveArea", sqlCmd)).Rows)
                 {
                     ArtistArea area = new ArtistArea();
                     area.ArtistRegionID = Convert.ToInt32(row["ArtistRegionID"]);
@@ -446,7 +442,7 @@ namespace Grid_API.DataAccessLayer
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
@@ -457,7 +453,7 @@ namespace Grid_API.DataAccessLayer
         /// </summary>
         public WorkOrderResponse<string> UpdateUserAddress(AddressDTO addressDtoObj, string tokenID, string userType, MailAddressDTO mailaddressDtoObj = null, AddressDTO businessAddressDtoObj = null)
         {
-            SqlCommand sqlCmd = new SqlCommand();
+            SqlCommand sqlCmd = ProcCommand();
             sqlCmd.Parameters.AddWithValue("@tokenID", tokenID);
             sqlCmd.Parameters.AddWithValue("@userType", userType);
             if (addressDtoObj != null)
@@ -504,7 +500,7 @@ namespace Grid_API.DataAccessLayer
 
         public CustomResponse<string> UpdateBrokerageFirm(BrokerageDTO brokerage)
         {
-            SqlCommand sqlCmd = new SqlCommand();
+            SqlCommand sqlCmd = ProcCommand();
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "brokerageFirmID", Value = brokerage.BrokerageFirmId, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "brokerageFirmName", Value = brokerage.BrokerageFirmName, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "brokerageWebsite", Value = brokerage.BrokerageWebsite, DbType = DbType.String });
@@ -533,7 +529,7 @@ namespace Grid_API.DataAccessLayer
             response.Data = new List<WorkOrderViewDTO>();
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.AddWithValue("@userID", searchDTO.UserId);
                 sqlCmd.Parameters.AddWithValue("@clientID", searchDTO.ClientId);
                 sqlCmd.Parameters.AddWithValue("@searchInput", searchDTO.SearchInput);
@@ -543,7 +539,7 @@ namespace Grid_API.DataAccessLayer
                 sqlCmd.Parameters.AddWithValue("@orderBy", searchDTO.OrderBy);
                 sqlCmd.Parameters.AddWithValue("@pageSize", searchDTO.Pagesize);
                 sqlCmd.Parameters.AddWithValue("@pageNumber", searchDTO.PageNumber);
-                foreach (DataRow row in FetchFirstTable("Proc_Grid_WorkOrder_FetchTourDetailsForArtist", sqlCmd).Rows)
+                foreach (DataRow row in FirstTable(FetchProc("Proc_Grid_WorkOrder_FetchTourDetailsForArtist", sqlCmd)).Rows)
                 {
                     WorkOrderBasicInfo work = new WorkOrderBasicInfo();
                     work.WorkOrderId = row["WorkOrderID"].ToString();
@@ -572,7 +568,7 @@ namespace Grid_API.DataAccessLayer
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
@@ -582,10 +578,10 @@ namespace Grid_API.DataAccessLayer
             WorkOrderResponse<WorkOrderProperty> response = new WorkOrderResponse<WorkOrderProperty>();
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.AddWithValue("@workOrderIdentity", workOrderIdentity);
                 sqlCmd.Parameters.AddWithValue("@propertyAliasName", propertyAliasName);
-                if (FetchFirstTable("Proc_Grid_WorkOrder_FetchProperty", sqlCmd).Rows.Count > 0)
+                if (FirstTable(FetchProc("Proc_Grid_WorkOrder_FetchProperty", sqlCmd)).Rows.Count > 0)
                 {
                     response.Data = new WorkOrderProperty();
                     response.Message = "Fetched Succesfully";
@@ -597,14 +593,14 @@ namespace Grid_API.DataAccessLayer
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
 
         public string UpdatePropertyAliasName(WorkOrderBasicInfo workorder)
         {
-            SqlCommand sqlCmd = new SqlCommand();
+            SqlCommand sqlCmd = ProcCommand();
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workOrderID", Value = workorder.WorkOrderId, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "propertyAliasName", Value = workorder.PropertyAliasName, DbType = DbType.String });
             return ExecuteUpdateProcedure("Proc_Grid_WorkOrder_UpdatePropertyAliasName", sqlCmd).RCode;
@@ -612,7 +608,7 @@ namespace Grid_API.DataAccessLayer
 
         public CustomResponse<string> UpdateWorkOrderLocation(AddressDTO address)
         {
-            SqlCommand sqlCmd = new SqlCommand();
+            SqlCommand sqlCmd = ProcCommand();
             sqlCmd.Parameters.AddWithValue("@addressID", address.AddressID);
             sqlCmd.Parameters.AddWithValue("@userID", address.UserID);
             sqlCmd.Parameters.AddWithValue("@address", address.Address);
@@ -631,7 +627,7 @@ namespace Grid_API.DataAccessLayer
 
         public CustomResponse<string> PushWorkOrderToMarketplace(WorkOrderBasicInfo workOrder, string clientId, string tokenID)
         {
-            SqlCommand sqlCmd = new SqlCommand();
+            SqlCommand sqlCmd = ProcCommand();
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workOrderID", Value = workOrder.WorkOrderId, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "clientID", Value = clientId, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userID", Value = workOrder.UserId, DbType = DbType.String });
@@ -647,18 +643,17 @@ namespace Grid_API.DataAccessLayer
             CustomResponse<string> response = new CustomResponse<string>();
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
-                sqlCmd.CommandType = CommandType.StoredProcedure;
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add("@embedCodeID", SqlDbType.NVarChar, 50);
                 sqlCmd.Parameters["@embedCodeID"].Direction = ParameterDirection.Output;
-                ResponseDTO<int> result = commonUtilityDal.AddUpdateData("Proc_Grid_Artist_GenerateWOEmbedCode", sqlCmd, true, true);
+                ResponseDTO<int> result = AddUpdateProc("Proc_Grid_Artist_GenerateWOEmbedCode", sqlCmd);
                 response.Status = result.Status;
                 response.RCode = result.RCode;
                 response.RData = Convert.ToString(sqlCmd.Parameters["@embedCodeID"].Value);
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
@@ -667,17 +662,9 @@ namespace Grid_API.DataAccessLayer
 
         private static SqlCommand SearchCommand(string searchText)
         {
-            SqlCommand sqlCmd = new SqlCommand();
+            SqlCommand sqlCmd = ProcCommand();
             sqlCmd.Parameters.AddWithValue("@searchTag", searchText);
             return sqlCmd;
-        }
-
-        // Runs a read procedure and returns its first table, empty when it returns none.
-        private DataTable FetchFirstTable(string procedureName, SqlCommand sqlCmd)
-        {
-            sqlCmd.CommandType = CommandType.StoredProcedure;
-            DataSet ds = commonUtilityDal.FetchData(procedureName, sqlCmd, true, true).RData;
-            return ds.Tables.Count > 0 ? ds.Tables[0] : new DataTable();
         }
 
         // Message carries the result code and Data the status, as SetArtistHomeLocation returns them.
