@@ -14,6 +14,9 @@ namespace Grid_API.DataAccessLayer
 {
     public partial class Grid_APIDataAccessLayer
     {
+        // PreferredBrokerNeighborhood, PreferredBrokerCount, BrokerVolume and BillingHistoryList
+        // declare no members: reads return one empty object per row (or per result), and
+        // UpdateBrokerVolumePurchaseInfo has no value to send.
         #region Preferred Broker
 
         public CustomResponse<List<PreferredBrokerNeighborhood>> FetchPreferredBrokerBioListings(string brokerageFirmId)
@@ -108,32 +111,26 @@ namespace Grid_API.DataAccessLayer
                 sqlCmd.Parameters.Add("@RowCount", SqlDbType.Int, 4);
                 sqlCmd.Parameters["@RowCount"].Direction = ParameterDirection.Output;
 
-                DataSet ds = FetchProc("Proc_Grid_PreferredBroker_FetchVolumeTransactions", sqlCmd).RData;
-
                 List<PreferredBrokerVolumeTransaction> transactions = new List<PreferredBrokerVolumeTransaction>();
-                if (ds.Tables.Count > 0)
+                foreach (DataRow row in FirstTable(FetchProc("Proc_Grid_PreferredBroker_FetchVolumeTransactions", sqlCmd)).Rows)
                 {
-                    for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
-                    {
-                        DataRow row = ds.Tables[0].Rows[i];
-                        PreferredBrokerVolumeTransaction transaction = new PreferredBrokerVolumeTransaction();
-                        transaction.VolumeTransactionID = row["VolumeTransactionID"].ToString();
-                        transaction.BrokerageFirmID = row["BrokerageFirmID"].ToString();
-                        transaction.BrokerageFirmName = row["BrokerageFirmName"].ToString();
-                        transaction.TransactionID = row["TransactionID"].ToString();
-                        transaction.Description = row["Description"].ToString();
-                        transaction.Amount = string.Format("{0:0.00}", Convert.ToDouble(row["Amount"].ToString()));
-                        transaction.Discount = string.Format("{0:0.00}", Convert.ToDouble(row["Discount"].ToString()));
-                        transaction.AgentID = row["AgentID"].ToString();
-                        transaction.AgentName = row["AgentName"].ToString();
-                        transaction.AgentPhotoUrl = row["AgentPhotoUrl"].ToString();
-                        transaction.WorkorderID = row["WorkorderID"].ToString();
-                        transaction.WorkorderIdentity = row["WorkorderIdentity"].ToString();
-                        transaction.WorkorderName = row["WorkorderName"].ToString();
-                        transaction.CreatedOn = row["CreatedOn"].ToString();
-                        transaction.OfficeName = row["OfficeName"].ToString();
-                        transactions.Add(transaction);
-                    }
+                    PreferredBrokerVolumeTransaction transaction = new PreferredBrokerVolumeTransaction();
+                    transaction.VolumeTransactionID = row["VolumeTransactionID"].ToString();
+                    transaction.BrokerageFirmID = row["BrokerageFirmID"].ToString();
+                    transaction.BrokerageFirmName = row["BrokerageFirmName"].ToString();
+                    transaction.TransactionID = row["TransactionID"].ToString();
+                    transaction.Description = row["Description"].ToString();
+                    transaction.Amount = string.Format("{0:0.00}", Convert.ToDouble(row["Amount"].ToString()));
+                    transaction.Discount = string.Format("{0:0.00}", Convert.ToDouble(row["Discount"].ToString()));
+                    transaction.AgentID = row["AgentID"].ToString();
+                    transaction.AgentName = row["AgentName"].ToString();
+                    transaction.AgentPhotoUrl = row["AgentPhotoUrl"].ToString();
+                    transaction.WorkorderID = row["WorkorderID"].ToString();
+                    transaction.WorkorderIdentity = row["WorkorderIdentity"].ToString();
+                    transaction.WorkorderName = row["WorkorderName"].ToString();
+                    transaction.CreatedOn = row["CreatedOn"].ToString();
+                    transaction.OfficeName = row["OfficeName"].ToString();
+                    transactions.Add(transaction);
                 }
                 result.RData = transactions;
                 result.RCode = sqlCmd.Parameters["@RowCount"].Value.ToString();

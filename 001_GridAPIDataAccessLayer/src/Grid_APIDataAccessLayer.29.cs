@@ -155,6 +155,8 @@ namespace Grid_API.DataAccessLayer
 
         #endregion
 
+        // GenericUserDTO, WorkOrderProperty and ArtistWOEmbedCode declare no members: reads give an
+        // empty object when a row exists, and GenerateWOEmbedCode has no detail to send.
         #region Users, artists and customers
 
         public CustomResponse<GenericUserDTO> FetchUserById(string userId, string tokenId)

@@ -13,7 +13,8 @@ namespace Grid_API.DataAccessLayer
     /// Payment records of the work-order platform: licences, shoot payments (Stripe, PayPal,
     /// free tours, volume credit) and the customer and account data the payment flows read.
     /// Write methods return the procedure's status as Data ("0" on success) and its result
-    /// code as Message.
+    /// code as Message. PaymentDto declares no members, so its payments are recorded without
+    /// amount or transaction id.
     /// </summary>
     public class Grid_PaymentDataAccessLayer
     {
