@@ -38,14 +38,14 @@ namespace Grid_API.DataAccessLayer
             CustomResponse<BrandAmbassadorSummary> response = new CustomResponse<BrandAmbassadorSummary>();
             try
             {
-                ResponseDTO<DataSet> result = commonUtilityDal.FetchData("Proc_Grid_BrandAmbassador_FetchSummaryReport", ReportCommand(searchObj), true, true);
+                ResponseDTO<DataSet> result = FetchProc("Proc_Grid_BrandAmbassador_FetchSummaryReport", ReportCommand(searchObj));
                 response.Status = result.Status;
                 response.RCode = result.RCode;
                 response.RData = new BrandAmbassadorSummary();
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
@@ -57,16 +57,16 @@ namespace Grid_API.DataAccessLayer
         {
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userID", Value = Guid.Parse(userID), DbType = DbType.Guid });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "emailId", Value = emailId, DbType = DbType.String });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "operationType", Value = operationType, DbType = DbType.String });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "paymentType", Value = paymentType, DbType = DbType.Int32 });
-                return RunGridProcedure("Proc_Grid_BrandAmbassador_PaymentMethod", sqlCmd);
+                return RCodeResponse(AddUpdateProc("Proc_Grid_BrandAmbassador_PaymentMethod", sqlCmd));
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
         }
 
@@ -77,15 +77,15 @@ namespace Grid_API.DataAccessLayer
         {
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workOrderId", Value = workOrderId, DbType = DbType.String });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workOrderTitle", Value = workOrderTitle, DbType = DbType.String });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "agentUserId", Value = agentUserId, DbType = DbType.String });
-                return ToWorkOrderResult(RunGridProcedure("Proc_Grid_BrandAmbassador_PaymentFromCredit", sqlCmd));
+                return ToWorkOrderResponse(RCodeResponse(AddUpdateProc("Proc_Grid_BrandAmbassador_PaymentFromCredit", sqlCmd)));
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
         }
 
@@ -94,16 +94,16 @@ namespace Grid_API.DataAccessLayer
             CustomResponse<BrandAmbassador> response = new CustomResponse<BrandAmbassador>();
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
-                sqlCmd.CommandType = CommandType.StoredProcedure;
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userID", Value = Guid.Parse(userID), DbType = DbType.Guid });
-                ResponseDTO<DataSet> result = commonUtilityDal.FetchData("Proc_Grid_BrandAmbassador_FetchByID", sqlCmd, true, true);
+                ResponseDTO<DataSet> result = FetchProc("Proc_Grid_BrandAmbassador_FetchByID", sqlCmd);
                 response.Status = result.Status;
                 response.RCode = result.RCode;
-                if (result.RData.Tables.Count > 0 && result.RData.Tables[0].Rows.Count > 0)
+                DataTable table = FirstTable(result);
+                if (table.Rows.Count > 0)
                 {
                     // The columns of Proc_Fetch_Brand_Ambassador, as FetchBrandAmbassador reads them.
-                    DataRow row = result.RData.Tables[0].Rows[0];
+                    DataRow row = table.Rows[0];
                     response.RData = new BrandAmbassador()
                     {
                         UserId = row["UserId"].ToString(),
@@ -123,7 +123,7 @@ namespace Grid_API.DataAccessLayer
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
@@ -132,17 +132,17 @@ namespace Grid_API.DataAccessLayer
         {
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userId", Value = Guid.Parse(ambassador.UserId), DbType = DbType.Guid });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userName", Value = ambassador.UserName, DbType = DbType.String });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "email", Value = ambassador.Email, DbType = DbType.String });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "paypalEmail", Value = ambassador.PaypalEmail, DbType = DbType.String });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "isActive", Value = ambassador.IsActive, DbType = DbType.Boolean });
-                return ToWorkOrderResult(RunGridProcedure("Proc_Grid_BrandAmbassador_Update", sqlCmd));
+                return ToWorkOrderResponse(RCodeResponse(AddUpdateProc("Proc_Grid_BrandAmbassador_Update", sqlCmd)));
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
         }
 
@@ -153,14 +153,14 @@ namespace Grid_API.DataAccessLayer
         {
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userId", Value = Guid.Parse(ambassador.UserId), DbType = DbType.Guid });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "paidAmount", Value = Convert.ToDecimal(ambassador.PaidAmount), DbType = DbType.Decimal });
-                return ToWorkOrderResult(RunGridProcedure("Proc_Grid_BrandAmbassador_UpdatePayment", sqlCmd));
+                return ToWorkOrderResponse(RCodeResponse(AddUpdateProc("Proc_Grid_BrandAmbassador_UpdatePayment", sqlCmd)));
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
         }
 
@@ -170,30 +170,25 @@ namespace Grid_API.DataAccessLayer
             response.Data = new List<CustomerDTO>();
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
-                sqlCmd.CommandType = CommandType.StoredProcedure;
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "searchText", Value = searchText, DbType = DbType.String });
-                DataSet ds = commonUtilityDal.FetchData("Proc_Grid_BrandAmbassador_Search", sqlCmd, true, true).RData;
-                if (ds.Tables.Count > 0)
+                foreach (DataRow row in FirstTable(FetchProc("Proc_Grid_BrandAmbassador_Search", sqlCmd)).Rows)
                 {
-                    foreach (DataRow row in ds.Tables[0].Rows)
+                    response.Data.Add(new CustomerDTO()
                     {
-                        response.Data.Add(new CustomerDTO()
-                        {
-                            UserID = Convert.ToString(row["UserID"]),
-                            FirstName = Convert.ToString(row["FirstName"]),
-                            LastName = Convert.ToString(row["LastName"]),
-                            DisplayName = Convert.ToString(row["DisplayName"]),
-                            EmailID = Convert.ToString(row["EmailID"]),
-                            PhoneNumber = Convert.ToString(row["PhoneNumber"])
-                        });
-                    }
+                        UserID = Convert.ToString(row["UserID"]),
+                        FirstName = Convert.ToString(row["FirstName"]),
+                        LastName = Convert.ToString(row["LastName"]),
+                        DisplayName = Convert.ToString(row["DisplayName"]),
+                        EmailID = Convert.ToString(row["EmailID"]),
+                        PhoneNumber = Convert.ToString(row["PhoneNumber"])
+                    });
                 }
                 response.Message = "Fetched Succesfully";
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
@@ -205,21 +200,18 @@ namespace Grid_API.DataAccessLayer
             List<BrandAmbassadorEarning> earnings = new List<BrandAmbassadorEarning>();
             try
             {
-                ResponseDTO<DataSet> result = commonUtilityDal.FetchData(procedureName, ReportCommand(searchObj), true, true);
-                if (result.RData.Tables.Count > 0)
+                ResponseDTO<DataSet> result = FetchProc(procedureName, ReportCommand(searchObj));
+                foreach (DataRow row in FirstTable(result).Rows)
                 {
-                    foreach (DataRow row in result.RData.Tables[0].Rows)
+                    earnings.Add(new BrandAmbassadorEarning()
                     {
-                        earnings.Add(new BrandAmbassadorEarning()
-                        {
-                            UserId = row["UserId"].ToString(),
-                            UserName = row["UserName"].ToString(),
-                            Type = row["Type"].ToString(),
-                            IncomeType = row["IncomeType"].ToString(),
-                            Amount = string.Format("{0:0.00}", Convert.ToDouble(row["Amount"].ToString())),
-                            CreditedOn = Convert.ToDateTime(row["CreditedOn"]).ToString("MM/dd/yyyy")
-                        });
-                    }
+                        UserId = row["UserId"].ToString(),
+                        UserName = row["UserName"].ToString(),
+                        Type = row["Type"].ToString(),
+                        IncomeType = row["IncomeType"].ToString(),
+                        Amount = string.Format("{0:0.00}", Convert.ToDouble(row["Amount"].ToString())),
+                        CreditedOn = Convert.ToDateTime(row["CreditedOn"]).ToString("MM/dd/yyyy")
+                    });
                 }
                 response.Status = result.Status;
                 response.RCode = result.RCode;
@@ -227,7 +219,7 @@ namespace Grid_API.DataAccessLayer
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
@@ -243,17 +235,17 @@ namespace Grid_API.DataAccessLayer
         {
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.AddWithValue("@WorkOrderId", Guid.Parse(workOrderForm.WorkOrderId));
                 sqlCmd.Parameters.AddWithValue("@ClientID", Guid.Parse(workOrderForm.ClientId));
                 sqlCmd.Parameters.AddWithValue("@userId", workOrderForm.UserID);
                 if (!string.IsNullOrEmpty(textSent))
                     sqlCmd.Parameters.AddWithValue("@textSent", textSent);
-                return RunGridProcedure("Proc_Grid_WorkOrder_MarkInComplete", sqlCmd);
+                return RCodeResponse(AddUpdateProc("Proc_Grid_WorkOrder_MarkInComplete", sqlCmd));
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
         }
 
@@ -264,14 +256,14 @@ namespace Grid_API.DataAccessLayer
         {
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workOrderID", Value = Guid.Parse(workOrderID), DbType = DbType.Guid });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "artistID", Value = Guid.Parse(artistID), DbType = DbType.Guid });
-                return ToResponseDTO(RunGridProcedure("Proc_Grid_WorkOrder_ConfirmByArtist", sqlCmd));
+                return ToResponseDTO(RCodeResponse(AddUpdateProc("Proc_Grid_WorkOrder_ConfirmByArtist", sqlCmd)));
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
         }
 
@@ -283,17 +275,16 @@ namespace Grid_API.DataAccessLayer
             CustomResponse<string> response = new CustomResponse<string>();
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
-                sqlCmd.CommandType = CommandType.StoredProcedure;
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "woname", Value = woname, DbType = DbType.String });
-                ResponseDTO<DataSet> result = commonUtilityDal.FetchData("Proc_Grid_WorkOrder_HasDuplicate", sqlCmd, true, true);
+                ResponseDTO<DataSet> result = FetchProc("Proc_Grid_WorkOrder_HasDuplicate", sqlCmd);
                 response.Status = result.Status;
                 response.RCode = result.RCode;
-                response.RData = Convert.ToString(result.RData.Tables.Count > 0 && result.RData.Tables[0].Rows.Count > 0).ToLower();
+                response.RData = Convert.ToString(FirstTable(result).Rows.Count > 0).ToLower();
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
@@ -305,15 +296,15 @@ namespace Grid_API.DataAccessLayer
         {
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workOrderId", Value = Guid.Parse(workOrderId), DbType = DbType.Guid });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userId", Value = Guid.Parse(userId), DbType = DbType.Guid });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "clientId", Value = Guid.Parse(clientId), DbType = DbType.Guid });
-                return ToResponseDTO(RunGridProcedure("Proc_Grid_WorkOrder_FinishArtistUpload", sqlCmd));
+                return ToResponseDTO(RCodeResponse(AddUpdateProc("Proc_Grid_WorkOrder_FinishArtistUpload", sqlCmd)));
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
         }
 
@@ -336,7 +327,7 @@ namespace Grid_API.DataAccessLayer
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
@@ -349,13 +340,13 @@ namespace Grid_API.DataAccessLayer
             try
             {
                 // TaskDetailsDTO declares no members, so only the flag is sent.
-                SqlCommand sqlCmd = new SqlCommand();
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "hide", Value = hide, DbType = DbType.Boolean });
-                return ToResponseDTO(RunGridProcedure("Proc_Grid_Task_HideClaim", sqlCmd));
+                return ToResponseDTO(RCodeResponse(AddUpdateProc("Proc_Grid_Task_HideClaim", sqlCmd)));
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
         }
 
@@ -368,14 +359,14 @@ namespace Grid_API.DataAccessLayer
             CustomResponse<RevenueShootGraphData> response = new CustomResponse<RevenueShootGraphData>();
             try
             {
-                ResponseDTO<DataSet> result = commonUtilityDal.FetchData("Proc_Grid_Reports_FetchRevenueShoots", ReportCommand(searchObj), true, true);
+                ResponseDTO<DataSet> result = FetchProc("Proc_Grid_Reports_FetchRevenueShoots", ReportCommand(searchObj));
                 response.Status = result.Status;
                 response.RCode = result.RCode;
                 response.RData = new RevenueShootGraphData();
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
@@ -385,21 +376,18 @@ namespace Grid_API.DataAccessLayer
             CustomResponse<List<CreditRefundReport>> response = new CustomResponse<List<CreditRefundReport>>();
             try
             {
-                ResponseDTO<DataSet> result = commonUtilityDal.FetchData("Proc_Grid_Reports_FetchCreditRefunds", ReportCommand(searchObj), true, true);
+                ResponseDTO<DataSet> result = FetchProc("Proc_Grid_Reports_FetchCreditRefunds", ReportCommand(searchObj));
                 response.Status = result.Status;
                 response.RCode = result.RCode;
                 response.RData = new List<CreditRefundReport>();
-                if (result.RData.Tables.Count > 0)
+                foreach (DataRow row in FirstTable(result).Rows)
                 {
-                    foreach (DataRow row in result.RData.Tables[0].Rows)
-                    {
-                        response.RData.Add(new CreditRefundReport());
-                    }
+                    response.RData.Add(new CreditRefundReport());
                 }
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
@@ -409,17 +397,16 @@ namespace Grid_API.DataAccessLayer
             CustomResponse<FinanceInvoice> response = new CustomResponse<FinanceInvoice>();
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
-                sqlCmd.CommandType = CommandType.StoredProcedure;
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workorderId", Value = Guid.Parse(workorderId), DbType = DbType.Guid });
-                ResponseDTO<DataSet> result = commonUtilityDal.FetchData("Proc_Grid_WorkOrder_FetchCreditInformation", sqlCmd, true, true);
+                ResponseDTO<DataSet> result = FetchProc("Proc_Grid_WorkOrder_FetchCreditInformation", sqlCmd);
                 response.Status = result.Status;
                 response.RCode = result.RCode;
                 response.RData = new FinanceInvoice();
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
             return response;
         }
@@ -431,7 +418,7 @@ namespace Grid_API.DataAccessLayer
         {
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userId", Value = Guid.Parse(userId), DbType = DbType.Guid });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workorderId", Value = Guid.Parse(workorderId), DbType = DbType.Guid });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workorderPrice", Value = Convert.ToDecimal(workorderPrice), DbType = DbType.Decimal });
@@ -439,11 +426,11 @@ namespace Grid_API.DataAccessLayer
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "brokerVolumeAmount", Value = Convert.ToDecimal(brokerVolumeAmount), DbType = DbType.Decimal });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "brokerVolumeDiscount", Value = Convert.ToDecimal(brokerVolumeDiscount), DbType = DbType.Decimal });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "agentAmountPaid", Value = Convert.ToDecimal(agentAmountPaid), DbType = DbType.Decimal });
-                return RunGridProcedure("Proc_Grid_WorkOrder_EditCreditInformation", sqlCmd);
+                return RCodeResponse(AddUpdateProc("Proc_Grid_WorkOrder_EditCreditInformation", sqlCmd));
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
         }
 
@@ -454,18 +441,18 @@ namespace Grid_API.DataAccessLayer
         {
             try
             {
-                SqlCommand sqlCmd = new SqlCommand();
+                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workOrderId", Value = Guid.Parse(workOrderId), DbType = DbType.Guid });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userId", Value = Guid.Parse(userId), DbType = DbType.Guid });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "transactionId", Value = transactionId, DbType = DbType.String });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "newAmount", Value = Convert.ToDecimal(newAmount), DbType = DbType.Decimal });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "newDiscount", Value = Convert.ToDecimal(newDiscount), DbType = DbType.Decimal });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "operationType", Value = operationType, DbType = DbType.String });
-                return ToResponseDTO(RunGridProcedure("Proc_Grid_Finance_EditBrokerTransactionInvoice", sqlCmd));
+                return ToResponseDTO(RCodeResponse(AddUpdateProc("Proc_Grid_Finance_EditBrokerTransactionInvoice", sqlCmd)));
             }
             catch (Exception ex)
             {
-                throw new CustomApplicationException("GenericException", ex) { IsApplicationError = false, IsHandled = false };
+                throw GenericException(ex);
             }
         }
 
@@ -476,8 +463,7 @@ namespace Grid_API.DataAccessLayer
         // Paging, user and date filters of a report, as the brand ambassador reports send them.
         private static SqlCommand ReportCommand(SearchByQueryDTO searchObj)
         {
-            SqlCommand sqlCmd = new SqlCommand();
-            sqlCmd.CommandType = CommandType.StoredProcedure;
+            SqlCommand sqlCmd = ProcCommand();
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "pageSize", Value = searchObj.Pagesize, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "pageNumber", Value = searchObj.PageNumber, DbType = DbType.String });
             if (!string.IsNullOrEmpty(searchObj.UserId))
@@ -491,22 +477,9 @@ namespace Grid_API.DataAccessLayer
             return sqlCmd;
         }
 
-        // Runs a writing procedure that reports through @returnMessage / @statusCode: Status, and RCode as RData too.
-        private CustomResponse<string> RunGridProcedure(string procedureName, SqlCommand sqlCmd)
-        {
-            sqlCmd.CommandType = CommandType.StoredProcedure;
-            ResponseDTO<int> result = commonUtilityDal.AddUpdateData(procedureName, sqlCmd, true, true);
-            return new CustomResponse<string> { Status = result.Status, RCode = result.RCode, RData = result.RCode };
-        }
-
         private static ResponseDTO<string> ToResponseDTO(CustomResponse<string> result)
         {
             return new ResponseDTO<string> { Status = result.Status, RCode = result.RCode, RData = result.RData };
-        }
-
-        private static WorkOrderResponse<string> ToWorkOrderResult(CustomResponse<string> result)
-        {
-            return new WorkOrderResponse<string> { Message = result.RCode, Data = Convert.ToString(result.Status) };
         }
 
         #endregion
