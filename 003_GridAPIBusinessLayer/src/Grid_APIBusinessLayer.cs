@@ -12,7 +12,7 @@ using System.Collections.Generic;
 
 namespace Grid_API.BusinessLayer
 {
-    public class Grid_APIBusinessLayer
+    public partial class Grid_APIBusinessLayer
     {
         /// <summary>
         /// For inserting workorder details after closing
@@ -225,7 +225,7 @@ namespace Grid_API.BusinessLayer
             try
             {
                 Grid_APIDataAccessLayer gridApiLayer = new Grid_APIDataAccessLayer();
-              
+                result = gridApiLayer.AddWorkOrder(new AddWorkOrderDTO { workOrderDTO = workOrderObj, basicWorkOrderInfo = new WorkOrderBasicInfo() });
             }
             catch (CustomApplicationException custom)
             {
@@ -603,7 +603,7 @@ namespace Grid_API.BusinessLayer
         /// </summary>
         /// <param name="product"></param>
         /// <returns></returns>
-        public string UpdateProduct(ProductDTO product)
+        public string UpdateProduct(ProductDTO product, string tokenID)
         {
             string result = string.Empty;
             try
@@ -920,7 +920,7 @@ namespace Grid_API.BusinessLayer
         /// </summary>
         /// <param name="areaId"></param>
         /// <returns></returns>
-        public AreaPackageListDTO FetchPackagesPerArea(string areaId)
+        public AreaPackageListDTO FetchPackagesPerArea(string areaId, string searchType)
         {
             AreaPackageListDTO result = new AreaPackageListDTO();
             try
@@ -1186,13 +1186,13 @@ namespace Grid_API.BusinessLayer
         /// </summary>
         /// <param name="artistFirmID"></param>
         /// <returns></returns>
-        public CustomResponse<List<ArtistDTO>> FetchArtistBasedOnArtistFirm(string artistFirmID, SearchByQueryDTO queryObj)
+        public CustomResponse<List<ArtistDTO>> FetchArtistBasedOnArtistFirm(string artistFirmID, string searchText)
         {
             CustomResponse<List<ArtistDTO>> result = new CustomResponse<List<ArtistDTO>>();
             Grid_APIDataAccessLayer gridApiLayer = new Grid_APIDataAccessLayer();
             try
             {
-                result = gridApiLayer.FetchArtistBasedOnArtistFirm(artistFirmID, queryObj);
+                result = gridApiLayer.FetchArtistBasedOnArtistFirm(artistFirmID, searchText);
             }
             catch (CustomApplicationException custom)
             {
@@ -1213,13 +1213,13 @@ namespace Grid_API.BusinessLayer
         /// </summary>
         /// <param name="artistFirmID"></param>
         /// <returns></returns>
-        public CustomResponse<List<AreaDTO>> FetchAreaBasedOnArtistFirm(string artistFirmID, string searchText)
+        public CustomResponse<List<AreaDTO>> FetchAreaBasedOnArtistFirm(string artistFirmID, string searchText, string artistId)
         {
             CustomResponse<List<AreaDTO>> result = new CustomResponse<List<AreaDTO>>();
             Grid_APIDataAccessLayer gridApiLayer = new Grid_APIDataAccessLayer();
             try
             {
-                result = gridApiLayer.FetchAreaBasedOnArtistFirm(artistFirmID, searchText);
+                result = gridApiLayer.FetchAreaBasedOnArtistFirm(artistFirmID, searchText, artistId);
             }
             catch (CustomApplicationException custom)
             {
@@ -1353,7 +1353,7 @@ namespace Grid_API.BusinessLayer
         /// </summary>
         /// <param name="agent"></param>
         /// <returns></returns>
-        public WorkOrderResponse<CustomerDTO> AddUpdateCustomer(CustomerDTO agent, string operationType, AddressDTO addressDtoObj)
+        public WorkOrderResponse<CustomerDTO> AddUpdateCustomer(CustomerDTO agent, string operationType, AddressDTO addressDtoObj, MailAddressDTO mailaddressDtoObj, AddressDTO businessAddressDtoObj)
         {
             WorkOrderResponse<CustomerDTO> result = new WorkOrderResponse<CustomerDTO>();
             BOS_UserDTO<UserDTO> userResult = new BOS_UserDTO<UserDTO>();
@@ -1375,7 +1375,7 @@ namespace Grid_API.BusinessLayer
                     }
                     else if (userResult.Message == "User already exists")
                     {
-                        result = new Grid_APIDataAccessLayer().AssociateArtistFirmCustomers(agent, addressDtoObj);
+                        result = new Grid_APIDataAccessLayer().AssociateArtistFirmCustomers(agent, addressDtoObj, mailaddressDtoObj, userResult.UserData);
                     }
                 }
                 else if (operationType == "Edit")
@@ -1428,7 +1428,8 @@ namespace Grid_API.BusinessLayer
                     if ((userResult.UserData != null))
                     {
                         Grid_APIDataAccessLayer gridApiLayer = new Grid_APIDataAccessLayer();
-                        result = gridApiLayer.AddArtist(userResult.UserData, artist);
+                        artist.UserID = userResult.UserData.UserID;
+                        result = gridApiLayer.AddArtist(artist);
                     }
                 }
                 else if (operationType == "Edit")
@@ -1930,13 +1931,13 @@ namespace Grid_API.BusinessLayer
         /// </summary>
         /// <param name="artistFirmID"></param>
         /// <returns></returns>
-        public CustomResponse<IList<BrokerageDTO>> FetchAllBrokerageFirm(string artistFirmID)
+        public CustomResponse<IList<BrokerageDTO>> FetchAllBrokerageFirm(string artistFirmID, SearchByQueryDTO broSearchObj)
         {
             CustomResponse<IList<BrokerageDTO>> result = new CustomResponse<IList<BrokerageDTO>>();
             Grid_APIDataAccessLayer gridApiLayer = new Grid_APIDataAccessLayer();
             try
             {
-                result = gridApiLayer.FetchAllBrokerageFirm(artistFirmID);
+                result = gridApiLayer.FetchAllBrokerageFirm(artistFirmID, broSearchObj);
             }
             catch (CustomApplicationException custom)
             {

@@ -15,7 +15,7 @@ using BOS_Email;
 
 namespace Grid_API.BusinessLayer
 {
-    public class PaymentGateway
+    public partial class PaymentGateway
     {
         public StripeCharge MakePayment(string stripeToken)
         {
