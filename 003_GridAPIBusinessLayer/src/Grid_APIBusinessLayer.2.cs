@@ -1216,11 +1216,13 @@ namespace Grid_API.BusinessLayer
         public WorkOrderResponse<SalesAssociateDTO> AddUpdateSalesAssociate(SalesAssociateDTO saleAssociate, string operationType)
         {
             WorkOrderResponse<SalesAssociateDTO> result = new WorkOrderResponse<SalesAssociateDTO>();
+            // The user store takes the person's user fields.
+            UserDTO user = new UserDTO { UserID = saleAssociate.UserID, FirstName = saleAssociate.FirstName, DisplayName = saleAssociate.DisplayName, EmailID = saleAssociate.EmailID, UserType = saleAssociate.UserType, UserPhoto = saleAssociate.UserPhoto, CreatedBy = saleAssociate.CreatedBy, TokenID = saleAssociate.TokenID };
             try
             {
                 if (operationType == "Add")
                 {
-                    UserResponse<UserDTO> userResult = new UserManagementDataAccessLayer().AddUserInformation(saleAssociate);
+                    UserResponse<UserDTO> userResult = new UserManagementDataAccessLayer().AddUserInformation(user);
                     if (userResult.UserData != null)
                     {
                         saleAssociate.UserID = userResult.UserData.UserID;
@@ -1229,7 +1231,7 @@ namespace Grid_API.BusinessLayer
                 }
                 else if (operationType == "Edit")
                 {
-                    result.Message = new UserManagementDataAccessLayer().UpdateUserInformation(saleAssociate);
+                    result.Message = new UserManagementDataAccessLayer().UpdateUserInformation(user);
                     if (result.Message == "User Updated Successfully")
                     {
                         result = new Grid_APIDataAccessLayer().AddSalesAssociate(saleAssociate);
@@ -1249,11 +1251,13 @@ namespace Grid_API.BusinessLayer
         public WorkOrderResponse<EditorsDTO> AddUpdateEditors(EditorsDTO editor, string operationType)
         {
             WorkOrderResponse<EditorsDTO> result = new WorkOrderResponse<EditorsDTO>();
+            // The user store takes the person's user fields.
+            UserDTO user = new UserDTO { UserID = editor.UserID, FirstName = editor.FirstName, DisplayName = editor.DisplayName, EmailID = editor.EmailID, UserType = editor.UserType, UserPhoto = editor.UserPhoto, CreatedBy = editor.CreatedBy, TokenID = editor.TokenID };
             try
             {
                 if (operationType == "Add")
                 {
-                    UserResponse<UserDTO> userResult = new UserManagementDataAccessLayer().AddUserInformation(editor);
+                    UserResponse<UserDTO> userResult = new UserManagementDataAccessLayer().AddUserInformation(user);
                     if (userResult.UserData != null)
                     {
                         editor.UserID = userResult.UserData.UserID;
@@ -1262,7 +1266,7 @@ namespace Grid_API.BusinessLayer
                 }
                 else if (operationType == "Edit")
                 {
-                    result.Message = new UserManagementDataAccessLayer().UpdateUserInformation(editor);
+                    result.Message = new UserManagementDataAccessLayer().UpdateUserInformation(user);
                     if (result.Message == "User Updated Successfully")
                     {
                         result = new Grid_APIDataAccessLayer().AddEditors(editor);
@@ -1322,6 +1326,47 @@ namespace Grid_API.BusinessLayer
             {
                 result.Status = 1;
                 result.RCode = ex.Message;
+                ExceptionUtility.LogException(ex);
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Pages through the customers with their sales associates. CustomerSalesAssociateInfo declares
+        /// no members, so each row gives an empty item.
+        /// </summary>
+        public WorkOrderResponse<List<CustomerSalesAssociateInfo>> FetchCustSaleInfo(SearchByQueryDTO customerSearchObj)
+        {
+            WorkOrderResponse<List<CustomerSalesAssociateInfo>> result = new WorkOrderResponse<List<CustomerSalesAssociateInfo>>();
+            try
+            {
+                SqlCommand cmd = new SqlCommand();
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.AddWithValue("@clientId", customerSearchObj.ClientId);
+                cmd.Parameters.AddWithValue("@searchInput", customerSearchObj.SearchInput);
+                cmd.Parameters.AddWithValue("@searchType", customerSearchObj.SearchType);
+                cmd.Parameters.AddWithValue("@orderBy", customerSearchObj.OrderBy);
+                cmd.Parameters.AddWithValue("@pageNumber", customerSearchObj.PageNumber);
+                cmd.Parameters.AddWithValue("@pageSize", customerSearchObj.Pagesize);
+                ResponseDTO<DataSet> data = new CommonDataAccessLayer().FetchData("Proc_Grid_Customer_FetchSalesAssociateInfo", cmd, true, false);
+                result.Data = new List<CustomerSalesAssociateInfo>();
+                if (data.RData != null && data.RData.Tables.Count > 0)
+                {
+                    foreach (DataRow row in data.RData.Tables[0].Rows)
+                    {
+                        result.Data.Add(new CustomerSalesAssociateInfo());
+                    }
+                }
+                result.Message = data.RCode;
+            }
+            catch (CustomApplicationException custom)
+            {
+                result.Message = custom.Message;
+                ExceptionUtility.HandleCustomApplicationException<List<CustomerSalesAssociateInfo>>(custom);
+            }
+            catch (Exception ex)
+            {
+                result.Message = ex.Message;
                 ExceptionUtility.LogException(ex);
             }
             return result;

@@ -1371,7 +1371,7 @@ namespace Grid_API.BusinessLayer
                         {
                             WorkOrderResponse<string> resultDTO = new WorkOrderResponse<string>();
                             addressDtoObj.UserID = userResult.UserData.UserID;
-                            gridApiLayer.UpdateUserAddress(addressDtoObj, agent.TokenID, "Artist");
+                            gridApiLayer.UpdateUserAddress(addressDtoObj, agent.TokenID, "Artist", mailaddressDtoObj, businessAddressDtoObj);
                         }
                     }
                     else if (userResult.Message == "User already exists")
@@ -1390,7 +1390,7 @@ namespace Grid_API.BusinessLayer
                         result = gridApiLayer.UpdateCustomer(agent);
                         // Update User Address
                         WorkOrderResponse<string> resultDTO = new WorkOrderResponse<string>();
-                        gridApiLayer.UpdateUserAddress(addressDtoObj, agent.TokenID, "Artist");
+                        gridApiLayer.UpdateUserAddress(addressDtoObj, agent.TokenID, "Artist", mailaddressDtoObj, businessAddressDtoObj);
                     }
                 }
             }
