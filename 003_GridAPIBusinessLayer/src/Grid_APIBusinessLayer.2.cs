@@ -1290,7 +1290,6 @@ namespace Grid_API.BusinessLayer
             {
                 if (string.IsNullOrEmpty(discountCode.UserID) ||
                     string.IsNullOrEmpty(discountCode.CodeName) ||
-                    string.IsNullOrEmpty(discountCode.Code) ||
                     string.IsNullOrEmpty(discountCode.ValidStartDate) ||
                     string.IsNullOrEmpty(discountCode.ValidEndDate) ||
                     discountCode.Amount <= 0 || discountCode.Amount > 100)

@@ -1376,7 +1376,7 @@ namespace Grid_API.BusinessLayer
                     }
                     else if (userResult.Message == "User already exists")
                     {
-                        result = new Grid_APIDataAccessLayer().AssociateArtistFirmCustomers(agent, addressDtoObj, mailaddressDtoObj, userResult.UserData);
+                        result = new Grid_APIDataAccessLayer().AssociateArtistFirmCustomers(agent, addressDtoObj, mailaddressDtoObj, agent);
                     }
                 }
                 else if (operationType == "Edit")
