@@ -16,7 +16,7 @@ using BOS_EmailService_ArtistPro = Brarolio_Email.BrarolioExt_EmailService_Ent;
 
 namespace Grid_API.BusinessLayer
 {
-    public class PaymentGateway
+    public partial class PaymentGateway
     {
         public StripeCharge MakePayment(string stripeToken)
         {
