@@ -146,7 +146,11 @@ namespace Grid_API.Tests
             catch (SqlException ex) { sqlError = ex.Message; }
             var reply = svc.Get("SendWorkOrderRemainderEmail");
             // The schedules due come from the database: its SqlException (again when marking mails sent) is the reply.
-            Replies(reply, 200, new { SendWorkOrderRemainderEmailResult = new { RCode = sqlError, RData = (string)null, Status = 1 } });
+            Assert.Equal(200, reply.Status);
+            JToken result = reply.Json["SendWorkOrderRemainderEmailResult"];
+            Assert.Equal(1, (int)result["Status"]);
+            Assert.Equal(JTokenType.Null, result["RData"].Type);
+            Assert.StartsWith(sqlError.Split('\n')[0], (string)result["RCode"]); // SqlClient appends retries to the message
         }
 
         [Fact]
