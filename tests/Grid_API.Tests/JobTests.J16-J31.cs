@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.Data.SqlClient;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -20,8 +21,9 @@ namespace Grid_API.Tests
         void Replies(HttpReply reply, int status, object expected)
         {
             Assert.Equal(status, reply.Status);
-            JToken want = JToken.FromObject(expected);
-            Assert.True(JToken.DeepEquals(want, reply.Json), "expected " + want.ToString(Newtonsoft.Json.Formatting.None) + " got " + reply.Body);
+            JToken want = JToken.FromObject(expected), got = reply.Json;
+            foreach (JToken hint in got.SelectTokens("$..__type").ToList()) hint.Parent.Remove(); // the serializer's type hints
+            Assert.True(JToken.DeepEquals(want, got), "expected " + want.ToString(Newtonsoft.Json.Formatting.None) + " got " + reply.Body);
         }
 
         [Fact]
@@ -159,7 +161,7 @@ namespace Grid_API.Tests
             string message = "Mobile: NullReferenceException in ShootList " + Guid.NewGuid().ToString("N");
             var reply = svc.Post("LogExceptionFromMobile", JObject.FromObject(new { message }).ToString());
             Replies(reply, 200, new { LogExceptionFromMobileResult = new { RCode = "Success", RData = "Success", Status = 0 } });
-            string log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ErrorLog", "Log_" + DateTime.Today.ToString("dd-MM-yy") + ".txt");
+            string log = Path.Combine(Grid_API.BusinessLayer.LogHelper.GetFolder("ErrorLog"), "Log_" + DateTime.Today.ToString("dd-MM-yy") + ".txt");
             Assert.Contains(message, File.ReadAllText(log));
         }
     }
