@@ -152,7 +152,7 @@ namespace Grid_API.BusinessLayer
             catch (Exception ex) {
                 throw ex;
             }
-            return null;
+            return response;
         }
 
         public WorkOrderResponse<ConnectedAccountDetailFromStripe> GetConnectedAccount(string tokenId, string UserId)
