@@ -1,0 +1,30 @@
+using Xunit;
+
+namespace Grid_API.Tests
+{
+    [Collection("Service")]
+    public class StartRuleTests
+    {
+        readonly ServiceFixture svc;
+        public StartRuleTests(ServiceFixture s) { svc = s; }
+
+        // Members out of parameter order, with an unknown nested member: operationType "Add" and
+        // userObj bound by name reach the user insert, which fails on the absent database.
+        [Fact]
+        public void WrappedBodyBindsMembersByNameAndSkipsUnknownOnes()
+        {
+            var reply = svc.Post("AddFirmUser", "{\"firmId\":\"f1\",\"extra\":[1,{\"a\":{\"b\":2}}],\"operationType\":\"Add\",\"userObj\":{\"FirstName\":\"Pat\",\"EmailID\":\"pat@example.com\"}}");
+            Assert.Equal(200, reply.Status);
+            Assert.Equal("SQLException", (string)reply.Json["AddFirmUserResult"]["RCode"]);
+        }
+
+        [Fact]
+        public void MalformedBodyIsAnsweredWithAnErrorAndTheServiceStaysUp()
+        {
+            Assert.InRange(svc.Post("AddFirmUser", "{\"operationType\":\"Add\",").Status, 400, 599);
+            var reply = svc.Post("AddFirmUser", "{\"operationType\":\"List\"}");
+            Assert.Equal(200, reply.Status);
+            Assert.Equal(0, (int)reply.Json["AddFirmUserResult"]["Status"]);
+        }
+    }
+}
