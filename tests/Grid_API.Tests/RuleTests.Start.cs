@@ -18,10 +18,12 @@ namespace Grid_API.Tests
             Assert.Equal("SQLException", (string)reply.Json["AddFirmUserResult"]["RCode"]);
         }
 
-        [Fact]
-        public void MalformedBodyIsAnsweredWithAnErrorAndTheServiceStaysUp()
+        [Theory]
+        [InlineData("not json")]
+        [InlineData("{\"operationType\":\"Add\",")]   // cut off after a member
+        public void MalformedBodyIsAnsweredWithAnErrorAndTheServiceStaysUp(string body)
         {
-            Assert.InRange(svc.Post("AddFirmUser", "{\"operationType\":\"Add\",").Status, 400, 599);
+            Assert.InRange(svc.Post("AddFirmUser", body).Status, 400, 599);
             var reply = svc.Post("AddFirmUser", "{\"operationType\":\"List\"}");
             Assert.Equal(200, reply.Status);
             Assert.Equal(0, (int)reply.Json["AddFirmUserResult"]["Status"]);
