@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Text;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
 using System.ServiceModel;
@@ -10,6 +11,7 @@ using System.ServiceModel.Description;
 using System.ServiceModel.Dispatcher;
 using System.ServiceModel.Web;
 using System.Xml;
+using Newtonsoft.Json.Linq;
 
 namespace Grid_API.ServiceLayer
 {
@@ -204,6 +206,11 @@ namespace Grid_API.ServiceLayer
                 stream.CopyTo(body);
                 try
                 {
+                    // Mono's JSON reader closes a cut-off object by itself and ignores text after it: such a body is refused.
+                    if (body.Length > 0 && contentType != null && contentType.Contains("json"))
+                    {
+                        JToken.Parse(Encoding.UTF8.GetString(body.ToArray()));
+                    }
                     return inner.ReadMessage(new MemoryStream(body.ToArray()), maxSizeOfHeaders, contentType);
                 }
                 catch (Exception ex)

@@ -50,7 +50,7 @@ namespace Grid_API.BusinessLayer
                             end = workOrderObj.basicWorkOrderInfo.CalendarEndDateTime;
                         }
                         string description = string.Empty;
-                        List<ArtistWorkOrderSpeciality> lengthOfWorkOrderSpeciality = ArtistScheduleObj[0].ArtistWorkOrderSpecialityList;
+                        List<ArtistWorkOrderSpeciality> lengthOfWorkOrderSpeciality = ArtistScheduleObj[i].ArtistWorkOrderSpecialityList;
                         for (int SPL = 0; SPL < lengthOfWorkOrderSpeciality.Count; SPL++)
                         {
                             if (SPL == lengthOfWorkOrderSpeciality.Count - 1)
@@ -145,7 +145,7 @@ namespace Grid_API.BusinessLayer
                         start = ArtistScheduleObj[i].ArtistCalendarStartDateTime;
                         end = ArtistScheduleObj[i].ArtistCalendarEndDateTime;
 
-                        List<ArtistWorkOrderSpeciality> lengthOfWorkOrderSpeciality = ArtistScheduleObj[0].ArtistWorkOrderSpecialityList;
+                        List<ArtistWorkOrderSpeciality> lengthOfWorkOrderSpeciality = ArtistScheduleObj[i].ArtistWorkOrderSpecialityList;
                         string description = string.Empty;
                         for (int SPL = 0; SPL < lengthOfWorkOrderSpeciality.Count; SPL++)
                         {
