@@ -13,7 +13,7 @@ using System.Collections.Generic;
 
 namespace Grid_API.BusinessLayer
 {
-    public class Grid_APIBusinessLayer
+    public partial class Grid_APIBusinessLayer
     {
         /// <summary>
         /// For inserting workorder details after closing
@@ -50,7 +50,7 @@ namespace Grid_API.BusinessLayer
                             end = workOrderObj.basicWorkOrderInfo.CalendarEndDateTime;
                         }
                         string description = string.Empty;
-                        List<ArtistWorkOrderSpeciality> lengthOfWorkOrderSpeciality = ArtistScheduleObj[0].ArtistWorkOrderSpecialityList;
+                        List<ArtistWorkOrderSpeciality> lengthOfWorkOrderSpeciality = ArtistScheduleObj[i].ArtistWorkOrderSpecialityList;
                         for (int SPL = 0; SPL < lengthOfWorkOrderSpeciality.Count; SPL++)
                         {
                             if (SPL == lengthOfWorkOrderSpeciality.Count - 1)
@@ -145,7 +145,7 @@ namespace Grid_API.BusinessLayer
                         start = ArtistScheduleObj[i].ArtistCalendarStartDateTime;
                         end = ArtistScheduleObj[i].ArtistCalendarEndDateTime;
 
-                        List<ArtistWorkOrderSpeciality> lengthOfWorkOrderSpeciality = ArtistScheduleObj[0].ArtistWorkOrderSpecialityList;
+                        List<ArtistWorkOrderSpeciality> lengthOfWorkOrderSpeciality = ArtistScheduleObj[i].ArtistWorkOrderSpecialityList;
                         string description = string.Empty;
                         for (int SPL = 0; SPL < lengthOfWorkOrderSpeciality.Count; SPL++)
                         {
@@ -226,7 +226,7 @@ namespace Grid_API.BusinessLayer
             try
             {
                 Grid_APIDataAccessLayer gridApiLayer = new Grid_APIDataAccessLayer();
-              
+                result = gridApiLayer.AddWorkOrder(new AddWorkOrderDTO { workOrderDTO = workOrderObj, basicWorkOrderInfo = new WorkOrderBasicInfo() });
             }
             catch (CustomApplicationException custom)
             {
@@ -604,7 +604,7 @@ namespace Grid_API.BusinessLayer
         /// </summary>
         /// <param name="product"></param>
         /// <returns></returns>
-        public string UpdateProduct(ProductDTO product)
+        public string UpdateProduct(ProductDTO product, string tokenID)
         {
             string result = string.Empty;
             try
@@ -921,7 +921,7 @@ namespace Grid_API.BusinessLayer
         /// </summary>
         /// <param name="areaId"></param>
         /// <returns></returns>
-        public AreaPackageListDTO FetchPackagesPerArea(string areaId)
+        public AreaPackageListDTO FetchPackagesPerArea(string areaId, string searchType)
         {
             AreaPackageListDTO result = new AreaPackageListDTO();
             try
@@ -1187,13 +1187,13 @@ namespace Grid_API.BusinessLayer
         /// </summary>
         /// <param name="artistFirmID"></param>
         /// <returns></returns>
-        public CustomResponse<List<ArtistDTO>> FetchArtistBasedOnArtistFirm(string artistFirmID, SearchByQueryDTO queryObj)
+        public CustomResponse<List<ArtistDTO>> FetchArtistBasedOnArtistFirm(string artistFirmID, string searchText)
         {
             CustomResponse<List<ArtistDTO>> result = new CustomResponse<List<ArtistDTO>>();
             Grid_APIDataAccessLayer gridApiLayer = new Grid_APIDataAccessLayer();
             try
             {
-                result = gridApiLayer.FetchArtistBasedOnArtistFirm(artistFirmID, queryObj);
+                result = gridApiLayer.FetchArtistBasedOnArtistFirm(artistFirmID, searchText);
             }
             catch (CustomApplicationException custom)
             {
@@ -1214,13 +1214,13 @@ namespace Grid_API.BusinessLayer
         /// </summary>
         /// <param name="artistFirmID"></param>
         /// <returns></returns>
-        public CustomResponse<List<AreaDTO>> FetchAreaBasedOnArtistFirm(string artistFirmID, string searchText)
+        public CustomResponse<List<AreaDTO>> FetchAreaBasedOnArtistFirm(string artistFirmID, string searchText, string artistId)
         {
             CustomResponse<List<AreaDTO>> result = new CustomResponse<List<AreaDTO>>();
             Grid_APIDataAccessLayer gridApiLayer = new Grid_APIDataAccessLayer();
             try
             {
-                result = gridApiLayer.FetchAreaBasedOnArtistFirm(artistFirmID, searchText);
+                result = gridApiLayer.FetchAreaBasedOnArtistFirm(artistFirmID, searchText, artistId);
             }
             catch (CustomApplicationException custom)
             {
@@ -1354,7 +1354,7 @@ namespace Grid_API.BusinessLayer
         /// </summary>
         /// <param name="agent"></param>
         /// <returns></returns>
-        public WorkOrderResponse<CustomerDTO> AddUpdateCustomer(CustomerDTO agent, string operationType, AddressDTO addressDtoObj)
+        public WorkOrderResponse<CustomerDTO> AddUpdateCustomer(CustomerDTO agent, string operationType, AddressDTO addressDtoObj, MailAddressDTO mailaddressDtoObj, AddressDTO businessAddressDtoObj)
         {
             WorkOrderResponse<CustomerDTO> result = new WorkOrderResponse<CustomerDTO>();
             Brarolio.Service_DTO.UserResponse<UserDTO> userResult = new Brarolio.Service_DTO.UserResponse<UserDTO>();
@@ -1371,12 +1371,12 @@ namespace Grid_API.BusinessLayer
                         {
                             WorkOrderResponse<string> resultDTO = new WorkOrderResponse<string>();
                             addressDtoObj.UserID = userResult.UserData.UserID;
-                            gridApiLayer.UpdateUserAddress(addressDtoObj, agent.TokenID, "Artist");
+                            gridApiLayer.UpdateUserAddress(addressDtoObj, agent.TokenID, "Artist", mailaddressDtoObj, businessAddressDtoObj);
                         }
                     }
                     else if (userResult.Message == "User already exists")
                     {
-                        result = new Grid_APIDataAccessLayer().AssociateArtistFirmCustomers(agent, addressDtoObj);
+                        result = new Grid_APIDataAccessLayer().AssociateArtistFirmCustomers(agent, addressDtoObj, mailaddressDtoObj, agent);
                     }
                 }
                 else if (operationType == "Edit")
@@ -1390,7 +1390,7 @@ namespace Grid_API.BusinessLayer
                         result = gridApiLayer.UpdateCustomer(agent);
                         // Update User Address
                         WorkOrderResponse<string> resultDTO = new WorkOrderResponse<string>();
-                        gridApiLayer.UpdateUserAddress(addressDtoObj, agent.TokenID, "Artist");
+                        gridApiLayer.UpdateUserAddress(addressDtoObj, agent.TokenID, "Artist", mailaddressDtoObj, businessAddressDtoObj);
                     }
                 }
             }
@@ -1429,7 +1429,8 @@ namespace Grid_API.BusinessLayer
                     if ((userResult.UserData != null))
                     {
                         Grid_APIDataAccessLayer gridApiLayer = new Grid_APIDataAccessLayer();
-                        result = gridApiLayer.AddArtist(userResult.UserData, artist);
+                        artist.UserID = userResult.UserData.UserID;
+                        result = gridApiLayer.AddArtist(artist);
                     }
                 }
                 else if (operationType == "Edit")
@@ -1931,13 +1932,13 @@ namespace Grid_API.BusinessLayer
         /// </summary>
         /// <param name="artistFirmID"></param>
         /// <returns></returns>
-        public CustomResponse<IList<BrokerageDTO>> FetchAllBrokerageFirm(string artistFirmID)
+        public CustomResponse<IList<BrokerageDTO>> FetchAllBrokerageFirm(string artistFirmID, SearchByQueryDTO broSearchObj)
         {
             CustomResponse<IList<BrokerageDTO>> result = new CustomResponse<IList<BrokerageDTO>>();
             Grid_APIDataAccessLayer gridApiLayer = new Grid_APIDataAccessLayer();
             try
             {
-                result = gridApiLayer.FetchAllBrokerageFirm(artistFirmID);
+                result = gridApiLayer.FetchAllBrokerageFirm(artistFirmID, broSearchObj);
             }
             catch (CustomApplicationException custom)
             {

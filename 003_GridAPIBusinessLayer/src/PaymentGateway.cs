@@ -16,7 +16,7 @@ using BOS_EmailService_ArtistPro = Brarolio_Email.BrarolioExt_EmailService_Ent;
 
 namespace Grid_API.BusinessLayer
 {
-    public class PaymentGateway
+    public partial class PaymentGateway
     {
         public StripeCharge MakePayment(string stripeToken)
         {
@@ -152,7 +152,7 @@ namespace Grid_API.BusinessLayer
             catch (Exception ex) {
                 throw ex;
             }
-            return null;
+            return response;
         }
 
         public WorkOrderResponse<ConnectedAccountDetailFromStripe> GetConnectedAccount(string tokenId, string UserId)
