@@ -30,7 +30,8 @@ namespace Grid_API.Tests
         static void Expect(HttpReply r, int status, string json)
         {
             Assert.Equal(status, r.Status);
-            JContainer actual = (JContainer)r.Json.DeepClone();
+            JContainer actual = (JContainer)r.Json;
+            foreach (JToken hint in actual.SelectTokens("$..__type").ToList()) hint.Parent.Remove(); // the serializer's type hints
             foreach (JValue v in actual.Descendants().OfType<JValue>().Where(x => x.Type == JTokenType.String && ((string)x).Split('\n')[0] == SqlError.Value).ToList())
             {
                 v.Value = "<SqlException>";
