@@ -31,6 +31,8 @@ namespace Grid_API.ServiceLayer
             {
                 Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, smtp.SpecifiedPickupDirectory.PickupDirectoryLocation));
             }
+            // The site's PDFs folder, which the flyer and invoice code write into (and link as ServiceURL/PDFs/...).
+            Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PDFs"));
             WebServiceHost host = new WebServiceHost(typeof(GridAPIService), new Uri(baseAddress));
             ServiceEndpoint endpoint = host.AddServiceEndpoint(typeof(IGridAPIService), new JsonWebHttpBinding(), "");
             endpoint.Behaviors.Add(new WrappedJsonBehavior());

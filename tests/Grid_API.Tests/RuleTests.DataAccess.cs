@@ -68,6 +68,19 @@ namespace Grid_API.Tests
             string pdfs = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PDFs");
             Assert.False(Directory.Exists(pdfs) && Directory.GetFiles(pdfs, "*" + id + "*").Length > 0);
         }
+        // The flyer code writes into "PDFs\\" after the base directory, the site's PDFs folder; no database is asked.
+        [Fact]
+        public void DigitalFlyerIsWrittenAsPdfAndItsQrImageRemoved()
+        {
+            string folder = AppDomain.CurrentDomain.BaseDirectory + "PDFs";
+            Directory.CreateDirectory(folder);
+            var reply = new Grid_API.BusinessLayer.Grid_APIBusinessLayer().ExportDigitalFlyerPDF("<h1>Open House 12 Oak St</h1><img src='{qrcode}'/>", "https://agent.example/listing/1");
+            Assert.Equal("Success", reply.RCode);
+            string pdf = File.ReadAllText(Path.Combine(folder, reply.RData));
+            Assert.StartsWith("%PDF", pdf);
+            Assert.Contains("Open House 12 Oak St", pdf);
+            Assert.Empty(Directory.GetFiles(folder, "qrcode_*"));
+        }
     }
 
     static class RuleData
