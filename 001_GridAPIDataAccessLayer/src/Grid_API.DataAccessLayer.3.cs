@@ -177,7 +177,7 @@ namespace Grid_API.DataAccessLayer
 
                         //attach invoice
                         email.Type = "WorkOrderDeliveredPay";
-                        mailDictionary.Add("PaymentLink", System.Web.HttpContext.Current.Request.Url.Scheme + "://" + System.Web.HttpContext.Current.Request.Url.Host + "/Payment?w=" + workOrderForm.WorkOrderId + "&uid=" + workOrderForm.UserID);
+                        mailDictionary.Add("PaymentLink", System.ServiceModel.Web.WebOperationContext.Current.IncomingRequest.UriTemplateMatch.RequestUri.Scheme + "://" + System.ServiceModel.Web.WebOperationContext.Current.IncomingRequest.UriTemplateMatch.RequestUri.Host + "/Payment?w=" + workOrderForm.WorkOrderId + "&uid=" + workOrderForm.UserID);
                         CustomerDetailForMail objCustomer = new CustomerDetailForMail();
                         objCustomer.DisplayName = row["DisplayName"].ToString();
                         objCustomer.EmailID = row["EmailID"].ToString();

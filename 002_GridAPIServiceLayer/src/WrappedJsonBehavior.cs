@@ -61,6 +61,8 @@ namespace Grid_API.ServiceLayer
             {
                 context.Extensions.Add(new WebOperationContext(context));
             }
+            // The request's URI, which Mono's own formatter (and WCF's dispatcher) gives as the UriTemplateMatch.
+            WebOperationContext.Current.IncomingRequest.UriTemplateMatch = new UriTemplateMatch { BaseUri = context.EndpointDispatcher.EndpointAddress.Uri, RequestUri = message.Headers.To };
             if (message.IsEmpty)
             {
                 return;

@@ -34,7 +34,7 @@ namespace Grid_API.Tests
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            BaseAddress = "http://127.0.0.1:" + port + "/";
+            BaseAddress = "http://127.0.0.1:" + port + "/GridService.svc/";
             host = Grid_API.ServiceLayer.Program.Open(BaseAddress);
             var smtp = (SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp");
             PickupFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, smtp.SpecifiedPickupDirectory.PickupDirectoryLocation);

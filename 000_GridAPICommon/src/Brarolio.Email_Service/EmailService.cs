@@ -13,7 +13,8 @@ namespace Brarolio.Email_Service
 {
     /// <summary>
     /// Sends the application's mails with SmtpClient as the mailSettings of the configuration set it;
-    /// the sender is the "EmailSentBy" app setting.
+    /// the sender is the "EmailSentBy" app setting. The subject is the mail's "Subject" parameter when it has one,
+    /// else the mail Type.
     /// </summary>
     public class EmailService
     {
@@ -22,7 +23,8 @@ namespace Brarolio.Email_Service
         {
             try
             {
-                Send(email.Type, email.ToList, email.CcList, null, email.Parameters, email.IsAttachment ? email.AttachmentsObj : null);
+                string subject;
+                Send(email.Parameters != null && email.Parameters.TryGetValue("Subject", out subject) ? subject : email.Type, email.ToList, email.CcList, null, email.Parameters, email.IsAttachment ? email.AttachmentsObj : null);
                 return true;
             }
             catch (Exception ex)
@@ -71,7 +73,8 @@ namespace Brarolio.Email_Service
                 {
                     foreach (FileAttachments file in attachments)
                     {
-                        Attachment attachment = new Attachment(file.FilePath);
+                        // FilePath is the file itself, or its folder (ending in a backslash) with FileName the file in it.
+                        Attachment attachment = new Attachment(file.FilePath.EndsWith("\\") ? file.FilePath + file.FileName : file.FilePath);
                         if (!string.IsNullOrEmpty(file.FileName))
                         {
                             attachment.Name = file.FileName;
