@@ -114,12 +114,7 @@ namespace Grid_API.DataAccessLayer
             {
                 // Every text field must be non-empty and Amount must fall in (0, 100]. Otherwise
                 // Failed with "Wrong parameters" is returned and the database is not touched.
-                if (string.IsNullOrEmpty(discountCode.UserID) ||
-                    string.IsNullOrEmpty(discountCode.CodeName) ||
-                    string.IsNullOrEmpty(discountCode.CodeID) ||
-                    string.IsNullOrEmpty(discountCode.ValidStartDate) ||
-                    string.IsNullOrEmpty(discountCode.ValidEndDate) ||
-                    discountCode.Amount <= 0 || discountCode.Amount > 100)
+                if (string.IsNullOrEmpty(discountCode.CodeID) || !IsValidDiscountCode(discountCode))
                 {
                     response.RCode = "Wrong parameters";
                     return response;
@@ -127,13 +122,8 @@ namespace Grid_API.DataAccessLayer
                 
                 System.Data.SqlClient.SqlCommand myCmd = new System.Data.SqlClient.SqlCommand("Proc_Grid_PreferredAgent_EditDiscountCode", this.sqlCon);
                 myCmd.CommandType = System.Data.CommandType.StoredProcedure;
-                myCmd.Parameters.Add(new SqlParameter { ParameterName = "UserID", Value = discountCode.UserID, DbType = System.Data.DbType.String });
                 myCmd.Parameters.Add(new SqlParameter { ParameterName = "CodeID", Value = discountCode.CodeID, DbType = System.Data.DbType.String });
-                myCmd.Parameters.Add(new SqlParameter { ParameterName = "CodeName", Value = discountCode.CodeName, DbType = System.Data.DbType.String });
-                myCmd.Parameters.Add(new SqlParameter { ParameterName = "Amount", Value = discountCode.Amount, DbType = System.Data.DbType.Double });
-                myCmd.Parameters.Add(new SqlParameter { ParameterName = "ValidStartDate", Value = discountCode.ValidStartDate, DbType = System.Data.DbType.String });
-                myCmd.Parameters.Add(new SqlParameter { ParameterName = "ValidEndDate", Value = discountCode.ValidEndDate, DbType = System.Data.DbType.String });
-                myCmd.Parameters.Add(new SqlParameter { ParameterName = "IsActive", Value = discountCode.IsActive, DbType = System.Data.DbType.Boolean });
+                AddDiscountCodeParameters(myCmd, discountCode);
 
                 System.Data.SqlClient.SqlDataAdapter da = new System.Data.SqlClient.SqlDataAdapter(myCmd);
                 System.Data.DataSet ds = new System.Data.DataSet();
@@ -178,6 +168,73 @@ namespace Grid_API.DataAccessLayer
             }
 
             return response;
+        }
+
+        /// <summary>
+        /// Saves a new code after the edit's checks (a new code has no CodeID yet). The procedure's
+        /// @returnMessage and @statusCode are returned as RCode and Status, and the code with the
+        /// CodeID the procedure gave it as RData.
+        /// </summary>
+        public Brarolio.Service_DTO.CustomResponse<PreferredAgentDiscountCode> AddPreferredAgentDiscountCode(PreferredAgentDiscountCode discountCode)
+        {
+            Brarolio.Service_DTO.CustomResponse<PreferredAgentDiscountCode> response = new Brarolio.Service_DTO.CustomResponse<PreferredAgentDiscountCode>();
+
+            response.RData = null;
+            response.Status = Status.Failed;
+
+            try
+            {
+                if (!IsValidDiscountCode(discountCode))
+                {
+                    response.RCode = "Wrong parameters";
+                    return response;
+                }
+
+                System.Data.SqlClient.SqlCommand myCmd = new System.Data.SqlClient.SqlCommand();
+                AddDiscountCodeParameters(myCmd, discountCode);
+                myCmd.Parameters.Add(new SqlParameter { ParameterName = "Code", Value = discountCode.Code, DbType = System.Data.DbType.String });
+
+                ResponseDTO<DataSet> result = commonUtilityDal.FetchData("Proc_Grid_PreferredAgent_AddDiscountCode", myCmd, true, true);
+                if (result.RData.Tables.Count > 0 && result.RData.Tables[0].Rows.Count > 0)
+                {
+                    discountCode.CodeID = Convert.ToString(result.RData.Tables[0].Rows[0]["CodeID"]);
+                }
+                response.Status = result.Status;
+                response.RCode = result.RCode;
+                response.RData = discountCode;
+            }
+            catch (System.Exception tecnhicalException)
+            {
+                throw new Brarolio.Helper.CustomApplicationException(ErrorTypeKeyEnum.GenericException.ToString(), tecnhicalException)
+                {
+                    IsApplicationError = false,
+                    IsHandled = false
+                };
+            }
+
+            return response;
+        }
+
+        // The checks that the add and the edit both make: the user, the name and the dates are
+        // given, and Amount falls in (0, 100].
+        private static bool IsValidDiscountCode(PreferredAgentDiscountCode discountCode)
+        {
+            return !(string.IsNullOrEmpty(discountCode.UserID) ||
+                string.IsNullOrEmpty(discountCode.CodeName) ||
+                string.IsNullOrEmpty(discountCode.ValidStartDate) ||
+                string.IsNullOrEmpty(discountCode.ValidEndDate) ||
+                discountCode.Amount <= 0 || discountCode.Amount > 100);
+        }
+
+        // The values that the add and the edit both send.
+        private static void AddDiscountCodeParameters(System.Data.SqlClient.SqlCommand myCmd, PreferredAgentDiscountCode discountCode)
+        {
+            myCmd.Parameters.Add(new SqlParameter { ParameterName = "UserID", Value = discountCode.UserID, DbType = System.Data.DbType.String });
+            myCmd.Parameters.Add(new SqlParameter { ParameterName = "CodeName", Value = discountCode.CodeName, DbType = System.Data.DbType.String });
+            myCmd.Parameters.Add(new SqlParameter { ParameterName = "Amount", Value = discountCode.Amount, DbType = System.Data.DbType.Double });
+            myCmd.Parameters.Add(new SqlParameter { ParameterName = "ValidStartDate", Value = discountCode.ValidStartDate, DbType = System.Data.DbType.String });
+            myCmd.Parameters.Add(new SqlParameter { ParameterName = "ValidEndDate", Value = discountCode.ValidEndDate, DbType = System.Data.DbType.String });
+            myCmd.Parameters.Add(new SqlParameter { ParameterName = "IsActive", Value = discountCode.IsActive, DbType = System.Data.DbType.Boolean });
         }
 
         public Brarolio.Service_DTO.CustomResponse<PreferredAgentDiscountCode> FetchPreferredAgentDiscountInfoForCode(string code)

@@ -327,6 +327,45 @@ namespace Grid_API.DataAccessLayer
             return response;
         }
 
+        /// <summary>
+        /// Pages through the customers, each with the sales associate MapCustomerSalesAssociate
+        /// linked it to.
+        /// </summary>
+        public WorkOrderResponse<List<CustomerSalesAssociateInfo>> FetchCustSaleInfo(SearchByQueryDTO customerSearchObj)
+        {
+            WorkOrderResponse<List<CustomerSalesAssociateInfo>> response = new WorkOrderResponse<List<CustomerSalesAssociateInfo>>();
+            response.Data = new List<CustomerSalesAssociateInfo>();
+            try
+            {
+                SqlCommand sqlCmd = ProcCommand();
+                sqlCmd.Parameters.AddWithValue("@clientId", customerSearchObj.ClientId);
+                sqlCmd.Parameters.AddWithValue("@searchInput", customerSearchObj.SearchInput);
+                sqlCmd.Parameters.AddWithValue("@searchType", customerSearchObj.SearchType);
+                sqlCmd.Parameters.AddWithValue("@orderBy", customerSearchObj.OrderBy);
+                sqlCmd.Parameters.AddWithValue("@pageNumber", customerSearchObj.PageNumber);
+                sqlCmd.Parameters.AddWithValue("@pageSize", customerSearchObj.Pagesize);
+                ResponseDTO<DataSet> result = commonUtilityDal.FetchData("Proc_Grid_Customer_FetchSalesAssociateInfo", sqlCmd, true, false);
+                foreach (DataRow row in FirstTable(result).Rows)
+                {
+                    CustomerSalesAssociateInfo info = new CustomerSalesAssociateInfo();
+                    info.AgentId = Convert.ToString(row["AgentID"]);
+                    info.UserID = Convert.ToString(row["UserID"]);
+                    info.DisplayName = Convert.ToString(row["DisplayName"]);
+                    info.EmailID = Convert.ToString(row["EmailID"]);
+                    info.PhoneNumber = Convert.ToString(row["PhoneNumber"]);
+                    info.SalesAssociateID = Convert.ToString(row["SalesAssociateID"]);
+                    info.SalesAssociateName = Convert.ToString(row["SalesAssociateName"]);
+                    response.Data.Add(info);
+                }
+                response.Message = result.RCode;
+            }
+            catch (Exception ex)
+            {
+                throw GenericException(ex);
+            }
+            return response;
+        }
+
         public WorkOrderResponse<string> MapCustomerSalesAssociate(string agentID, string saleID)
         {
             SqlCommand sqlCmd = ProcCommand();

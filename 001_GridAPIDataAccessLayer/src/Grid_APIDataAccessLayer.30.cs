@@ -71,59 +71,23 @@ namespace Grid_API.DataAccessLayer
         }
 
         /// <summary>
-        /// The ambassador's own use of earned credit to pay a work order.
+        /// The ambassador of the user, as FetchBrandAmbassador lists it: an approved one, else one
+        /// still waiting for approval. RData stays null when the user is neither.
         /// </summary>
-        public WorkOrderResponse<string> PaymentEntryForWorkOrderFromAmbassadorCredit(string workOrderId, string workOrderTitle, string agentUserId)
-        {
-            try
-            {
-                SqlCommand sqlCmd = ProcCommand();
-                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workOrderId", Value = workOrderId, DbType = DbType.String });
-                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workOrderTitle", Value = workOrderTitle, DbType = DbType.String });
-                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "agentUserId", Value = agentUserId, DbType = DbType.String });
-                return ToWorkOrderResponse(RCodeResponse(AddUpdateProc("Proc_Grid_BrandAmbassador_PaymentFromCredit", sqlCmd)));
-            }
-            catch (Exception ex)
-            {
-                throw GenericException(ex);
-            }
-        }
-
         public CustomResponse<BrandAmbassador> FetchBrandAmbassadorByID(string userID)
         {
-            CustomResponse<BrandAmbassador> response = new CustomResponse<BrandAmbassador>();
-            try
+            SearchByQueryDTO searchObj = new SearchByQueryDTO { UserId = userID, Pagesize = "1", PageNumber = "1" };
+            CustomResponse<List<BrandAmbassador>> ambassadors = FetchBrandAmbassador(searchObj, true);
+            if (ambassadors.RData == null || ambassadors.RData.Count == 0)
             {
-                SqlCommand sqlCmd = ProcCommand();
-                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userID", Value = Guid.Parse(userID), DbType = DbType.Guid });
-                ResponseDTO<DataSet> result = FetchProc("Proc_Grid_BrandAmbassador_FetchByID", sqlCmd);
-                response.Status = result.Status;
-                response.RCode = result.RCode;
-                DataTable table = FirstTable(result);
-                if (table.Rows.Count > 0)
-                {
-                    // The columns of Proc_Fetch_Brand_Ambassador, as FetchBrandAmbassador reads them.
-                    DataRow row = table.Rows[0];
-                    response.RData = new BrandAmbassador()
-                    {
-                        UserId = row["UserId"].ToString(),
-                        UserName = row["UserName"].ToString(),
-                        UserType = row["UserType"].ToString(),
-                        IsApproved = Convert.ToBoolean(row["IsApproved"].ToString()),
-                        IsActive = Convert.ToBoolean(row["IsActive"].ToString()),
-                        Email = row["Email"].ToString(),
-                        PaypalEmail = row["PaypalAccount"].ToString(),
-                        TotalEarned = string.Format("{0:0.00}", Convert.ToDouble(row["TotalEarned"].ToString())),
-                        PaidAmount = string.Format("{0:0.00}", Convert.ToDouble(row["PaidAmount"].ToString())),
-                        DueAmount = string.Format("{0:0.00}", Convert.ToDouble(row["DueAmount"].ToString())),
-                        Agreement = row["Agreement"].ToString(),
-                        LastModifiedOn = row["LastModifiedOn"].ToString()
-                    };
-                }
+                ambassadors = FetchBrandAmbassador(searchObj, false);
             }
-            catch (Exception ex)
+            CustomResponse<BrandAmbassador> response = new CustomResponse<BrandAmbassador>();
+            response.Status = ambassadors.Status;
+            response.RCode = ambassadors.RCode;
+            if (ambassadors.RData != null && ambassadors.RData.Count > 0)
             {
-                throw GenericException(ex);
+                response.RData = ambassadors.RData[0];
             }
             return response;
         }

@@ -13,8 +13,7 @@ namespace Grid_API.DataAccessLayer
     /// Payment records of the work-order platform: licences, shoot payments (Stripe, PayPal,
     /// free tours, volume credit) and the customer and account data the payment flows read.
     /// Write methods return the procedure's status as Data ("0" on success) and its result
-    /// code as Message. PaymentDto declares no members, so its payments are recorded without
-    /// amount or transaction id.
+    /// code as Message.
     /// </summary>
     public class Grid_PaymentDataAccessLayer
     {
@@ -249,31 +248,39 @@ namespace Grid_API.DataAccessLayer
 
         public WorkOrderResponse<string> PaymentEntryForWorkOrderFromVolume(string workOrderId, string workOrderTitle, string agentUserId, PaymentDto charge)
         {
-            return SavePayment("Proc_Grid_Payment_EntryFromVolume", AgentPaymentCommand(workOrderId, workOrderTitle, agentUserId, "Volume"));
+            return SavePayment("Proc_Grid_Payment_EntryFromVolume", AddCharge(AgentPaymentCommand(workOrderId, workOrderTitle, agentUserId, "Volume"), charge));
         }
 
         public WorkOrderResponse<string> PaymentEntryForWorkOrderFromBrokerVolume(string workOrderId, string workOrderTitle, string agentUserId, PaymentDto charge)
         {
-            return SavePayment("Proc_Grid_Payment_EntryFromBrokerVolume", AgentPaymentCommand(workOrderId, workOrderTitle, agentUserId, "BrokerVolume"));
+            return SavePayment("Proc_Grid_Payment_EntryFromBrokerVolume", AddCharge(AgentPaymentCommand(workOrderId, workOrderTitle, agentUserId, "BrokerVolume"), charge));
         }
 
         public WorkOrderResponse<string> PaymentEntryForWorkOrderFromNewYearVolume(string workOrderId, string workOrderTitle, string agentUserId, PaymentDto charge)
         {
-            return SavePayment("Proc_Grid_Payment_EntryFromNewYearVolume", AgentPaymentCommand(workOrderId, workOrderTitle, agentUserId, "NewYearVolume"));
+            return SavePayment("Proc_Grid_Payment_EntryFromNewYearVolume", AddCharge(AgentPaymentCommand(workOrderId, workOrderTitle, agentUserId, "NewYearVolume"), charge));
+        }
+
+        /// <summary>
+        /// The ambassador's own use of earned credit to pay a work order.
+        /// </summary>
+        public WorkOrderResponse<string> PaymentEntryForWorkOrderFromAmbassadorCredit(string workOrderId, string workOrderTitle, string agentUserId, PaymentDto charge)
+        {
+            return SavePayment("Proc_Grid_BrandAmbassador_PaymentFromCredit", AddCharge(AgentPaymentCommand(workOrderId, workOrderTitle, agentUserId, "AmbassadorCredit"), charge));
         }
 
         public WorkOrderResponse<string> AgentVolumePurchase(string agentUserId, PaymentDto charge)
         {
             SqlCommand sqlCmd = new SqlCommand();
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "agentUserID", Value = agentUserId, DbType = DbType.String });
-            return SavePayment("Proc_Grid_Payment_AgentVolumePurchase", sqlCmd);
+            return SavePayment("Proc_Grid_Payment_AgentVolumePurchase", AddCharge(sqlCmd, charge));
         }
 
         public WorkOrderResponse<string> BrokerVolumePurchase(string agentUserId, PaymentDto charge)
         {
             SqlCommand sqlCmd = new SqlCommand();
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "agentUserID", Value = agentUserId, DbType = DbType.String });
-            return SavePayment("Proc_Grid_Payment_BrokerVolumePurchase", sqlCmd);
+            return SavePayment("Proc_Grid_Payment_BrokerVolumePurchase", AddCharge(sqlCmd, charge));
         }
 
         #endregion
@@ -297,6 +304,14 @@ namespace Grid_API.DataAccessLayer
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workOrderTitle", Value = workOrderTitle, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "agentUserID", Value = agentUserId, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "paymentType", Value = paymentType, DbType = DbType.String });
+            return sqlCmd;
+        }
+
+        // The amount and transaction id of a payment, as NewShootAgentPayement sends a card charge's.
+        private static SqlCommand AddCharge(SqlCommand sqlCmd, PaymentDto charge)
+        {
+            sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "amount", Value = charge.Amount, DbType = DbType.Int32 });
+            sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "transactionID", Value = charge.TransactionID, DbType = DbType.String });
             return sqlCmd;
         }
 

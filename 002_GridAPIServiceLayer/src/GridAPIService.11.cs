@@ -392,7 +392,7 @@ namespace Grid_API.ServiceLayer
             {
                 if (CommonUtility.IsTokenValid(tokenId))
                 {
-                    response = new Grid_APIDataAccessLayer().PaymentEntryForWorkOrderFromAmbassadorCredit(workOrderId, workOrderTitle, agentUserId);
+                    response = new Grid_PaymentDataAccessLayer().PaymentEntryForWorkOrderFromAmbassadorCredit(workOrderId, workOrderTitle, agentUserId, charge);
                 }
                 else
                 {
@@ -508,26 +508,7 @@ namespace Grid_API.ServiceLayer
         // Agents that a brand ambassador can pick, found as SearchAgent finds them.
         public WorkOrderResponse<List<AgentDTO>> SearchAgentByAmbassador(UserSearchDTO userAgentObj)
         {
-            var response = new WorkOrderResponse<List<AgentDTO>>();
-            try
-            {
-                var businessObj = new Grid_APIBusinessLayer();
-                if (userAgentObj != null)
-                {
-                    response = businessObj.SearchAgent(userAgentObj);
-                }
-            }
-            catch (CustomApplicationException ex)
-            {
-                response.Message = ex.Message;
-                ExceptionUtility.HandleCustomApplicationException<WorkOrderDTO>(ex);
-            }
-            catch (Exception ex)
-            {
-                response.Message = ex.Message;
-                LogHelper.LogException(ex);
-            }
-            return response;
+            return SearchAgent(userAgentObj);
         }
         #endregion
 
@@ -727,33 +708,7 @@ namespace Grid_API.ServiceLayer
 
         public CustomResponse<List<WorkOrderBasicInfo>> PreferredBrokerSearchProperty(InvoiceSearchCriteria invoiceSearchCriteria)
         {
-            CustomResponse<List<WorkOrderBasicInfo>> response = new CustomResponse<List<WorkOrderBasicInfo>>();
-            Grid_APIDataAccessLayer dbObj = new Grid_APIDataAccessLayer();
-            try
-            {
-                if (CommonUtility.IsTokenValid(invoiceSearchCriteria.TokenId))
-                    response = dbObj.InvoiceSearchProperty(invoiceSearchCriteria);
-                else
-                {
-                    this.responseCtx.OutgoingResponse.StatusCode = System.Net.HttpStatusCode.Unauthorized;
-                    this.responseCtx.OutgoingResponse.StatusDescription = "Requires Authentication";
-                }
-            }
-            catch (CustomApplicationException ex)
-            {
-                response.Status = 1;
-                response.RCode = ex.Message;
-                ExceptionUtility.HandleCustomApplicationException<List<WorkOrderBasicInfo>>(ex);
-            }
-            catch (Exception ex)
-            {
-                response.Status = 1;
-                response.RCode = ex.Message;
-                LogHelper.LogException(ex);
-                this.responseCtx.OutgoingResponse.StatusCode = (HttpStatusCode)(454);
-                this.responseCtx.OutgoingResponse.StatusDescription = "Error";
-            }
-            return response;
+            return InvoiceSearchProperty(invoiceSearchCriteria);
         }
         #endregion
 

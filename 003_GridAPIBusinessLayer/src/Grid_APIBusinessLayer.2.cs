@@ -1281,39 +1281,14 @@ namespace Grid_API.BusinessLayer
         }
 
         /// <summary>
-        /// Checks the code as EditPreferredAgentDiscountCode does, saves it and returns it with its new CodeID.
+        /// Saves a new code; the data layer checks it as the edit does and answers with the procedure's result.
         /// </summary>
         public CustomResponse<PreferredAgentDiscountCode> AddPreferredAgentDiscountCode(PreferredAgentDiscountCode discountCode)
         {
             CustomResponse<PreferredAgentDiscountCode> result = new CustomResponse<PreferredAgentDiscountCode>();
             try
             {
-                if (string.IsNullOrEmpty(discountCode.UserID) ||
-                    string.IsNullOrEmpty(discountCode.CodeName) ||
-                    string.IsNullOrEmpty(discountCode.ValidStartDate) ||
-                    string.IsNullOrEmpty(discountCode.ValidEndDate) ||
-                    discountCode.Amount <= 0 || discountCode.Amount > 100)
-                {
-                    result.Status = 1;
-                    result.RCode = "Wrong parameters";
-                    return result;
-                }
-                SqlCommand cmd = new SqlCommand();
-                cmd.CommandType = CommandType.StoredProcedure;
-                cmd.Parameters.Add(new SqlParameter { ParameterName = "UserID", Value = discountCode.UserID, DbType = DbType.String });
-                cmd.Parameters.Add(new SqlParameter { ParameterName = "CodeName", Value = discountCode.CodeName, DbType = DbType.String });
-                cmd.Parameters.Add(new SqlParameter { ParameterName = "Code", Value = discountCode.Code, DbType = DbType.String });
-                cmd.Parameters.Add(new SqlParameter { ParameterName = "Amount", Value = discountCode.Amount, DbType = DbType.Double });
-                cmd.Parameters.Add(new SqlParameter { ParameterName = "ValidStartDate", Value = discountCode.ValidStartDate, DbType = DbType.String });
-                cmd.Parameters.Add(new SqlParameter { ParameterName = "ValidEndDate", Value = discountCode.ValidEndDate, DbType = DbType.String });
-                cmd.Parameters.Add(new SqlParameter { ParameterName = "IsActive", Value = discountCode.IsActive, DbType = DbType.Boolean });
-                ResponseDTO<DataSet> data = new CommonDataAccessLayer().FetchData("Proc_Grid_PreferredAgent_AddDiscountCode", cmd, true, true);
-                if (data.RData != null && data.RData.Tables.Count > 0 && data.RData.Tables[0].Rows.Count > 0)
-                {
-                    discountCode.CodeID = Convert.ToString(data.RData.Tables[0].Rows[0]["CodeID"]);
-                }
-                result.RData = discountCode;
-                result.RCode = "Success";
+                result = new Grid_APIDataAccessLayer().AddPreferredAgentDiscountCode(discountCode);
             }
             catch (CustomApplicationException custom)
             {
@@ -1331,32 +1306,14 @@ namespace Grid_API.BusinessLayer
         }
 
         /// <summary>
-        /// Pages through the customers with their sales associates. CustomerSalesAssociateInfo declares
-        /// no members, so each row gives an empty item.
+        /// Pages through the customers with their sales associates.
         /// </summary>
         public WorkOrderResponse<List<CustomerSalesAssociateInfo>> FetchCustSaleInfo(SearchByQueryDTO customerSearchObj)
         {
             WorkOrderResponse<List<CustomerSalesAssociateInfo>> result = new WorkOrderResponse<List<CustomerSalesAssociateInfo>>();
             try
             {
-                SqlCommand cmd = new SqlCommand();
-                cmd.CommandType = CommandType.StoredProcedure;
-                cmd.Parameters.AddWithValue("@clientId", customerSearchObj.ClientId);
-                cmd.Parameters.AddWithValue("@searchInput", customerSearchObj.SearchInput);
-                cmd.Parameters.AddWithValue("@searchType", customerSearchObj.SearchType);
-                cmd.Parameters.AddWithValue("@orderBy", customerSearchObj.OrderBy);
-                cmd.Parameters.AddWithValue("@pageNumber", customerSearchObj.PageNumber);
-                cmd.Parameters.AddWithValue("@pageSize", customerSearchObj.Pagesize);
-                ResponseDTO<DataSet> data = new CommonDataAccessLayer().FetchData("Proc_Grid_Customer_FetchSalesAssociateInfo", cmd, true, false);
-                result.Data = new List<CustomerSalesAssociateInfo>();
-                if (data.RData != null && data.RData.Tables.Count > 0)
-                {
-                    foreach (DataRow row in data.RData.Tables[0].Rows)
-                    {
-                        result.Data.Add(new CustomerSalesAssociateInfo());
-                    }
-                }
-                result.Message = data.RCode;
+                result = new Grid_APIDataAccessLayer().FetchCustSaleInfo(customerSearchObj);
             }
             catch (CustomApplicationException custom)
             {

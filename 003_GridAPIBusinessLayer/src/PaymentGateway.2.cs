@@ -111,7 +111,7 @@ namespace Grid_API.BusinessLayer
 
         /// <summary>
         /// Writes the ambassador's stored agreement as a PDF, under the name RequestForBrandAmbassador
-        /// gives it, and returns its path.
+        /// gives it, and returns its file name in the PDFs folder, as ExportDigitalFlyerPDF does.
         /// </summary>
         public string GenerateAmbassadorAgreementPdf(string userId, string ClientId)
         {
@@ -119,17 +119,11 @@ namespace Grid_API.BusinessLayer
             try
             {
                 Grid_APIDataAccessLayer gridDataAccess = new Grid_APIDataAccessLayer();
-                SearchByQueryDTO searchObj = new SearchByQueryDTO { UserId = userId, ClientId = ClientId, Pagesize = "1", PageNumber = "1" };
-                CustomResponse<List<BrandAmbassador>> ambassador = gridDataAccess.FetchBrandAmbassador(searchObj, true);
-                if (ambassador.RData == null || ambassador.RData.Count == 0)
+                CustomResponse<BrandAmbassador> ambassador = gridDataAccess.FetchBrandAmbassadorByID(userId);
+                if (ambassador.RData != null)
                 {
-                    ambassador = gridDataAccess.FetchBrandAmbassador(searchObj, false);
-                }
-                if (ambassador.RData != null && ambassador.RData.Count > 0)
-                {
-                    string agreement = ambassador.RData[0].Agreement;
-                    string fileName = "Ambassador_Agreement_" + ambassador.RData[0].UserName + "_" + userId.ToLower();
-                    pdfPath = gridDataAccess.ConvertHtmlContentToPdf(ref agreement, string.Join("_", fileName.Split(Path.GetInvalidFileNameChars())));
+                    string agreement = ambassador.RData.Agreement;
+                    pdfPath = Path.GetFileName(gridDataAccess.ConvertHtmlContentToPdf(ref agreement, "Ambassador_Agreement_" + ambassador.RData.UserName + "_" + userId.ToLower()));
                 }
             }
             catch (Exception ex)
