@@ -550,65 +550,7 @@ namespace Grid_API.DataAccessLayer
                 }
 
                 selectedDs = response.RData;
-                if (selectedDs.Tables.Count > 0)
-                {
-                    DataTable dt = selectedDs.Tables[0];
-                    for (int i = 0; i < dt.Rows.Count; i++)
-                    {
-                        DataRow dr = dt.Rows[i];
-                        ShootReportByRegion shootReport = new ShootReportByRegion();
-                        shootReport.RegionId = Convert.ToString(dr["AreaID"]);
-                        shootReport.RegionName = Convert.ToString(dr["AreaName"]);
-                        shootReport.CurrentYearNumber = Convert.ToString(dr["ShootCount"]);
-                        shootReport.CurrentAverageWorkOrderPrice = Convert.ToString(dr["AvgPrice"]);
-                        shootReports.Add(shootReport);
-                    }
-                    // Once any table is returned, the second table is read as the previous
-                    // period's rows. The procedure must return both tables together.
-                    dt = selectedDs.Tables[1];
-                    for (int i = 0; i < dt.Rows.Count; i++)
-                    {
-                        DataRow dr = dt.Rows[i];
-                        bool isFound = false;
-                        // Previous-period rows are merged into the current rows by AreaID. A
-                        // region found only in the previous period is added with its current-year
-                        // fields left unset.
-                        for (int j = 0; j < shootReports.Count; j++)
-                        {
-                            if (shootReports[j].RegionId == Convert.ToString(dr["AreaID"]))
-                            {
-                                shootReports[j].LastYearNumber = Convert.ToString(dr["ShootCount"]);
-                                shootReports[j].LastAverageWorkOrderPrice = Convert.ToString(dr["AvgPrice"]);
-                                isFound = true;
-                                break;
-                            }
-                        }
-                        if (!isFound)
-                        {
-                            ShootReportByRegion shootReport = new ShootReportByRegion();
-                            shootReport.RegionId = Convert.ToString(dr["AreaID"]);
-                            shootReport.RegionName = Convert.ToString(dr["AreaName"]);
-                            shootReport.LastYearNumber = Convert.ToString(dr["ShootCount"]);
-                            shootReport.LastAverageWorkOrderPrice = Convert.ToString(dr["AvgPrice"]);
-                            shootReports.Add(shootReport);
-                        }
-                    }
-                    // Regions with no shoots in both periods are dropped. TryParse leaves 0 for an
-                    // unset or non-numeric count, so such values count as zero here.
-                    shootReports.RemoveAll(
-                           delegate(ShootReportByRegion w)
-                           {
-                               int CurrentYearNumber;
-                               
-                               int.TryParse(w.CurrentYearNumber,out CurrentYearNumber);
-                               int LastYearNumber;
-                               int.TryParse(w.LastYearNumber, out LastYearNumber);
-
-                               return (CurrentYearNumber == 0 && LastYearNumber == 0);
-                           }
-                    );
-
-                }
+                shootReports = ShootReportsByRegion(selectedDs);
                 outClass.Status = Int32.Parse(Convert.ToString(response.Status));
                 outClass.RCode = Convert.ToString(response.RCode);
                 outClass.RData = new ShootGraphData();
@@ -618,9 +560,7 @@ namespace Grid_API.DataAccessLayer
                 outClass.RData.CurrentEndDate = ed.ToString("MM/dd/yyyy");
                 outClass.RData.PrevStartDate = prevstartdate.ToString("MM/dd/yyyy");
                 outClass.RData.PrevEndDate = prevenddate.ToString("MM/dd/yyyy");
-                // The merged list is ordered by region name, so previous-only regions do not stay
-                // at the end.
-                outClass.RData.ShootReportByRegions = shootReports.OrderBy(o => o.RegionName).ToList();
+                outClass.RData.ShootReportByRegions = shootReports;
             }
             catch (CustomApplicationException sqlex)
             {
@@ -644,6 +584,78 @@ namespace Grid_API.DataAccessLayer
             }
             return outClass;
         }
+
+        /// <summary>
+        /// The regions of a shoot chart: the current period's rows (table 0) merged by AreaID with
+        /// the previous period's (table 1), each with AreaName, ShootCount and AvgPrice.
+        /// </summary>
+        private static List<ShootReportByRegion> ShootReportsByRegion(DataSet selectedDs)
+        {
+            List<ShootReportByRegion> shootReports = new List<ShootReportByRegion>();
+            if (selectedDs.Tables.Count > 0)
+            {
+                DataTable dt = selectedDs.Tables[0];
+                for (int i = 0; i < dt.Rows.Count; i++)
+                {
+                    DataRow dr = dt.Rows[i];
+                    ShootReportByRegion shootReport = new ShootReportByRegion();
+                    shootReport.RegionId = Convert.ToString(dr["AreaID"]);
+                    shootReport.RegionName = Convert.ToString(dr["AreaName"]);
+                    shootReport.CurrentYearNumber = Convert.ToString(dr["ShootCount"]);
+                    shootReport.CurrentAverageWorkOrderPrice = Convert.ToString(dr["AvgPrice"]);
+                    shootReports.Add(shootReport);
+                }
+                // Once any table is returned, the second table is read as the previous
+                // period's rows. The procedure must return both tables together.
+                dt = selectedDs.Tables[1];
+                for (int i = 0; i < dt.Rows.Count; i++)
+                {
+                    DataRow dr = dt.Rows[i];
+                    bool isFound = false;
+                    // Previous-period rows are merged into the current rows by AreaID. A
+                    // region found only in the previous period is added with its current-year
+                    // fields left unset.
+                    for (int j = 0; j < shootReports.Count; j++)
+                    {
+                        if (shootReports[j].RegionId == Convert.ToString(dr["AreaID"]))
+                        {
+                            shootReports[j].LastYearNumber = Convert.ToString(dr["ShootCount"]);
+                            shootReports[j].LastAverageWorkOrderPrice = Convert.ToString(dr["AvgPrice"]);
+                            isFound = true;
+                            break;
+                        }
+                    }
+                    if (!isFound)
+                    {
+                        ShootReportByRegion shootReport = new ShootReportByRegion();
+                        shootReport.RegionId = Convert.ToString(dr["AreaID"]);
+                        shootReport.RegionName = Convert.ToString(dr["AreaName"]);
+                        shootReport.LastYearNumber = Convert.ToString(dr["ShootCount"]);
+                        shootReport.LastAverageWorkOrderPrice = Convert.ToString(dr["AvgPrice"]);
+                        shootReports.Add(shootReport);
+                    }
+                }
+                // Regions with no shoots in both periods are dropped. TryParse leaves 0 for an
+                // unset or non-numeric count, so such values count as zero here.
+                shootReports.RemoveAll(
+                       delegate(ShootReportByRegion w)
+                       {
+                           int CurrentYearNumber;
+                       
+                           int.TryParse(w.CurrentYearNumber,out CurrentYearNumber);
+                           int LastYearNumber;
+                           int.TryParse(w.LastYearNumber, out LastYearNumber);
+
+                           return (CurrentYearNumber == 0 && LastYearNumber == 0);
+                       }
+                );
+
+            }
+            // The merged list is ordered by region name, so previous-only regions do not stay
+            // at the end.
+            return shootReports.OrderBy(o => o.RegionName).ToList();
+        }
+
         /// <summary>
         /// Picks which artists to notify for a work order change. "ArtistEditWO" returns every new
         /// artist. "ArtistCreateWO" and any unknown type return an empty list.

@@ -97,14 +97,6 @@ namespace Grid_API.DataAccessLayer
                 sqlCon.Open();
                 da.Fill(dset);
                 sqlCon.Close();
-                // Maps DayOfWeek (Sunday = 0) onto a Monday-based offset, so Monday gives 0 and
-                // Sunday gives 6. Example: Wednesday is 3, (3 + 6) % 7 = 2, so the week began two
-                // days back.
-                int day = ((int)DateTime.Now.DayOfWeek + 6) % 7;
-                // This keeps the current time of day rather than midnight. A row created earlier
-                // on the same weekday, before this time, fails the strict greater-than test below
-                // and is not counted for the current week.
-                DateTime startOfWeek = DateTime.Now.AddDays(-day);
                 PreferredAgentPaypal paypal = new PreferredAgentPaypal();
 
                 PreferredAgentCount paCount = new PreferredAgentCount();
@@ -115,43 +107,7 @@ namespace Grid_API.DataAccessLayer
                 paCount.SuperAgentCount = 0;
                 paCount.TotalAgentCount = 0;
                 paCount.CurrentWeekAgentCount = 0;
-                for (int i = 0; i < dset.Tables[0].Rows.Count; i++)
-                {
-                    DataRow dr = dset.Tables[0].Rows[i];
-
-                    // Only rows that carry a billing agreement ID are counted. Rows with an empty
-                    // or null value (Convert.ToString turns DBNull into an empty string) are left
-                    // out of every total, including the per-tier ones.
-                    if (!string.IsNullOrEmpty(Convert.ToString(dr["PPAgreementID"])))
-                    {
-                        paCount.TotalAgentCount++;
-                        // Convert.ToInt32 throws on a DBNull type, and that would fail the whole
-                        // report. Any value other than 0 to 3 still adds to TotalAgentCount but to
-                        // no tier, so the tier counts can sum to less than the total.
-                        var type = Convert.ToInt32(dr["type"]);
-                        switch (type)
-                        {
-                            case 0:
-                                paCount.BasicAgentCount++;
-                                break;
-                            case 1:
-                                paCount.PlusAgentCount++;
-                                break;
-                            case 2:
-                                paCount.SpecialAgentCount++;
-                                break;
-                            case 3:
-                                paCount.SuperAgentCount++;
-                                break;
-                        }
-                        // Convert.ToDateTime throws on a DBNull CreatedOn. The comparison uses
-                        // server local time, the same as startOfWeek.
-                        if (Convert.ToDateTime(dr["CreatedOn"]) > startOfWeek)
-                        {
-                            paCount.CurrentWeekAgentCount++;
-                        }
-                    }
-                }
+                CountPreferredAgents(dset.Tables[0], paCount);
                 result.RCode = "success";
                 result.RData = paCount;
                 // Status stays 0 here even on success, while the write methods in this class set
@@ -182,6 +138,57 @@ namespace Grid_API.DataAccessLayer
                 }
             }
             return result;
+        }
+
+        // Counts the report rows that carry a billing agreement: in total, per tier (type 0 to 3)
+        // and those created since the start of the current week.
+        private static void CountPreferredAgents(DataTable table, PreferredAgentCount paCount)
+        {
+            // Maps DayOfWeek (Sunday = 0) onto a Monday-based offset, so Monday gives 0 and
+            // Sunday gives 6. Example: Wednesday is 3, (3 + 6) % 7 = 2, so the week began two
+            // days back.
+            int day = ((int)DateTime.Now.DayOfWeek + 6) % 7;
+            // This keeps the current time of day rather than midnight. A row created earlier
+            // on the same weekday, before this time, fails the strict greater-than test below
+            // and is not counted for the current week.
+            DateTime startOfWeek = DateTime.Now.AddDays(-day);
+            for (int i = 0; i < table.Rows.Count; i++)
+            {
+                DataRow dr = table.Rows[i];
+
+                // Only rows that carry a billing agreement ID are counted. Rows with an empty
+                // or null value (Convert.ToString turns DBNull into an empty string) are left
+                // out of every total, including the per-tier ones.
+                if (!string.IsNullOrEmpty(Convert.ToString(dr["PPAgreementID"])))
+                {
+                    paCount.TotalAgentCount++;
+                    // Convert.ToInt32 throws on a DBNull type, and that would fail the whole
+                    // report. Any value other than 0 to 3 still adds to TotalAgentCount but to
+                    // no tier, so the tier counts can sum to less than the total.
+                    var type = Convert.ToInt32(dr["type"]);
+                    switch (type)
+                    {
+                        case 0:
+                            paCount.BasicAgentCount++;
+                            break;
+                        case 1:
+                            paCount.PlusAgentCount++;
+                            break;
+                        case 2:
+                            paCount.SpecialAgentCount++;
+                            break;
+                        case 3:
+                            paCount.SuperAgentCount++;
+                            break;
+                    }
+                    // Convert.ToDateTime throws on a DBNull CreatedOn. The comparison uses
+                    // server local time, the same as startOfWeek.
+                    if (Convert.ToDateTime(dr["CreatedOn"]) > startOfWeek)
+                    {
+                        paCount.CurrentWeekAgentCount++;
+                    }
+                }
+            }
         }
 
         public CustomResponse<List<PreferredAgentCommissionPricing>> FetchPreferredAgentSalesCommission()

@@ -308,9 +308,9 @@ namespace Grid_API.DataAccessLayer
         }
         #endregion
 
-        // ArtistDashboard, ArtistProducts, CustomerPrimaryInfo, CustomerDetails, ArtistWOEmbedCode,
-        // BillingHistoryList and BrokerVolume declare no members: the methods below return one
-        // empty object per row (or per result) and the procedure's result code.
+        // ArtistDashboard, ArtistProducts, CustomerPrimaryInfo, CustomerDetails and ArtistWOEmbedCode
+        // declare no members: the methods below return one empty object per row (or per result)
+        // and the procedure's result code.
         #region Artists
         public WorkOrderResponse<ArtistDashboard> ArtistDashBoard(string userId, string artistId)
         {
@@ -604,7 +604,7 @@ namespace Grid_API.DataAccessLayer
                 SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.AddWithValue("@tokenID", transaction.TokenID);
                 ResponseDTO<DataSet> responseData = FetchProc("Proc_Grid_Billing_FetchHistory", sqlCmd);
-                response.RData = new BillingHistoryList();
+                response.RData = BillingHistoryRows(FirstTable(responseData));
                 response.Status = responseData.Status;
                 response.RCode = responseData.RCode;
             }
@@ -615,6 +615,23 @@ namespace Grid_API.DataAccessLayer
             return response;
         }
 
+        // One BillingHistory per charge row, for the billing history and the service charges.
+        private static BillingHistoryList BillingHistoryRows(DataTable dt)
+        {
+            BillingHistoryList history = new BillingHistoryList();
+            history.ListOfBillingHistory = new List<BillingHistory>();
+            foreach (DataRow dr in dt.Rows)
+            {
+                BillingHistory charge = new BillingHistory();
+                charge.Amount = Convert.ToString(dr["Amount"]);
+                charge.CreatedOn = Convert.ToString(dr["CreatedOn"]);
+                charge.Description = Convert.ToString(dr["Description"]);
+                charge.TransactionID = Convert.ToString(dr["TransactionID"]);
+                history.ListOfBillingHistory.Add(charge);
+            }
+            return history;
+        }
+
         public WorkOrderResponse<BrokerVolume> FetchBrokerVolumePurchaseInfo(string brokerageFirmId)
         {
             WorkOrderResponse<BrokerVolume> response = new WorkOrderResponse<BrokerVolume>();
@@ -623,9 +640,25 @@ namespace Grid_API.DataAccessLayer
                 SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.AddWithValue("@brokerageFirmId", brokerageFirmId);
                 ResponseDTO<DataSet> responseData = FetchProc("Proc_Grid_Brokerage_FetchVolumePurchaseInfo", sqlCmd);
-                if (FirstTable(responseData).Rows.Count > 0)
+                DataTable dt = FirstTable(responseData);
+                if (dt.Rows.Count > 0)
                 {
+                    DataRow row = dt.Rows[0];
                     response.Data = new BrokerVolume();
+                    response.Data.BrokerageFirmId = Convert.ToString(row["BrokerageFirmId"]);
+                    if (!row.IsNull("VolumeBuyBalance"))
+                    {
+                        response.Data.VolumeBuyBalance = Convert.ToDouble(row["VolumeBuyBalance"]);
+                    }
+                    if (!row.IsNull("VolumeBuyDiscount"))
+                    {
+                        response.Data.VolumeBuyDiscount = Convert.ToDouble(row["VolumeBuyDiscount"]);
+                    }
+                    if (!row.IsNull("VolumeBuyPercent"))
+                    {
+                        response.Data.VolumeBuyPercent = Convert.ToDouble(row["VolumeBuyPercent"]);
+                    }
+                    response.Data.PayableAuthorized = Convert.ToBoolean(row["PayableAuthorized"]);
                 }
                 response.Message = responseData.RCode;
             }

@@ -14,9 +14,6 @@ namespace Grid_API.DataAccessLayer
 {
     public partial class Grid_APIDataAccessLayer
     {
-        // PreferredBrokerNeighborhood, PreferredBrokerCount, BrokerVolume and BillingHistoryList
-        // declare no members: reads return one empty object per row (or per result), and
-        // UpdateBrokerVolumePurchaseInfo has no value to send.
         #region Preferred Broker
 
         public CustomResponse<List<PreferredBrokerNeighborhood>> FetchPreferredBrokerBioListings(string brokerageFirmId)
@@ -42,7 +39,14 @@ namespace Grid_API.DataAccessLayer
                 List<PreferredBrokerNeighborhood> neighborhoods = new List<PreferredBrokerNeighborhood>();
                 foreach (DataRow row in FirstTable(FetchProc(procedureName, sqlCmd)).Rows)
                 {
-                    neighborhoods.Add(new PreferredBrokerNeighborhood());
+                    PreferredBrokerNeighborhood neighborhood = new PreferredBrokerNeighborhood();
+                    neighborhood.NeighborhoodID = Convert.ToString(row["NeighborhoodID"]);
+                    neighborhood.Title = Convert.ToString(row["Title"]);
+                    neighborhood.IsEnabled = Convert.ToBoolean(row["IsEnabled"]);
+                    neighborhood.VideoUrl = Convert.ToString(row["VideoUrl"]);
+                    neighborhood.VideoSDUrl = Convert.ToString(row["VideoSDUrl"]);
+                    neighborhood.HeroUrl = Convert.ToString(row["HeroUrl"]);
+                    neighborhoods.Add(neighborhood);
                 }
                 response.RData = neighborhoods;
                 response.RCode = "Success";
@@ -62,8 +66,9 @@ namespace Grid_API.DataAccessLayer
             {
                 SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "BrokerID", Value = brokerID, DbType = DbType.String });
-                FetchProc("Proc_Grid_PreferredBroker_FetchCountReport", sqlCmd);
-                response.RData = new PreferredBrokerCount();
+                PreferredBrokerCount brokerCount = new PreferredBrokerCount();
+                CountPreferredAgents(FirstTable(FetchProc("Proc_Grid_PreferredBroker_FetchCountReport", sqlCmd)), brokerCount);
+                response.RData = brokerCount;
                 response.RCode = "success";
                 response.Status = 0;
             }
@@ -174,7 +179,13 @@ namespace Grid_API.DataAccessLayer
 
         public CustomResponse<string> UpdateBrokerVolumePurchaseInfo(BrokerVolume brokerVolume)
         {
-            return ExecuteUpdateProcedure("Proc_Grid_PreferredBroker_UpdateVolumePurchaseInfo", ProcCommand());
+            SqlCommand sqlCmd = ProcCommand();
+            sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "BrokerageFirmId", Value = brokerVolume.BrokerageFirmId, DbType = DbType.String });
+            sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "VolumeBuyBalance", Value = brokerVolume.VolumeBuyBalance, DbType = DbType.Double });
+            sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "VolumeBuyDiscount", Value = brokerVolume.VolumeBuyDiscount, DbType = DbType.Double });
+            sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "VolumeBuyPercent", Value = brokerVolume.VolumeBuyPercent, DbType = DbType.Double });
+            sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "PayableAuthorized", Value = brokerVolume.PayableAuthorized, DbType = DbType.Boolean });
+            return ExecuteUpdateProcedure("Proc_Grid_PreferredBroker_UpdateVolumePurchaseInfo", sqlCmd);
         }
 
         #endregion
@@ -298,7 +309,7 @@ namespace Grid_API.DataAccessLayer
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "tokenID", Value = transaction.TokenID, DbType = DbType.String });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "operation", Value = transaction.Operation, DbType = DbType.String });
                 ResponseDTO<DataSet> result = FetchProc("Proc_Grid_Billing_FetchServiceCharges", sqlCmd);
-                response.RData = new BillingHistoryList();
+                response.RData = BillingHistoryRows(FirstTable(result));
                 response.Status = result.Status;
                 response.RCode = result.RCode;
             }

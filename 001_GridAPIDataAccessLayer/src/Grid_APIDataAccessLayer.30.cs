@@ -42,6 +42,15 @@ namespace Grid_API.DataAccessLayer
                 response.Status = result.Status;
                 response.RCode = result.RCode;
                 response.RData = new BrandAmbassadorSummary();
+                DataTable table = FirstTable(result);
+                if (table.Rows.Count > 0)
+                {
+                    // The totals, formatted as the earning rows format their Amount.
+                    DataRow row = table.Rows[0];
+                    response.RData.Amount = string.Format("{0:0.00}", Convert.ToDouble(row["Amount"].ToString()));
+                    response.RData.AgentDueAmount = string.Format("{0:0.00}", Convert.ToDouble(row["AgentDueAmount"].ToString()));
+                    response.RData.ArtistDueAmount = string.Format("{0:0.00}", Convert.ToDouble(row["ArtistDueAmount"].ToString()));
+                }
             }
             catch (Exception ex)
             {
@@ -363,6 +372,7 @@ namespace Grid_API.DataAccessLayer
                 response.Status = result.Status;
                 response.RCode = result.RCode;
                 response.RData = new RevenueShootGraphData();
+                response.RData.ShootReportByRegions = ShootReportsByRegion(result.RData);
             }
             catch (Exception ex)
             {
@@ -382,7 +392,13 @@ namespace Grid_API.DataAccessLayer
                 response.RData = new List<CreditRefundReport>();
                 foreach (DataRow row in FirstTable(result).Rows)
                 {
-                    response.RData.Add(new CreditRefundReport());
+                    // The refund columns as FetchWorkOrderDetails reads them.
+                    CreditRefundReport refund = new CreditRefundReport();
+                    refund.AgentRefund = Convert.ToDouble(row["AgentRefund"]);
+                    refund.AgentRefundDiscount = Convert.ToDouble(row["AgentRefundDiscount"]);
+                    refund.BrokerRefund = Convert.ToDouble(row["BrokerRefund"]);
+                    refund.BrokerRefundDiscount = Convert.ToDouble(row["BrokerRefundDiscount"]);
+                    response.RData.Add(refund);
                 }
             }
             catch (Exception ex)
@@ -403,6 +419,17 @@ namespace Grid_API.DataAccessLayer
                 response.Status = result.Status;
                 response.RCode = result.RCode;
                 response.RData = new FinanceInvoice();
+                DataTable table = FirstTable(result);
+                if (table.Rows.Count > 0)
+                {
+                    // The values EditWorkOrderCreditInformation takes, under the same names.
+                    DataRow row = table.Rows[0];
+                    response.RData.WorkorderPrice = Convert.ToString(row["WorkorderPrice"]);
+                    response.RData.WorkorderDiscount = Convert.ToString(row["WorkorderDiscount"]);
+                    response.RData.BrokerVolumeAmount = Convert.ToString(row["BrokerVolumeAmount"]);
+                    response.RData.BrokerVolumeDiscount = Convert.ToString(row["BrokerVolumeDiscount"]);
+                    response.RData.AgentAmountPaid = Convert.ToString(row["AgentAmountPaid"]);
+                }
             }
             catch (Exception ex)
             {

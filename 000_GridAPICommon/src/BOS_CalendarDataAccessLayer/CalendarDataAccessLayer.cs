@@ -47,6 +47,7 @@ namespace BOS_CalendarDataAccessLayer
                         End = Convert.ToString(row["End"]),
                         EventColor = Convert.ToString(row["EventColor"]),
                         EventIcon = Convert.ToString(row["EventIcon"]),
+                        EventID = Convert.ToString(row["EventID"]),
                         EventType = Convert.ToString(row["EventType"]),
                         Start = Convert.ToString(row["Start"]),
                         Subject = Convert.ToString(row["Subject"]),
@@ -62,24 +63,24 @@ namespace BOS_CalendarDataAccessLayer
 
         public CustomResponse<string> InsertCalendarDetails(CalendarDTO calendar)
         {
-            return Save("Proc_BOS_Calendar_InsertEvent", calendar);
+            return Save("Proc_BOS_Calendar_InsertEvent", EventCommand(calendar));
         }
 
         public CustomResponse<string> UpdateCalendarDetails(CalendarDTO calendar)
         {
-            return Save("Proc_BOS_Calendar_UpdateEvent", calendar);
+            return Save("Proc_BOS_Calendar_UpdateEvent", EventIDCommand(calendar));
         }
 
         // RData tells whether the procedure reported success.
         public CustomResponse<bool> DeleteCalendarEvents(CalendarDTO calendar)
         {
-            ResponseDTO<int> result = Run("Proc_BOS_Calendar_DeleteEvents", EventCommand(calendar));
+            ResponseDTO<int> result = Run("Proc_BOS_Calendar_DeleteEvents", EventIDCommand(calendar));
             return new CustomResponse<bool> { RData = result.Status == 0, RCode = result.RCode, Status = result.Status };
         }
 
-        private CustomResponse<string> Save(string procedureName, CalendarDTO calendar)
+        private CustomResponse<string> Save(string procedureName, SqlCommand command)
         {
-            ResponseDTO<int> result = Run(procedureName, EventCommand(calendar));
+            ResponseDTO<int> result = Run(procedureName, command);
             return new CustomResponse<string> { RData = result.RCode, RCode = result.RCode, Status = result.Status };
         }
 
@@ -110,6 +111,14 @@ namespace BOS_CalendarDataAccessLayer
             command.Parameters.Add(new SqlParameter { ParameterName = "@eventType", Value = calendar.EventType, DbType = DbType.String });
             command.Parameters.Add(new SqlParameter { ParameterName = "@eventColor", Value = calendar.EventColor, DbType = DbType.String });
             command.Parameters.Add(new SqlParameter { ParameterName = "@eventIcon", Value = calendar.EventIcon, DbType = DbType.String });
+            return command;
+        }
+
+        // An existing event's values and the id of the event they change.
+        private static SqlCommand EventIDCommand(CalendarDTO calendar)
+        {
+            SqlCommand command = EventCommand(calendar);
+            command.Parameters.Add(new SqlParameter { ParameterName = "@eventID", Value = calendar.EventID, DbType = DbType.String });
             return command;
         }
     }

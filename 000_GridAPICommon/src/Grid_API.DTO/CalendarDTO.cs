@@ -7,6 +7,7 @@ namespace Grid_API.DTO
         public string ClientId { get; set; }
         public string Description { get; set; }
         public string End { get; set; }
+        public string EventID { get; set; }
         public string EventColor { get; set; }
         public string EventIcon { get; set; }
         public string EventType { get; set; }

@@ -1,6 +1,7 @@
 namespace Grid_API.DTO
 {
-    public class PreferredBrokerCount
+    // The broker's agents counted as the preferred agent count report counts them.
+    public class PreferredBrokerCount : PreferredAgentCount
     {
     }
 }
