@@ -308,10 +308,12 @@ namespace Grid_API.DataAccessLayer
         }
         #endregion
 
-        // ArtistDashboard, ArtistProducts, CustomerPrimaryInfo, CustomerDetails, ArtistWOEmbedCode,
         // BillingHistoryList and BrokerVolume declare no members: the methods below return one
         // empty object per row (or per result) and the procedure's result code.
         #region Artists
+        /// <summary>
+        /// The artist's dashboard, read from the result sets as FirmDashBoard reads the firm's.
+        /// </summary>
         public WorkOrderResponse<ArtistDashboard> ArtistDashBoard(string userId, string artistId)
         {
             WorkOrderResponse<ArtistDashboard> response = new WorkOrderResponse<ArtistDashboard>();
@@ -324,6 +326,7 @@ namespace Grid_API.DataAccessLayer
                 if (responseData.RData != null && responseData.RData.Tables.Count > 0)
                 {
                     response.Data = new ArtistDashboard();
+                    FillDashboard(response.Data, responseData.RData);
                 }
                 response.Message = responseData.RCode;
             }
@@ -386,28 +389,21 @@ namespace Grid_API.DataAccessLayer
             return response;
         }
 
-        public WorkOrderResponse<List<ArtistProducts>> AssociateArtistWithProduct(AssociateProducts artistDetails)
+        /// <summary>
+        /// Links the artist to the products in productXml through AssociateArtistsToProducts.
+        /// Message is the procedure's result code.
+        /// </summary>
+        public WorkOrderResponse<List<ArtistProducts>> AssociateArtistWithProduct(AssociateProducts artistDetails, string productXml)
         {
             WorkOrderResponse<List<ArtistProducts>> response = new WorkOrderResponse<List<ArtistProducts>>();
-            try
-            {
-                SqlCommand sqlCmd = ProcCommand();
-                sqlCmd.Parameters.AddWithValue("@tokenID", artistDetails.TokenID);
-                ResponseDTO<DataSet> responseData = FetchProc("Proc_Grid_Artist_AssociateProducts", sqlCmd);
-                response.Data = new List<ArtistProducts>();
-                foreach (DataRow dr in FirstTable(responseData).Rows)
-                {
-                    response.Data.Add(new ArtistProducts());
-                }
-                response.Message = responseData.RCode;
-            }
-            catch (Exception ex)
-            {
-                throw GenericException(ex);
-            }
+            ArtistDTO artist = new ArtistDTO { ArtistId = artistDetails.ArtistId, UserID = artistDetails.UserID, ClientID = artistDetails.ClientID };
+            response.Message = AssociateArtistsToProducts(artist, productXml).RCode;
             return response;
         }
 
+        /// <summary>
+        /// Lists the artist's products as FetchProductsAndAreasBasedOnArtist reads them.
+        /// </summary>
         public WorkOrderResponse<List<ArtistProducts>> FetchArtistProducts(string artistId, string userId, string tokenID)
         {
             WorkOrderResponse<List<ArtistProducts>> response = new WorkOrderResponse<List<ArtistProducts>>();
@@ -421,7 +417,7 @@ namespace Grid_API.DataAccessLayer
                 response.Data = new List<ArtistProducts>();
                 foreach (DataRow dr in FirstTable(responseData).Rows)
                 {
-                    response.Data.Add(new ArtistProducts());
+                    response.Data.Add(ArtistProductFromRow<ArtistProducts>(dr));
                 }
                 response.Message = responseData.RCode;
             }
@@ -482,6 +478,9 @@ namespace Grid_API.DataAccessLayer
         #endregion
 
         #region Customers
+        /// <summary>
+        /// Lists the customers, each row read as FetchAgentByID reads an agent's profile.
+        /// </summary>
         public WorkOrderResponse<List<CustomerPrimaryInfo>> FetchMyCustomer(SearchByQueryDTO customerSearchObj)
         {
             WorkOrderResponse<List<CustomerPrimaryInfo>> response = new WorkOrderResponse<List<CustomerPrimaryInfo>>();
@@ -498,7 +497,9 @@ namespace Grid_API.DataAccessLayer
                 response.Data = new List<CustomerPrimaryInfo>();
                 foreach (DataRow dr in FirstTable(responseData).Rows)
                 {
-                    response.Data.Add(new CustomerPrimaryInfo());
+                    CustomerPrimaryInfo customer = new CustomerPrimaryInfo();
+                    ReadAgentProfile(customer, dr);
+                    response.Data.Add(customer);
                 }
                 response.Message = responseData.RCode;
             }
@@ -509,6 +510,9 @@ namespace Grid_API.DataAccessLayer
             return response;
         }
 
+        /// <summary>
+        /// Reads a customer from the result sets as FetchAgentByID reads an agent.
+        /// </summary>
         public WorkOrderResponse<CustomerDetails> FetchCustomerById(string userId, string artistFirmID, string brokerageID)
         {
             WorkOrderResponse<CustomerDetails> response = new WorkOrderResponse<CustomerDetails>();
@@ -522,6 +526,7 @@ namespace Grid_API.DataAccessLayer
                 if (FirstTable(responseData).Rows.Count > 0)
                 {
                     response.Data = new CustomerDetails();
+                    ReadAgent(response.Data, responseData.RData);
                 }
                 response.Message = responseData.RCode;
             }
@@ -559,7 +564,7 @@ namespace Grid_API.DataAccessLayer
                 response.RData = new List<ArtistWOEmbedCode>();
                 foreach (DataRow dr in FirstTable(responseData).Rows)
                 {
-                    response.RData.Add(new ArtistWOEmbedCode());
+                    response.RData.Add(EmbedCodeFromRow(dr));
                 }
                 response.Status = responseData.Status;
                 response.RCode = responseData.RCode;
@@ -582,7 +587,7 @@ namespace Grid_API.DataAccessLayer
                 ResponseDTO<DataSet> responseData = FetchProc("Proc_Grid_EmbedCode_FetchArtistDetails", sqlCmd);
                 if (FirstTable(responseData).Rows.Count > 0)
                 {
-                    response.RData = new ArtistWOEmbedCode();
+                    response.RData = EmbedCodeFromRow(FirstTable(responseData).Rows[0]);
                 }
                 response.Status = responseData.Status;
                 response.RCode = responseData.RCode;
@@ -592,6 +597,17 @@ namespace Grid_API.DataAccessLayer
                 throw GenericException(ex);
             }
             return response;
+        }
+
+        // An embed code row of the Proc_Grid_EmbedCode_* procedures, with the user id of its artist.
+        private static ArtistWOEmbedCode EmbedCodeFromRow(DataRow dr)
+        {
+            ArtistWOEmbedCode embedCode = new ArtistWOEmbedCode();
+            embedCode.EmbedCodeID = Convert.ToString(dr["EmbedCodeID"]);
+            embedCode.EmbedCode = Convert.ToString(dr["EmbedCode"]);
+            embedCode.HostURL = Convert.ToString(dr["HostURL"]);
+            embedCode.UserID = Convert.ToString(dr["UserID"]);
+            return embedCode;
         }
         #endregion
 

@@ -96,15 +96,22 @@ namespace Grid_API.DataAccessLayer
             }
         }
 
-        public ProductDetailsDtoList FetchAllProducts(string artistFirmID)
+        /// <summary>
+        /// Lists the firm's products, each row read as FetchProductByID reads its product.
+        /// </summary>
+        public ProductDetailsDTOList FetchAllProducts(string artistFirmID)
         {
             try
             {
                 SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.AddWithValue("@artistFirmID", artistFirmID);
-                FetchProc("Proc_Grid_Product_FetchAllProducts", sqlCmd);
-                // The DTO declares no members, so no row value can be carried back.
-                return new ProductDetailsDtoList();
+                ProductDetailsDTOList productList = new ProductDetailsDTOList();
+                productList.ProductList = new List<ProductDTO>();
+                foreach (DataRow dr in FirstTable(FetchProc("Proc_Grid_Product_FetchAllProducts", sqlCmd)).Rows)
+                {
+                    productList.ProductList.Add(ProductFromRow(dr));
+                }
+                return productList;
             }
             catch (Exception ex)
             {
@@ -113,7 +120,8 @@ namespace Grid_API.DataAccessLayer
         }
 
         /// <summary>
-        /// Adds a package. Message is the procedure's result code, the new package id on success.
+        /// Adds a package. Message is the procedure's result code, the new package id on success,
+        /// and PackageData holds the new package's id, as AddProduct's ProductData does.
         /// </summary>
         public PackageInfo<PackageDetailsDTO> AddPackage(PackageDTO package)
         {
@@ -128,7 +136,13 @@ namespace Grid_API.DataAccessLayer
                 sqlCmd.Parameters.AddWithValue("@clientID", package.ClientID);
                 sqlCmd.Parameters.AddWithValue("@artistFirmID", package.ArtistFirmID);
                 sqlCmd.Parameters.AddWithValue("@modifiedBy", package.ModifiedBy);
-                packageInfo.Message = FetchProc("Proc_Grid_Package_AddRecord", sqlCmd).RCode;
+                ResponseDTO<DataSet> response = FetchProc("Proc_Grid_Package_AddRecord", sqlCmd);
+                foreach (DataRow dr in FirstTable(response).Rows)
+                {
+                    packageInfo.PackageData = new PackageDetailsDTO();
+                    packageInfo.PackageData.PackageID = Convert.ToString(dr["PackageID"]);
+                }
+                packageInfo.Message = response.RCode;
             }
             catch (Exception ex)
             {
@@ -152,15 +166,22 @@ namespace Grid_API.DataAccessLayer
             }
         }
 
+        /// <summary>
+        /// Lists the firm's packages, each row read as FetchPackageByID reads its package.
+        /// </summary>
         public PackageDetailsDTOList FetchAllPackages(string artistFirmID)
         {
             try
             {
                 SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.AddWithValue("@artistFirmID", artistFirmID);
-                FetchProc("Proc_Grid_Package_FetchAllPackages", sqlCmd);
-                // The DTO declares no members, so no row value can be carried back.
-                return new PackageDetailsDTOList();
+                PackageDetailsDTOList packageList = new PackageDetailsDTOList();
+                packageList.PackageList = new List<PackageDTO>();
+                foreach (DataRow dr in FirstTable(FetchProc("Proc_Grid_Package_FetchAllPackages", sqlCmd)).Rows)
+                {
+                    packageList.PackageList.Add(PackageFromRow(dr));
+                }
+                return packageList;
             }
             catch (Exception ex)
             {
@@ -183,13 +204,7 @@ namespace Grid_API.DataAccessLayer
                 PackageDTO packageObj = new PackageDTO();
                 foreach (DataRow dr in FirstTable(responseData).Rows)
                 {
-                    packageObj.PackageID = Convert.ToString(dr["PackageID"]);
-                    packageObj.PackageName = Convert.ToString(dr["PackageName"]);
-                    packageObj.PackageDescription = Convert.ToString(dr["PackageDescription"]);
-                    packageObj.PackagePrice = Convert.ToString(dr["PackagePrice"]);
-                    packageObj.PackageTime = Convert.ToString(dr["PackageTime"]);
-                    packageObj.ArtistFirmID = Convert.ToString(dr["ArtistFirmID"]);
-                    packageObj.ClientID = Convert.ToString(dr["ClientID"]);
+                    packageObj = PackageFromRow(dr);
                 }
                 if (dataset != null && dataset.Tables.Count > 1)
                 {
@@ -225,6 +240,20 @@ namespace Grid_API.DataAccessLayer
                 throw GenericException(ex);
             }
             return response;
+        }
+
+        // A package row of the package procedures.
+        private static PackageDTO PackageFromRow(DataRow dr)
+        {
+            PackageDTO packageObj = new PackageDTO();
+            packageObj.PackageID = Convert.ToString(dr["PackageID"]);
+            packageObj.PackageName = Convert.ToString(dr["PackageName"]);
+            packageObj.PackageDescription = Convert.ToString(dr["PackageDescription"]);
+            packageObj.PackagePrice = Convert.ToString(dr["PackagePrice"]);
+            packageObj.PackageTime = Convert.ToString(dr["PackageTime"]);
+            packageObj.ArtistFirmID = Convert.ToString(dr["ArtistFirmID"]);
+            packageObj.ClientID = Convert.ToString(dr["ClientID"]);
+            return packageObj;
         }
 
         /// <summary>

@@ -51,19 +51,7 @@ namespace Grid_API.DataAccessLayer
                 DataSet dataset = result.RData;
                 if (dataset.Tables.Count > 0 && dataset.Tables[0].Rows.Count > 0)
                 {
-                    DataRow row = dataset.Tables[0].Rows[0];
-                    ProductDTO product = new ProductDTO();
-                    product.ProductID = Convert.ToString(row["ProductID"]);
-                    product.ProductName = Convert.ToString(row["ProductName"]);
-                    product.ProductDescription = Convert.ToString(row["ProductDescription"]);
-                    product.ProductPrice = Convert.ToString(row["ProductPrice"]);
-                    product.ProductTime = Convert.ToString(row["ProductTime"]);
-                    product.ProductTypeID = Convert.ToString(row["ProductTypeID"]);
-                    product.ProductQuantity = Convert.ToString(row["ProductQuantity"]);
-                    product.Experience = Convert.ToString(row["Experience"]);
-                    product.ArtistFirmID = Convert.ToString(row["ArtistFirmID"]);
-                    product.ClientID = Convert.ToString(row["ClientID"]);
-                    product.IsPackage = Convert.ToBoolean(row["IsPackage"]);
+                    ProductDTO product = ProductFromRow(dataset.Tables[0].Rows[0]);
                     if (dataset.Tables.Count > 1)
                     {
                         product.Area = new List<AreaDTO>();
@@ -85,6 +73,24 @@ namespace Grid_API.DataAccessLayer
                 throw GenericException(ex);
             }
             return response;
+        }
+
+        // A product row of the product procedures.
+        private static ProductDTO ProductFromRow(DataRow row)
+        {
+            ProductDTO product = new ProductDTO();
+            product.ProductID = Convert.ToString(row["ProductID"]);
+            product.ProductName = Convert.ToString(row["ProductName"]);
+            product.ProductDescription = Convert.ToString(row["ProductDescription"]);
+            product.ProductPrice = Convert.ToString(row["ProductPrice"]);
+            product.ProductTime = Convert.ToString(row["ProductTime"]);
+            product.ProductTypeID = Convert.ToString(row["ProductTypeID"]);
+            product.ProductQuantity = Convert.ToString(row["ProductQuantity"]);
+            product.Experience = Convert.ToString(row["Experience"]);
+            product.ArtistFirmID = Convert.ToString(row["ArtistFirmID"]);
+            product.ClientID = Convert.ToString(row["ClientID"]);
+            product.IsPackage = Convert.ToBoolean(row["IsPackage"]);
+            return product;
         }
 
         /// <summary>
@@ -155,8 +161,6 @@ namespace Grid_API.DataAccessLayer
 
         #endregion
 
-        // GenericUserDTO, WorkOrderProperty and ArtistWOEmbedCode declare no members: reads give an
-        // empty object when a row exists, and GenerateWOEmbedCode has no detail to send.
         #region Users, artists and customers
 
         public CustomResponse<GenericUserDTO> FetchUserById(string userId, string tokenId)
@@ -169,7 +173,7 @@ namespace Grid_API.DataAccessLayer
                 ResponseDTO<DataSet> result = commonUtilityDal.FetchData("Proc_BOS_User_FetchBasicInformation", sqlCmd, false, false);
                 if (result.RData.Tables.Count > 0 && result.RData.Tables[0].Rows.Count > 0)
                 {
-                    response.RData = new GenericUserDTO();
+                    response.RData = Brarolio.Service_DataAccessLayer.UserManagementDataAccessLayer.UserFromRow<GenericUserDTO>(result.RData.Tables[0].Rows[0]);
                 }
                 response.Status = result.Status;
                 response.RCode = result.RCode;
@@ -583,9 +587,11 @@ namespace Grid_API.DataAccessLayer
                 SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.AddWithValue("@workOrderIdentity", workOrderIdentity);
                 sqlCmd.Parameters.AddWithValue("@propertyAliasName", propertyAliasName);
-                if (FirstTable(FetchProc("Proc_Grid_WorkOrder_FetchProperty", sqlCmd)).Rows.Count > 0)
+                DataTable dt = FirstTable(FetchProc("Proc_Grid_WorkOrder_FetchProperty", sqlCmd));
+                if (dt.Rows.Count > 0)
                 {
                     response.Data = new WorkOrderProperty();
+                    response.Data.PropertyObj = WorkOrderPropertyFromRow(dt, 0);
                     response.Message = "Fetched Succesfully";
                 }
                 else
@@ -638,7 +644,8 @@ namespace Grid_API.DataAccessLayer
         }
 
         /// <summary>
-        /// Stores a new work-order embed code for an artist; RData is the code's id.
+        /// Stores a new work-order embed code for the artist's user and the host it is for; RData
+        /// is the code's id.
         /// </summary>
         public CustomResponse<string> GenerateWOEmbedCode(ArtistWOEmbedCode embedCodeDetails)
         {
@@ -646,6 +653,8 @@ namespace Grid_API.DataAccessLayer
             try
             {
                 SqlCommand sqlCmd = ProcCommand();
+                sqlCmd.Parameters.AddWithValue("@userID", embedCodeDetails.UserID);
+                sqlCmd.Parameters.AddWithValue("@hostURL", embedCodeDetails.HostURL);
                 sqlCmd.Parameters.Add("@embedCodeID", SqlDbType.NVarChar, 50);
                 sqlCmd.Parameters["@embedCodeID"].Direction = ParameterDirection.Output;
                 ResponseDTO<int> result = AddUpdateProc("Proc_Grid_Artist_GenerateWOEmbedCode", sqlCmd);

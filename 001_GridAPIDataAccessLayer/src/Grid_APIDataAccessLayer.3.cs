@@ -183,32 +183,7 @@ namespace Grid_API.DataAccessLayer
                                 workOrderInfoObj.CancellationAmountPaid = Convert.ToString(dtWO.Rows[i]["CancellationAmountPaid"]);
 
                                 // Workorder property details
-                                PropertyDTO property = new PropertyDTO();
-                                // Int16 allows values from -32768 to 32767. A count outside that
-                                // range throws OverflowException, and DBNull throws
-                                // InvalidCastException.
-                                property.TotalBedroomCount = Convert.ToInt16(dtWO.Rows[i]["TotalBedroomCount"]);
-                                property.TotalBathRoomCount = Convert.ToInt16(dtWO.Rows[i]["TotalBathroomCount"]);
-
-                                property.ListingStatus = dtWO.Rows[i]["ListingStatus"].ToString();
-                                property.TotalSquarFootLand = dtWO.Rows[i]["TotalSquarefootLand"].ToString();
-                                property.TotalSquareFootHouse = dtWO.Rows[i]["TotalSquarefootHouse"].ToString();
-                                // When TotalHalfBathRooms is null or empty, the property is left
-                                // unset rather than assigned an empty string.
-                                if (!string.IsNullOrEmpty(Convert.ToString(dtWO.Rows[i]["TotalHalfBathRooms"])))
-                                {
-                                    property.TotalHalfBathRoomCount = Convert.ToString(dtWO.Rows[i]["TotalHalfBathRooms"]);
-                                }
-                                property.MISNumber = dtWO.Rows[i]["MLSNumber"].ToString();
-                                property.PropertyPrice = dtWO.Rows[i]["PropertyPrice"].ToString();
-                                // PropertyType is required to be non-null, while SubPropetyType
-                                // below is optional and is skipped when empty.
-                                property.PropertType = Convert.ToInt16(dtWO.Rows[i]["PropertyType"]);
-                                if (!string.IsNullOrEmpty(Convert.ToString(dtWO.Rows[i]["SubPropetyType"])))
-                                {
-                                    property.SubPropertType = Convert.ToInt16(dtWO.Rows[i]["SubPropetyType"]);
-                                }
-                                workOrderObj.PropertyObj = property;
+                                workOrderObj.PropertyObj = WorkOrderPropertyFromRow(dtWO, i);
 
                                 workOrderObj.RegionId = dtWO.Rows[i]["RegionID"].ToString();
                                 workOrderObj.Note = dtWO.Rows[i]["Note"].ToString();
@@ -487,6 +462,40 @@ namespace Grid_API.DataAccessLayer
             }
 
             return responseWO;
+        }
+
+        /// <summary>
+        /// The property columns of row i of a work order table (FetchWorkOrderDetails,
+        /// FetchWorkOrderProperty).
+        /// </summary>
+        private static PropertyDTO WorkOrderPropertyFromRow(DataTable dtWO, int i)
+        {
+            PropertyDTO property = new PropertyDTO();
+            // Int16 allows values from -32768 to 32767. A count outside that
+            // range throws OverflowException, and DBNull throws
+            // InvalidCastException.
+            property.TotalBedroomCount = Convert.ToInt16(dtWO.Rows[i]["TotalBedroomCount"]);
+            property.TotalBathRoomCount = Convert.ToInt16(dtWO.Rows[i]["TotalBathroomCount"]);
+
+            property.ListingStatus = dtWO.Rows[i]["ListingStatus"].ToString();
+            property.TotalSquarFootLand = dtWO.Rows[i]["TotalSquarefootLand"].ToString();
+            property.TotalSquareFootHouse = dtWO.Rows[i]["TotalSquarefootHouse"].ToString();
+            // When TotalHalfBathRooms is null or empty, the property is left
+            // unset rather than assigned an empty string.
+            if (!string.IsNullOrEmpty(Convert.ToString(dtWO.Rows[i]["TotalHalfBathRooms"])))
+            {
+                property.TotalHalfBathRoomCount = Convert.ToString(dtWO.Rows[i]["TotalHalfBathRooms"]);
+            }
+            property.MISNumber = dtWO.Rows[i]["MLSNumber"].ToString();
+            property.PropertyPrice = dtWO.Rows[i]["PropertyPrice"].ToString();
+            // PropertyType is required to be non-null, while SubPropetyType
+            // below is optional and is skipped when empty.
+            property.PropertType = Convert.ToInt16(dtWO.Rows[i]["PropertyType"]);
+            if (!string.IsNullOrEmpty(Convert.ToString(dtWO.Rows[i]["SubPropetyType"])))
+            {
+                property.SubPropertType = Convert.ToInt16(dtWO.Rows[i]["SubPropetyType"]);
+            }
+            return property;
         }
 
 

@@ -333,14 +333,16 @@ namespace Grid_API.DataAccessLayer
         }
 
         /// <summary>
-        /// Hides or shows a claimable task.
+        /// Hides or shows a claimable task of a work order for a user.
         /// </summary>
         public ResponseDTO<string> HideClaimTask(TaskDetailsDTO taskDetails, bool hide)
         {
             try
             {
-                // TaskDetailsDTO declares no members, so only the flag is sent.
                 SqlCommand sqlCmd = ProcCommand();
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "taskId", Value = taskDetails.TaskId, DbType = DbType.String });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "workOrderId", Value = taskDetails.WorkOrderId, DbType = DbType.String });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userId", Value = taskDetails.UserID, DbType = DbType.String });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "hide", Value = hide, DbType = DbType.Boolean });
                 return ToResponseDTO(RCodeResponse(AddUpdateProc("Proc_Grid_Task_HideClaim", sqlCmd)));
             }

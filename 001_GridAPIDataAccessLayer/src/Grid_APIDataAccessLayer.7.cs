@@ -39,177 +39,7 @@ namespace Grid_API.DataAccessLayer
                 data = commonUtilityDal.FetchData(procedureName, command, true, true);
 
                 XmlResult = data.RData;
-                // Every profile row overwrites the same object, so only the last row's values
-                // survive.
-                for (int i = 0; i < XmlResult.Tables[0].Rows.Count; i++)
-                {
-                    DataRow rows = XmlResult.Tables[0].Rows[i];
-                    agentDetail.FirstName = Convert.ToString(rows["FirstName"]);
-                    agentDetail.LastName = Convert.ToString(rows["LastName"]);
-                    agentDetail.DisplayName = Convert.ToString(rows["DisplayName"]);
-                    agentDetail.EmailID = Convert.ToString(rows["EmailID"]);
-                    agentDetail.UserType = Convert.ToString(rows["UserTypeCode"]);
-                    agentDetail.AlternateEmailAddress = Convert.ToString(rows["AlternateEmailAddress"]);
-                    agentDetail.PhoneNumber = Convert.ToString(rows["PhoneNumber"]);
-                    agentDetail.AlternatePhoneNumber = Convert.ToString(rows["AlternatePhoneNumber"]);
-                    agentDetail.UserPhoto = Convert.ToString(rows["UserPhoto"]);
-                }
-                if (XmlResult.Tables.Count > 1)
-                {
-                    agentDetail.Address = new AddressDTO();
-                    agentDetail.MailAddress = new MailAddressDTO();
-                    bool isMailingAddress = false;
-                    for (int i = 0; i < XmlResult.Tables[1].Rows.Count; i++)
-                    {
-                        // Address rows are taken by position. Row 0 is always the primary address,
-                        // row 1 is the mailing or business address depending on the flag, and row
-                        // 2 is the business address. Any row after the third is ignored.
-                        if (i == 0)
-                        {
-                            DataRow rows = XmlResult.Tables[1].Rows[i];
-                            agentDetail.Address.AddressID = Convert.ToInt32(rows["AddressID"]);
-                            agentDetail.Address.AddressLine1 = Convert.ToString(rows["AddressLine1"]);
-                            agentDetail.Address.AddressLine2 = Convert.ToString(rows["AddressLine2"]);
-                            agentDetail.Address.City = Convert.ToString(rows["City"]);
-                            agentDetail.Address.State = Convert.ToString(rows["State"]);
-                            agentDetail.Address.Country = Convert.ToString(rows["Country"]);
-                            agentDetail.Address.PostalCode = Convert.ToString(rows["PostalCode"]);
-                            agentDetail.Address.Latitude = Convert.ToString(rows["Latitude"]);
-                            agentDetail.Address.Longitude = Convert.ToString(rows["Longitude"]);
-                            agentDetail.Address.SearchText = Convert.ToString(rows["searchText"]);
-                            // An empty MailingAddressID on the first address row sets the flag.
-                            // The second row is then read as the business address instead of the
-                            // mailing address.
-                            if (String.IsNullOrEmpty(Convert.ToString(rows["MailingAddressID"])))
-                            {
-                                isMailingAddress = true;
-                            }
-                        }
-                        else if (i == 1)
-                        {
-                            // When the flag is set, MailAddress stays an empty object rather than
-                            // null.
-                            if (!isMailingAddress)
-                            {
-                                DataRow rows = XmlResult.Tables[1].Rows[i];
-                                agentDetail.MailAddress.AddressID = Convert.ToInt32(rows["AddressID"]);
-                                agentDetail.MailAddress.AddressLine1 = Convert.ToString(rows["AddressLine1"]);
-                                agentDetail.MailAddress.AddressLine2 = Convert.ToString(rows["AddressLine2"]);
-                                agentDetail.MailAddress.City = Convert.ToString(rows["City"]);
-                                agentDetail.MailAddress.State = Convert.ToString(rows["State"]);
-                                agentDetail.MailAddress.Country = Convert.ToString(rows["Country"]);
-                                agentDetail.MailAddress.PostalCode = Convert.ToString(rows["PostalCode"]);
-                                agentDetail.MailAddress.Latitude = Convert.ToString(rows["Latitude"]);
-                                agentDetail.MailAddress.Longitude = Convert.ToString(rows["Longitude"]);
-                                agentDetail.MailAddress.SearchText = Convert.ToString(rows["searchText"]);
-                            }
-                            else
-                            {
-                                agentDetail.BusinessAddress = new AddressDTO();
-                                DataRow rows = XmlResult.Tables[1].Rows[i];
-                                agentDetail.BusinessAddress.AddressID = Convert.ToInt32(rows["AddressID"]);
-                                agentDetail.BusinessAddress.AddressLine1 = Convert.ToString(rows["AddressLine1"]);
-                                agentDetail.BusinessAddress.AddressLine2 = Convert.ToString(rows["AddressLine2"]);
-                                agentDetail.BusinessAddress.City = Convert.ToString(rows["City"]);
-                                agentDetail.BusinessAddress.State = Convert.ToString(rows["State"]);
-                                agentDetail.BusinessAddress.Country = Convert.ToString(rows["Country"]);
-                                agentDetail.BusinessAddress.PostalCode = Convert.ToString(rows["PostalCode"]);
-                            }
-                        }
-                        else if (i == 2)
-                        {
-                            // This overwrites a business address already taken from row 1. A third
-                            // row therefore wins over the second.
-                            agentDetail.BusinessAddress = new AddressDTO();
-                            DataRow rows = XmlResult.Tables[1].Rows[i];
-                            agentDetail.BusinessAddress.AddressID = Convert.ToInt32(rows["AddressID"]);
-                            agentDetail.BusinessAddress.AddressLine1 = Convert.ToString(rows["AddressLine1"]);
-                            agentDetail.BusinessAddress.AddressLine2 = Convert.ToString(rows["AddressLine2"]);
-                            agentDetail.BusinessAddress.City = Convert.ToString(rows["City"]);
-                            agentDetail.BusinessAddress.State = Convert.ToString(rows["State"]);
-                            agentDetail.BusinessAddress.Country = Convert.ToString(rows["Country"]);
-                            agentDetail.BusinessAddress.PostalCode = Convert.ToString(rows["PostalCode"]);
-                        }
-                    }
-                }
-                if (XmlResult.Tables.Count > 2)
-                {
-                    agentDetail.Brokerage = new BrokerageDTO();
-                    agentDetail.BrokerageOffice = new BrokerageOffice();
-                    // As with the profile, the last brokerage row wins. Brokerage and
-                    // BrokerageOffice are created even when this set has no rows.
-                    for (int i = 0; i < XmlResult.Tables[2].Rows.Count; i++)
-                    {
-                        DataRow rows = XmlResult.Tables[2].Rows[i];
-                        // Convert.ToString turns a database null into an empty string. The credit
-                        // amounts arrive as text and are never parsed here.
-                        agentDetail.VolumeBuyAvailableAmount = Convert.ToString(rows["VolumeBuyAmount"] != null ? rows["VolumeBuyAmount"] : "");
-                        agentDetail.VolumeBuyAvailableAmount20 = Convert.ToString(rows["VolumeBuyAmount20"] != null ? rows["VolumeBuyAmount20"] : "");
-                        agentDetail.VolumeBuyAvailableAmount15 = Convert.ToString(rows["VolumeBuyAmount15"] != null ? rows["VolumeBuyAmount15"] : "");
-                        agentDetail.VolumeBuyAvailableAmount10 = Convert.ToString(rows["VolumeBuyAmount10"] != null ? rows["VolumeBuyAmount10"] : "");
-
-                        agentDetail.SharedVolumeBuyAvailableAmount20 = Convert.ToString(rows["SharedVolumeBuyAmount20"] != null ? rows["SharedVolumeBuyAmount20"] : "");
-                        agentDetail.SharedVolumeBuyAvailableAmount15 = Convert.ToString(rows["SharedVolumeBuyAmount15"] != null ? rows["SharedVolumeBuyAmount15"] : "");
-                        agentDetail.SharedVolumeBuyAvailableAmount10 = Convert.ToString(rows["SharedVolumeBuyAmount10"] != null ? rows["SharedVolumeBuyAmount10"] : "");
-
-                        agentDetail.NewYearVolumeBuyAvailableAmount20 = Convert.ToString(rows["NewYearVolumeBuyAmount20"] != null ? rows["NewYearVolumeBuyAmount20"] : "");
-                        agentDetail.NewYearVolumeBuyAvailableAmount15 = Convert.ToString(rows["NewYearVolumeBuyAmount15"] != null ? rows["NewYearVolumeBuyAmount15"] : "");
-                        agentDetail.NewYearVolumeBuyAvailableAmount10 = Convert.ToString(rows["NewYearVolumeBuyAmount10"] != null ? rows["NewYearVolumeBuyAmount10"] : "");
-                        agentDetail.NewYearSharedVolumeBuyAvailableAmount20 = Convert.ToString(rows["NewYearSharedVolumeBuyAmount20"] != null ? rows["NewYearSharedVolumeBuyAmount20"] : "");
-                        agentDetail.NewYearSharedVolumeBuyAvailableAmount15 = Convert.ToString(rows["NewYearSharedVolumeBuyAmount15"] != null ? rows["NewYearSharedVolumeBuyAmount15"] : "");
-                        agentDetail.NewYearSharedVolumeBuyAvailableAmount10 = Convert.ToString(rows["NewYearSharedVolumeBuyAmount10"] != null ? rows["NewYearSharedVolumeBuyAmount10"] : "");
-                        agentDetail.BrandAmbassadorId = Convert.ToString(rows["BrandAmbassadorId"]);
-                        agentDetail.AmbassadorAvailableAmount = Convert.ToString(rows["AmbassadorCreditAmount"] != null ? rows["AmbassadorCreditAmount"] : "");
-                        // Convert.ToBoolean throws on a database null, so these bit columns must
-                        // be non-null for the fetch to succeed.
-                        agentDetail.IsZillowPremierAgent = Convert.ToBoolean(rows["IsZillowPremierAgent"]);
-                        agentDetail.PreferreBrokerBalance = string.Format("{0:0.00}", Convert.ToDouble(rows["PreferreBrokerBalance"]));
-                        agentDetail.PayableAuthorized = Convert.ToBoolean(rows["PayableAuthorized"]);
-                        agentDetail.HasBrokerCredit = Convert.ToBoolean(rows["HasBrokerCredit"]);
-
-                        agentDetail.Brokerage.BrokerageFirmId = Convert.ToString(rows["BrokerageFirmId"]);
-                        agentDetail.Brokerage.BrokerageFirmName = Convert.ToString(rows["BrokerageFirmName"]);
-                        agentDetail.Brokerage.BrokerageWebsite = Convert.ToString(rows["BrokerageWebsite"]);
-                        agentDetail.Brokerage.BrokerageEmailId = Convert.ToString(rows["BrokerageEmailId"]);
-                        agentDetail.Brokerage.BrokerageContactNumber = Convert.ToString(rows["BrokerageContactNumber"]);
-                        agentDetail.Brokerage.AgentBrokerageLogo = Convert.ToString(rows["BrokerageLogo"]);
-
-                        agentDetail.BrokerageOffice.OfficeID = Convert.ToString(rows["OfficeID"]);
-                        agentDetail.BrokerageOffice.OfficeName = Convert.ToString(rows["OfficeName"]);
-                        agentDetail.BrokerageOffice.OfficeNumber = Convert.ToString(rows["OfficeNumber"]);
-                        agentDetail.UserWebsite = Convert.ToString(rows["UserWebsite"]);
-                        agentDetail.UserTitle = Convert.ToString(rows["UserTitle"]);
-                        agentDetail.EditPreference = Convert.ToString(rows["EditPreference"]);
-                    }
-                }
-                if (XmlResult.Tables.Count > 3)
-                {
-                    // This writes into the Brokerage object created for the previous result set,
-                    // so it relies on the set count being over two whenever it is over three.
-                    agentDetail.Brokerage.BrokerageOffices = new System.Collections.Generic.List<BrokerageOffice>();
-                    for (int i = 0; i < XmlResult.Tables[3].Rows.Count; i++)
-                    {
-                        BrokerageOffice brokerageOffice = new BrokerageOffice();
-                        DataRow rows = XmlResult.Tables[3].Rows[i];
-                        brokerageOffice.OfficeID = Convert.ToString(rows["OfficeID"]);
-                        brokerageOffice.OfficeName = Convert.ToString(rows["OfficeName"]);
-                        brokerageOffice.OfficeNumber = Convert.ToString(rows["OfficeNumber"]);
-                        agentDetail.Brokerage.BrokerageOffices.Add(brokerageOffice);
-                    }
-                }
-
-                if (XmlResult.Tables.Count > 4)
-                {
-                    agentDetail.Area = new System.Collections.Generic.List<AreaDTO>();
-                    for (int i = 0; i < XmlResult.Tables[4].Rows.Count; i++)
-                    {
-                        AreaDTO area = new AreaDTO();
-                        DataRow rows = XmlResult.Tables[4].Rows[i];
-                        area.AreaId = Convert.ToString(rows["AreaId"]);
-                        area.IsHomeLocation = Convert.ToBoolean(rows["IsHomeLocation"]);
-                        agentDetail.Area.Add(area);
-                    }
-                }
+                ReadAgent(agentDetail, XmlResult);
                 customRespone.RData = agentDetail;
                 customRespone.Status = data.Status;
                 customRespone.RCode = data.RCode;
@@ -246,6 +76,190 @@ namespace Grid_API.DataAccessLayer
         }
 
         /// <summary>
+        /// Fills an agent from the result sets of FetchAgentByID, in their order: profile,
+        /// addresses, brokerage and credits, brokerage offices, areas.
+        /// </summary>
+        private static void ReadAgent(CustomerDTO agentDetail, DataSet XmlResult)
+        {
+            // Every profile row overwrites the same object, so only the last row's values
+            // survive.
+            for (int i = 0; i < XmlResult.Tables[0].Rows.Count; i++)
+            {
+                ReadAgentProfile(agentDetail, XmlResult.Tables[0].Rows[i]);
+            }
+            if (XmlResult.Tables.Count > 1)
+            {
+                agentDetail.Address = new AddressDTO();
+                agentDetail.MailAddress = new MailAddressDTO();
+                bool isMailingAddress = false;
+                for (int i = 0; i < XmlResult.Tables[1].Rows.Count; i++)
+                {
+                    // Address rows are taken by position. Row 0 is always the primary address,
+                    // row 1 is the mailing or business address depending on the flag, and row
+                    // 2 is the business address. Any row after the third is ignored.
+                    if (i == 0)
+                    {
+                        DataRow rows = XmlResult.Tables[1].Rows[i];
+                        agentDetail.Address.AddressID = Convert.ToInt32(rows["AddressID"]);
+                        agentDetail.Address.AddressLine1 = Convert.ToString(rows["AddressLine1"]);
+                        agentDetail.Address.AddressLine2 = Convert.ToString(rows["AddressLine2"]);
+                        agentDetail.Address.City = Convert.ToString(rows["City"]);
+                        agentDetail.Address.State = Convert.ToString(rows["State"]);
+                        agentDetail.Address.Country = Convert.ToString(rows["Country"]);
+                        agentDetail.Address.PostalCode = Convert.ToString(rows["PostalCode"]);
+                        agentDetail.Address.Latitude = Convert.ToString(rows["Latitude"]);
+                        agentDetail.Address.Longitude = Convert.ToString(rows["Longitude"]);
+                        agentDetail.Address.SearchText = Convert.ToString(rows["searchText"]);
+                        // An empty MailingAddressID on the first address row sets the flag.
+                        // The second row is then read as the business address instead of the
+                        // mailing address.
+                        if (String.IsNullOrEmpty(Convert.ToString(rows["MailingAddressID"])))
+                        {
+                            isMailingAddress = true;
+                        }
+                    }
+                    else if (i == 1)
+                    {
+                        // When the flag is set, MailAddress stays an empty object rather than
+                        // null.
+                        if (!isMailingAddress)
+                        {
+                            DataRow rows = XmlResult.Tables[1].Rows[i];
+                            agentDetail.MailAddress.AddressID = Convert.ToInt32(rows["AddressID"]);
+                            agentDetail.MailAddress.AddressLine1 = Convert.ToString(rows["AddressLine1"]);
+                            agentDetail.MailAddress.AddressLine2 = Convert.ToString(rows["AddressLine2"]);
+                            agentDetail.MailAddress.City = Convert.ToString(rows["City"]);
+                            agentDetail.MailAddress.State = Convert.ToString(rows["State"]);
+                            agentDetail.MailAddress.Country = Convert.ToString(rows["Country"]);
+                            agentDetail.MailAddress.PostalCode = Convert.ToString(rows["PostalCode"]);
+                            agentDetail.MailAddress.Latitude = Convert.ToString(rows["Latitude"]);
+                            agentDetail.MailAddress.Longitude = Convert.ToString(rows["Longitude"]);
+                            agentDetail.MailAddress.SearchText = Convert.ToString(rows["searchText"]);
+                        }
+                        else
+                        {
+                            agentDetail.BusinessAddress = new AddressDTO();
+                            DataRow rows = XmlResult.Tables[1].Rows[i];
+                            agentDetail.BusinessAddress.AddressID = Convert.ToInt32(rows["AddressID"]);
+                            agentDetail.BusinessAddress.AddressLine1 = Convert.ToString(rows["AddressLine1"]);
+                            agentDetail.BusinessAddress.AddressLine2 = Convert.ToString(rows["AddressLine2"]);
+                            agentDetail.BusinessAddress.City = Convert.ToString(rows["City"]);
+                            agentDetail.BusinessAddress.State = Convert.ToString(rows["State"]);
+                            agentDetail.BusinessAddress.Country = Convert.ToString(rows["Country"]);
+                            agentDetail.BusinessAddress.PostalCode = Convert.ToString(rows["PostalCode"]);
+                        }
+                    }
+                    else if (i == 2)
+                    {
+                        // This overwrites a business address already taken from row 1. A third
+                        // row therefore wins over the second.
+                        agentDetail.BusinessAddress = new AddressDTO();
+                        DataRow rows = XmlResult.Tables[1].Rows[i];
+                        agentDetail.BusinessAddress.AddressID = Convert.ToInt32(rows["AddressID"]);
+                        agentDetail.BusinessAddress.AddressLine1 = Convert.ToString(rows["AddressLine1"]);
+                        agentDetail.BusinessAddress.AddressLine2 = Convert.ToString(rows["AddressLine2"]);
+                        agentDetail.BusinessAddress.City = Convert.ToString(rows["City"]);
+                        agentDetail.BusinessAddress.State = Convert.ToString(rows["State"]);
+                        agentDetail.BusinessAddress.Country = Convert.ToString(rows["Country"]);
+                        agentDetail.BusinessAddress.PostalCode = Convert.ToString(rows["PostalCode"]);
+                    }
+                }
+            }
+            if (XmlResult.Tables.Count > 2)
+            {
+                agentDetail.Brokerage = new BrokerageDTO();
+                agentDetail.BrokerageOffice = new BrokerageOffice();
+                // As with the profile, the last brokerage row wins. Brokerage and
+                // BrokerageOffice are created even when this set has no rows.
+                for (int i = 0; i < XmlResult.Tables[2].Rows.Count; i++)
+                {
+                    DataRow rows = XmlResult.Tables[2].Rows[i];
+                    // Convert.ToString turns a database null into an empty string. The credit
+                    // amounts arrive as text and are never parsed here.
+                    agentDetail.VolumeBuyAvailableAmount = Convert.ToString(rows["VolumeBuyAmount"] != null ? rows["VolumeBuyAmount"] : "");
+                    agentDetail.VolumeBuyAvailableAmount20 = Convert.ToString(rows["VolumeBuyAmount20"] != null ? rows["VolumeBuyAmount20"] : "");
+                    agentDetail.VolumeBuyAvailableAmount15 = Convert.ToString(rows["VolumeBuyAmount15"] != null ? rows["VolumeBuyAmount15"] : "");
+                    agentDetail.VolumeBuyAvailableAmount10 = Convert.ToString(rows["VolumeBuyAmount10"] != null ? rows["VolumeBuyAmount10"] : "");
+
+                    agentDetail.SharedVolumeBuyAvailableAmount20 = Convert.ToString(rows["SharedVolumeBuyAmount20"] != null ? rows["SharedVolumeBuyAmount20"] : "");
+                    agentDetail.SharedVolumeBuyAvailableAmount15 = Convert.ToString(rows["SharedVolumeBuyAmount15"] != null ? rows["SharedVolumeBuyAmount15"] : "");
+                    agentDetail.SharedVolumeBuyAvailableAmount10 = Convert.ToString(rows["SharedVolumeBuyAmount10"] != null ? rows["SharedVolumeBuyAmount10"] : "");
+
+                    agentDetail.NewYearVolumeBuyAvailableAmount20 = Convert.ToString(rows["NewYearVolumeBuyAmount20"] != null ? rows["NewYearVolumeBuyAmount20"] : "");
+                    agentDetail.NewYearVolumeBuyAvailableAmount15 = Convert.ToString(rows["NewYearVolumeBuyAmount15"] != null ? rows["NewYearVolumeBuyAmount15"] : "");
+                    agentDetail.NewYearVolumeBuyAvailableAmount10 = Convert.ToString(rows["NewYearVolumeBuyAmount10"] != null ? rows["NewYearVolumeBuyAmount10"] : "");
+                    agentDetail.NewYearSharedVolumeBuyAvailableAmount20 = Convert.ToString(rows["NewYearSharedVolumeBuyAmount20"] != null ? rows["NewYearSharedVolumeBuyAmount20"] : "");
+                    agentDetail.NewYearSharedVolumeBuyAvailableAmount15 = Convert.ToString(rows["NewYearSharedVolumeBuyAmount15"] != null ? rows["NewYearSharedVolumeBuyAmount15"] : "");
+                    agentDetail.NewYearSharedVolumeBuyAvailableAmount10 = Convert.ToString(rows["NewYearSharedVolumeBuyAmount10"] != null ? rows["NewYearSharedVolumeBuyAmount10"] : "");
+                    agentDetail.BrandAmbassadorId = Convert.ToString(rows["BrandAmbassadorId"]);
+                    agentDetail.AmbassadorAvailableAmount = Convert.ToString(rows["AmbassadorCreditAmount"] != null ? rows["AmbassadorCreditAmount"] : "");
+                    // Convert.ToBoolean throws on a database null, so these bit columns must
+                    // be non-null for the fetch to succeed.
+                    agentDetail.IsZillowPremierAgent = Convert.ToBoolean(rows["IsZillowPremierAgent"]);
+                    agentDetail.PreferreBrokerBalance = string.Format("{0:0.00}", Convert.ToDouble(rows["PreferreBrokerBalance"]));
+                    agentDetail.PayableAuthorized = Convert.ToBoolean(rows["PayableAuthorized"]);
+                    agentDetail.HasBrokerCredit = Convert.ToBoolean(rows["HasBrokerCredit"]);
+
+                    agentDetail.Brokerage.BrokerageFirmId = Convert.ToString(rows["BrokerageFirmId"]);
+                    agentDetail.Brokerage.BrokerageFirmName = Convert.ToString(rows["BrokerageFirmName"]);
+                    agentDetail.Brokerage.BrokerageWebsite = Convert.ToString(rows["BrokerageWebsite"]);
+                    agentDetail.Brokerage.BrokerageEmailId = Convert.ToString(rows["BrokerageEmailId"]);
+                    agentDetail.Brokerage.BrokerageContactNumber = Convert.ToString(rows["BrokerageContactNumber"]);
+                    agentDetail.Brokerage.AgentBrokerageLogo = Convert.ToString(rows["BrokerageLogo"]);
+
+                    agentDetail.BrokerageOffice.OfficeID = Convert.ToString(rows["OfficeID"]);
+                    agentDetail.BrokerageOffice.OfficeName = Convert.ToString(rows["OfficeName"]);
+                    agentDetail.BrokerageOffice.OfficeNumber = Convert.ToString(rows["OfficeNumber"]);
+                    agentDetail.UserWebsite = Convert.ToString(rows["UserWebsite"]);
+                    agentDetail.UserTitle = Convert.ToString(rows["UserTitle"]);
+                    agentDetail.EditPreference = Convert.ToString(rows["EditPreference"]);
+                }
+            }
+            if (XmlResult.Tables.Count > 3)
+            {
+                // This writes into the Brokerage object created for the previous result set,
+                // so it relies on the set count being over two whenever it is over three.
+                agentDetail.Brokerage.BrokerageOffices = new System.Collections.Generic.List<BrokerageOffice>();
+                for (int i = 0; i < XmlResult.Tables[3].Rows.Count; i++)
+                {
+                    BrokerageOffice brokerageOffice = new BrokerageOffice();
+                    DataRow rows = XmlResult.Tables[3].Rows[i];
+                    brokerageOffice.OfficeID = Convert.ToString(rows["OfficeID"]);
+                    brokerageOffice.OfficeName = Convert.ToString(rows["OfficeName"]);
+                    brokerageOffice.OfficeNumber = Convert.ToString(rows["OfficeNumber"]);
+                    agentDetail.Brokerage.BrokerageOffices.Add(brokerageOffice);
+                }
+            }
+
+            if (XmlResult.Tables.Count > 4)
+            {
+                agentDetail.Area = new System.Collections.Generic.List<AreaDTO>();
+                for (int i = 0; i < XmlResult.Tables[4].Rows.Count; i++)
+                {
+                    AreaDTO area = new AreaDTO();
+                    DataRow rows = XmlResult.Tables[4].Rows[i];
+                    area.AreaId = Convert.ToString(rows["AreaId"]);
+                    area.IsHomeLocation = Convert.ToBoolean(rows["IsHomeLocation"]);
+                    agentDetail.Area.Add(area);
+                }
+            }
+        }
+
+        // The profile fields of an agent row.
+        private static void ReadAgentProfile(CustomerDTO agentDetail, DataRow rows)
+        {
+            agentDetail.FirstName = Convert.ToString(rows["FirstName"]);
+            agentDetail.LastName = Convert.ToString(rows["LastName"]);
+            agentDetail.DisplayName = Convert.ToString(rows["DisplayName"]);
+            agentDetail.EmailID = Convert.ToString(rows["EmailID"]);
+            agentDetail.UserType = Convert.ToString(rows["UserTypeCode"]);
+            agentDetail.AlternateEmailAddress = Convert.ToString(rows["AlternateEmailAddress"]);
+            agentDetail.PhoneNumber = Convert.ToString(rows["PhoneNumber"]);
+            agentDetail.AlternatePhoneNumber = Convert.ToString(rows["AlternatePhoneNumber"]);
+            agentDetail.UserPhoto = Convert.ToString(rows["UserPhoto"]);
+        }
+
+        /// <summary>
         /// Returns the artist's products from the first result set and service areas from the
         /// second. Both lists are always non-null, and empty when there are no rows. Both result
         /// sets must be present.
@@ -273,14 +287,7 @@ namespace Grid_API.DataAccessLayer
                 artistDetail.ArtistId = artistID;
                 for (int i = 0; i < XmlResult.Tables[0].Rows.Count; i++)
                 {
-                    ProductDTO product = new ProductDTO();
-                    DataRow rows = XmlResult.Tables[0].Rows[i];
-                    product.ProductID = Convert.ToString(rows["ProductID"]);
-                    product.ProductName = Convert.ToString(rows["ProductName"]);
-                    product.Experience = Convert.ToString(rows["Experience"]);
-                    product.ProductDescription = Convert.ToString(rows["ProductDescription"]);
-                    product.ProductTypeID = Convert.ToString(rows["ProductTypeId"]);
-                    artistDetail.Product.Add(product);
+                    artistDetail.Product.Add(ArtistProductFromRow<ProductDTO>(XmlResult.Tables[0].Rows[i]));
                 }
                 for (int i = 0; i < XmlResult.Tables[1].Rows.Count; i++)
                 {
@@ -312,6 +319,18 @@ namespace Grid_API.DataAccessLayer
             }
 
             return artistDetail;
+        }
+
+        // A product row of the artist's products (FetchProductsAndAreasBasedOnArtist, FetchArtistProducts).
+        private static T ArtistProductFromRow<T>(DataRow rows) where T : ProductDTO, new()
+        {
+            T product = new T();
+            product.ProductID = Convert.ToString(rows["ProductID"]);
+            product.ProductName = Convert.ToString(rows["ProductName"]);
+            product.Experience = Convert.ToString(rows["Experience"]);
+            product.ProductDescription = Convert.ToString(rows["ProductDescription"]);
+            product.ProductTypeID = Convert.ToString(rows["ProductTypeId"]);
+            return product;
         }
 
         /// <summary>
@@ -351,101 +370,110 @@ namespace Grid_API.DataAccessLayer
             if (result != null && result.Tables.Count > 0)
             {
                 FirmDashboard dashbaordData = new FirmDashboard();
-                DataTable dt = result.Tables[0];
-                if (dt != null && dt.Rows.Count > 0)
-                {
-                    // Only cell [0][0] is read. Extra rows or columns in a count set are ignored.
-                    dashbaordData.TotalUsers = dt.Rows[0][0].ToString();
-                }
-                if (result.Tables.Count > 1)
-                {
-                    DataTable dt1 = result.Tables[1];
-                    if (dt1 != null && dt1.Rows.Count > 0)
-                    {
-                        dashbaordData.TotalCustomers = dt1.Rows[0][0].ToString();
-                    }
-                    if (result.Tables.Count > 2)
-                    {
-                        DataTable dt2 = result.Tables[2];
-                        if (dt2 != null && dt2.Rows.Count > 0)
-                        {
-                            dashbaordData.TotalShoots = dt2.Rows[0][0].ToString();
-                        }
-                    }
-                    // From here on, the sets are read by fixed index from three to eight, with no
-                    // further count checks. The query must return all nine sets once the second is
-                    // present.
-                    DataTable dt3 = result.Tables[3];
-                    if (dt3 != null && dt3.Rows.Count > 0)
-                    {
-                        System.Collections.Generic.List<locationDTO> lstloc = new System.Collections.Generic.List<locationDTO>();
-                        foreach (DataRow item in dt3.Rows)
-                        {
-                            locationDTO locationobj = new locationDTO();
-                            try
-                            {
-                                locationobj.Latitude = Convert.ToDouble(item["Latitude"]);
-                                locationobj.Longitude = Convert.ToDouble(item["Longitude"]);
-                                lstloc.Add(locationobj);
-                            }
-                            catch (Exception)
-                            {
-                            }
-                        }
-                        dashbaordData.lstOfShoots = lstloc;
-                    }
-
-                    DataTable dt4 = result.Tables[4];
-                    if (dt4 != null && dt4.Rows.Count > 0)
-                    {
-                        System.Collections.Generic.List<locationDTO> lstloc = new System.Collections.Generic.List<locationDTO>();
-                        foreach (DataRow item in dt4.Rows)
-                        {
-                            locationDTO locationobj = new locationDTO();
-                            try
-                            {
-                                locationobj.Latitude = Convert.ToDouble(item["Latitude"]);
-                                locationobj.Longitude = Convert.ToDouble(item["Longitude"]);
-                                lstloc.Add(locationobj);
-                            }
-                            catch (Exception)
-                            {
-                            }
-                        }
-                        // The artist points are built the same way as the shoot points above, with
-                        // bad rows skipped.
-                        dashbaordData.lstOfArtistMapping = lstloc;
-                    }
-                    DataTable dt5 = result.Tables[5];
-                    if (dt5 != null && dt5.Rows.Count > 0)
-                    {
-                        dashbaordData.TotalProducts = dt5.Rows[0][0].ToString();
-
-                    }
-                    DataTable dt6 = result.Tables[6];
-                    if (dt6 != null && dt6.Rows.Count > 0)
-                    {
-                        dashbaordData.TotalRegions = dt6.Rows[0][0].ToString();
-
-                    }
-
-                    DataTable dt7 = result.Tables[7];
-                    if (dt7 != null && dt7.Rows.Count > 0)
-                    {
-                        dashbaordData.TotalPackages = dt7.Rows[0][0].ToString();
-
-                    }
-                    DataTable dt8 = result.Tables[8];
-                    if (dt8 != null && dt8.Rows.Count > 0)
-                    {
-                        dashbaordData.TotalBrokerages = dt8.Rows[0][0].ToString();
-
-                    }
-                }
+                FillDashboard(dashbaordData, result);
                 erre.Data = dashbaordData;
             }
 
             return erre;
+        }
+
+        /// <summary>
+        /// Fills the dashboard totals and map points from the dashboard procedure's result sets
+        /// (FirmDashBoard, ArtistDashBoard).
+        /// </summary>
+        private static void FillDashboard(FirmDashboard dashbaordData, DataSet result)
+        {
+            DataTable dt = result.Tables[0];
+            if (dt != null && dt.Rows.Count > 0)
+            {
+                // Only cell [0][0] is read. Extra rows or columns in a count set are ignored.
+                dashbaordData.TotalUsers = dt.Rows[0][0].ToString();
+            }
+            if (result.Tables.Count > 1)
+            {
+                DataTable dt1 = result.Tables[1];
+                if (dt1 != null && dt1.Rows.Count > 0)
+                {
+                    dashbaordData.TotalCustomers = dt1.Rows[0][0].ToString();
+                }
+                if (result.Tables.Count > 2)
+                {
+                    DataTable dt2 = result.Tables[2];
+                    if (dt2 != null && dt2.Rows.Count > 0)
+                    {
+                        dashbaordData.TotalShoots = dt2.Rows[0][0].ToString();
+                    }
+                }
+                // From here on, the sets are read by fixed index from three to eight, with no
+                // further count checks. The query must return all nine sets once the second is
+                // present.
+                DataTable dt3 = result.Tables[3];
+                if (dt3 != null && dt3.Rows.Count > 0)
+                {
+                    System.Collections.Generic.List<locationDTO> lstloc = new System.Collections.Generic.List<locationDTO>();
+                    foreach (DataRow item in dt3.Rows)
+                    {
+                        locationDTO locationobj = new locationDTO();
+                        try
+                        {
+                            locationobj.Latitude = Convert.ToDouble(item["Latitude"]);
+                            locationobj.Longitude = Convert.ToDouble(item["Longitude"]);
+                            lstloc.Add(locationobj);
+                        }
+                        catch (Exception)
+                        {
+                        }
+                    }
+                    dashbaordData.lstOfShoots = lstloc;
+                }
+
+                DataTable dt4 = result.Tables[4];
+                if (dt4 != null && dt4.Rows.Count > 0)
+                {
+                    System.Collections.Generic.List<locationDTO> lstloc = new System.Collections.Generic.List<locationDTO>();
+                    foreach (DataRow item in dt4.Rows)
+                    {
+                        locationDTO locationobj = new locationDTO();
+                        try
+                        {
+                            locationobj.Latitude = Convert.ToDouble(item["Latitude"]);
+                            locationobj.Longitude = Convert.ToDouble(item["Longitude"]);
+                            lstloc.Add(locationobj);
+                        }
+                        catch (Exception)
+                        {
+                        }
+                    }
+                    // The artist points are built the same way as the shoot points above, with
+                    // bad rows skipped.
+                    dashbaordData.lstOfArtistMapping = lstloc;
+                }
+                DataTable dt5 = result.Tables[5];
+                if (dt5 != null && dt5.Rows.Count > 0)
+                {
+                    dashbaordData.TotalProducts = dt5.Rows[0][0].ToString();
+
+                }
+                DataTable dt6 = result.Tables[6];
+                if (dt6 != null && dt6.Rows.Count > 0)
+                {
+                    dashbaordData.TotalRegions = dt6.Rows[0][0].ToString();
+
+                }
+
+                DataTable dt7 = result.Tables[7];
+                if (dt7 != null && dt7.Rows.Count > 0)
+                {
+                    dashbaordData.TotalPackages = dt7.Rows[0][0].ToString();
+
+                }
+                DataTable dt8 = result.Tables[8];
+                if (dt8 != null && dt8.Rows.Count > 0)
+                {
+                    dashbaordData.TotalBrokerages = dt8.Rows[0][0].ToString();
+
+                }
+            }
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace Grid_API.ServiceLayer
             {
                 try
                 {
-                    rsp = new Grid_API.DataAccessLayer.Grid_APIDataAccessLayer().AssociateArtistWithProduct(artistDetails);
+                    rsp = new Grid_API.DataAccessLayer.Grid_APIDataAccessLayer().AssociateArtistWithProduct(artistDetails, ArtistProductXml(artistDetails.Product));
                 }
                 catch (CustomApplicationException ex)
                 {

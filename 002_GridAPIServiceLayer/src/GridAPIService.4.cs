@@ -339,22 +339,11 @@ namespace Grid_API.ServiceLayer
         {
             CustomResponse<string> response = new CustomResponse<string>();
             Grid_APIBusinessLayer gridMasterlistBizLayer = new Grid_APIBusinessLayer();
-            string strArtistProductXml = string.Empty;
             try
             {
                 if (CommonUtility.IsTokenValid(artist.TokenID))
                 {
-                    if (artist.Product != null)
-                    {
-                        strArtistProductXml = "<root>";
-                        for (int productCount = 0; productCount < artist.Product.Count; productCount++)
-                        {
-                            strArtistProductXml = strArtistProductXml + "<ArtistProduct ProductID=\"" + artist.Product[productCount].ProductTypeID + "\" ProductName=\"" + System.Security.SecurityElement.Escape(artist.Product[productCount].ProductName) + "\" Experience=\"" + artist.Product[productCount].Experience + "\" ExperienceDescription=\"" + System.Security.SecurityElement.Escape(artist.Product[productCount].ProductDescription) + "\"";
-                            strArtistProductXml += "/>";
-                        }
-                        strArtistProductXml += "</root>";
-                    }
-                    response = gridMasterlistBizLayer.AssociateArtistsToProducts(artist, strArtistProductXml);
+                    response = gridMasterlistBizLayer.AssociateArtistsToProducts(artist, ArtistProductXml(artist.Product));
                 }
                 else
                 {
@@ -379,6 +368,24 @@ namespace Grid_API.ServiceLayer
             }
 
             return response;
+        }
+
+        // The product XML that Proc_Grid_Artist_AssociateProduct takes (AssociateArtistsToProducts,
+        // AssociateArtistWithProduct); empty when there is no product list.
+        private static string ArtistProductXml(List<ProductDTO> products)
+        {
+            string strArtistProductXml = string.Empty;
+            if (products != null)
+            {
+                strArtistProductXml = "<root>";
+                for (int productCount = 0; productCount < products.Count; productCount++)
+                {
+                    strArtistProductXml = strArtistProductXml + "<ArtistProduct ProductID=\"" + products[productCount].ProductTypeID + "\" ProductName=\"" + System.Security.SecurityElement.Escape(products[productCount].ProductName) + "\" Experience=\"" + products[productCount].Experience + "\" ExperienceDescription=\"" + System.Security.SecurityElement.Escape(products[productCount].ProductDescription) + "\"";
+                    strArtistProductXml += "/>";
+                }
+                strArtistProductXml += "</root>";
+            }
+            return strArtistProductXml;
         }
 
         public CustomResponse<List<ArtistDTO>> FetchArtistBasedOnArea(string areaID, string tokenID, string searchText)

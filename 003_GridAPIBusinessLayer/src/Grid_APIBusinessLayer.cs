@@ -656,9 +656,9 @@ namespace Grid_API.BusinessLayer
         /// </summary>
         /// <param name="artistFirmID"></param>
         /// <returns></returns>
-        public ProductDetailsDtoList FetchAllProducts(string artistFirmID)
+        public ProductDetailsDTOList FetchAllProducts(string artistFirmID)
         {
-            ProductDetailsDtoList result = new ProductDetailsDtoList();
+            ProductDetailsDTOList result = new ProductDetailsDTOList();
             try
             {
                 Grid_APIDataAccessLayer gridApiLayer = new Grid_APIDataAccessLayer();

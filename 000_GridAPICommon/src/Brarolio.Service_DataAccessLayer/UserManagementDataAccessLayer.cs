@@ -94,21 +94,27 @@ namespace Brarolio.Service_DataAccessLayer
             {
                 foreach (DataRow row in result.RData.Tables[0].Rows)
                 {
-                    users.Add(new UserDTO
-                    {
-                        UserID = Convert.ToString(row["UserID"]),
-                        FirstName = Convert.ToString(row["FirstName"]),
-                        DisplayName = Convert.ToString(row["DisplayName"]),
-                        EmailID = Convert.ToString(row["EmailID"]),
-                        UserType = Convert.ToString(row["UserType"]),
-                        UserPhoto = Convert.ToString(row["UserPhoto"])
-                    });
+                    users.Add(UserFromRow<UserDTO>(row));
                 }
             }
             response.RData = users;
             response.RCode = result.RCode;
             response.Status = result.Status;
             return response;
+        }
+
+        // The profile fields of a user row of the Proc_BOS_User_* procedures.
+        public static T UserFromRow<T>(DataRow row) where T : UserDTO, new()
+        {
+            return new T
+            {
+                UserID = Convert.ToString(row["UserID"]),
+                FirstName = Convert.ToString(row["FirstName"]),
+                DisplayName = Convert.ToString(row["DisplayName"]),
+                EmailID = Convert.ToString(row["EmailID"]),
+                UserType = Convert.ToString(row["UserType"]),
+                UserPhoto = Convert.ToString(row["UserPhoto"])
+            };
         }
 
         private static SqlCommand UserCommand(UserDTO user)

@@ -1,6 +1,7 @@
 namespace Grid_API.DTO
 {
-    public class ArtistDashboard
+    // The artist's dashboard holds the same totals and map points as the firm's.
+    public class ArtistDashboard : FirmDashboard
     {
     }
 }

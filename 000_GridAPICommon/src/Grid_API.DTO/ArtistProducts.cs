@@ -1,6 +1,7 @@
 namespace Grid_API.DTO
 {
-    public class ArtistProducts
+    // One of the artist's products, as FetchProductsAndAreasBasedOnArtist reads them.
+    public class ArtistProducts : ProductDTO
     {
     }
 }

@@ -1,6 +1,7 @@
 namespace Grid_API.DTO
 {
-    public class CustomerDetails
+    // A customer with all that FetchAgentByID reads of an agent.
+    public class CustomerDetails : CustomerDTO
     {
     }
 }

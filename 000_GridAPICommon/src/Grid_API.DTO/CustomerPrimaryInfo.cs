@@ -1,6 +1,7 @@
 namespace Grid_API.DTO
 {
-    public class CustomerPrimaryInfo
+    // A customer of a list, with the profile fields FetchAgentByID reads.
+    public class CustomerPrimaryInfo : CustomerDTO
     {
     }
 }

@@ -1,6 +1,9 @@
+using Brarolio.Service_DTO;
+
 namespace Grid_API.DTO
 {
-    public class GenericUserDTO
+    // A user of the user store, with the fields its profile carries.
+    public class GenericUserDTO : UserDTO
     {
     }
 }

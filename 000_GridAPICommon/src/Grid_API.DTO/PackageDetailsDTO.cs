@@ -2,5 +2,6 @@ namespace Grid_API.DTO
 {
     public class PackageDetailsDTO
     {
+        public string PackageID { get; set; }
     }
 }

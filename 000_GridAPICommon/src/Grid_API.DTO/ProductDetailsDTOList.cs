@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Runtime.Serialization;
 
 namespace Grid_API.DTO
@@ -5,9 +6,10 @@ namespace Grid_API.DTO
     [KnownType(typeof(ProductDetailsDtoList))]
     public class ProductDetailsDTOList
     {
+        public List<ProductDTO> ProductList { get; set; }
     }
 
-    // The business layer's spelling of the same list; the service layer returns it as ProductDetailsDTOList.
+    // Another spelling of the same list, which the business layer returned before it returned ProductDetailsDTOList.
     public class ProductDetailsDtoList : ProductDetailsDTOList
     {
     }
