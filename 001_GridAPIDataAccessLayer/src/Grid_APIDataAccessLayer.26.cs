@@ -675,9 +675,19 @@ namespace Grid_API.DataAccessLayer
                 sqlCmd.Parameters.AddWithValue("@nID", nID);
                 sqlCmd.Parameters.AddWithValue("@nTitle", nTitle);
                 sqlCmd.Parameters.AddWithValue("@nEnabled", nEnabled);
-                sqlCmd.Parameters.AddWithValue("@nVideoUrl", nVideoUrl);
-                sqlCmd.Parameters.AddWithValue("@nVideoSDUrl", nVideoSDUrl);
-                sqlCmd.Parameters.AddWithValue("@nHeroUrl", nHeroUrl);
+                // Null or empty URLs are left out, as UpdatePreferredBrokerBioVideo leaves them out.
+                if (!string.IsNullOrEmpty(nVideoUrl))
+                {
+                    sqlCmd.Parameters.AddWithValue("@nVideoUrl", nVideoUrl);
+                }
+                if (!string.IsNullOrEmpty(nVideoSDUrl))
+                {
+                    sqlCmd.Parameters.AddWithValue("@nVideoSDUrl", nVideoSDUrl);
+                }
+                if (!string.IsNullOrEmpty(nHeroUrl))
+                {
+                    sqlCmd.Parameters.AddWithValue("@nHeroUrl", nHeroUrl);
+                }
                 AddUpdateProc("Proc_Grid_PreferredBroker_EditNeighborhood", sqlCmd);
                 response.RData = "Success";
                 response.RCode = "Success";

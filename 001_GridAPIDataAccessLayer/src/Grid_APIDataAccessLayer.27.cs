@@ -230,13 +230,14 @@ namespace Grid_API.DataAccessLayer
         /// <summary>
         /// Lists the packages offered in an area, mapped as FetchPreferredPackages maps its rows.
         /// </summary>
-        public AreaPackageListDTO FetchPackagesPerArea(string areaId)
+        public AreaPackageListDTO FetchPackagesPerArea(string areaId, string searchType)
         {
             AreaPackageListDTO response = new AreaPackageListDTO();
             try
             {
                 SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.AddWithValue("@areaID", areaId);
+                sqlCmd.Parameters.AddWithValue("@searchType", searchType);
                 DataTable dt = FirstTable(FetchProc("Proc_Grid_Area_FetchPackages", sqlCmd));
                 response.AreaPackageList = new List<AreaPackageDTO>();
                 foreach (DataRow dr in dt.Rows)
@@ -372,17 +373,23 @@ namespace Grid_API.DataAccessLayer
                 sqlCmd.Parameters.AddWithValue("@isLeadGen", brokerage.LeadGen);
                 sqlCmd.Parameters.AddWithValue("@isPreferredPartner", brokerage.IsPreferredPartner);
                 sqlCmd.Parameters.AddWithValue("@tokenID", brokerage.TokenID);
-                if (brokerage.BrokerageOffices != null && brokerage.BrokerageOffices.Count > 0)
-                {
-                    sqlCmd.Parameters.AddWithValue("@officeXml", new XElement("root",
-                        from office in brokerage.BrokerageOffices
-                        select new XElement("Office", new XAttribute("OfficeName", office.OfficeName ?? ""), new XAttribute("OfficeNumber", office.OfficeNumber ?? ""))).ToString());
-                }
+                AddOfficeXml(sqlCmd, brokerage);
                 return RCodeResponse(AddUpdateProc("Proc_Grid_Brokerage_AddRecord", sqlCmd));
             }
             catch (Exception ex)
             {
                 throw GenericException(ex);
+            }
+        }
+
+        // The offices as XML, one Office element each, sent by AddBrokerageFirm and UpdateBrokerageFirm.
+        private static void AddOfficeXml(SqlCommand sqlCmd, BrokerageDTO brokerage)
+        {
+            if (brokerage.BrokerageOffices != null && brokerage.BrokerageOffices.Count > 0)
+            {
+                sqlCmd.Parameters.AddWithValue("@officeXml", new XElement("root",
+                    from office in brokerage.BrokerageOffices
+                    select new XElement("Office", new XAttribute("OfficeName", office.OfficeName ?? ""), new XAttribute("OfficeNumber", office.OfficeNumber ?? ""))).ToString());
             }
         }
         #endregion
@@ -394,30 +401,48 @@ namespace Grid_API.DataAccessLayer
         /// </summary>
         public WorkOrderResponse<string> AddWorkOrder(AddWorkOrderDTO workOrderObj)
         {
+            return SaveWorkOrder("Proc_Grid_WorkOrder_AddWorkOrder", ProcCommand(), workOrderObj);
+        }
+
+        /// <summary>
+        /// Saves the work order workOrderId names with the values AddWorkOrder sends; without
+        /// basicWorkOrderInfo only the work order's own values are sent.
+        /// </summary>
+        public WorkOrderResponse<string> EditWorkOrder(string workOrderId, AddWorkOrderDTO workOrderObj)
+        {
+            SqlCommand sqlCmd = ProcCommand();
+            sqlCmd.Parameters.AddWithValue("@workOrderId", workOrderId);
+            return SaveWorkOrder("Proc_Grid_WorkOrder_EditWorkOrder", sqlCmd, workOrderObj);
+        }
+
+        private WorkOrderResponse<string> SaveWorkOrder(string storedProc, SqlCommand sqlCmd, AddWorkOrderDTO workOrderObj)
+        {
             WorkOrderResponse<string> response = new WorkOrderResponse<string>();
             try
             {
                 WorkOrderBasicInfo basic = workOrderObj.basicWorkOrderInfo;
                 WorkOrderDTO workOrder = workOrderObj.workOrderDTO;
-                SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.AddWithValue("@clientId", workOrder.ClientId);
                 sqlCmd.Parameters.AddWithValue("@createdBy", workOrder.UserId);
                 sqlCmd.Parameters.AddWithValue("@tokenID", workOrder.TokenID);
-                sqlCmd.Parameters.AddWithValue("@agentId", basic.AgentId);
-                sqlCmd.Parameters.AddWithValue("@coListerId", basic.CoListerId);
-                sqlCmd.Parameters.AddWithValue("@artistFirmId", basic.ArtistFirmId);
-                sqlCmd.Parameters.AddWithValue("@workOrderName", basic.WorkOrderName);
-                sqlCmd.Parameters.AddWithValue("@startDate", basic.StartDate);
-                sqlCmd.Parameters.AddWithValue("@startTime", basic.StartTime);
-                sqlCmd.Parameters.AddWithValue("@endDate", basic.EndDate);
-                sqlCmd.Parameters.AddWithValue("@endTime", basic.EndTime);
-                sqlCmd.Parameters.AddWithValue("@couponId", basic.CouponId);
-                sqlCmd.Parameters.AddWithValue("@hasDiscount", basic.HasDiscount);
-                sqlCmd.Parameters.AddWithValue("@discountAmount", basic.DiscountAmount);
-                sqlCmd.Parameters.AddWithValue("@discountDescription", basic.DiscountDescription);
-                sqlCmd.Parameters.AddWithValue("@discountApprovedBy", basic.DiscountApprovedBy);
-                sqlCmd.Parameters.AddWithValue("@isAgentPayed", basic.IsAgentPayed);
-                sqlCmd.Parameters.AddWithValue("@isTestWo", basic.IsTestWo);
+                if (basic != null)
+                {
+                    sqlCmd.Parameters.AddWithValue("@agentId", basic.AgentId);
+                    sqlCmd.Parameters.AddWithValue("@coListerId", basic.CoListerId);
+                    sqlCmd.Parameters.AddWithValue("@artistFirmId", basic.ArtistFirmId);
+                    sqlCmd.Parameters.AddWithValue("@workOrderName", basic.WorkOrderName);
+                    sqlCmd.Parameters.AddWithValue("@startDate", basic.StartDate);
+                    sqlCmd.Parameters.AddWithValue("@startTime", basic.StartTime);
+                    sqlCmd.Parameters.AddWithValue("@endDate", basic.EndDate);
+                    sqlCmd.Parameters.AddWithValue("@endTime", basic.EndTime);
+                    sqlCmd.Parameters.AddWithValue("@couponId", basic.CouponId);
+                    sqlCmd.Parameters.AddWithValue("@hasDiscount", basic.HasDiscount);
+                    sqlCmd.Parameters.AddWithValue("@discountAmount", basic.DiscountAmount);
+                    sqlCmd.Parameters.AddWithValue("@discountDescription", basic.DiscountDescription);
+                    sqlCmd.Parameters.AddWithValue("@discountApprovedBy", basic.DiscountApprovedBy);
+                    sqlCmd.Parameters.AddWithValue("@isAgentPayed", basic.IsAgentPayed);
+                    sqlCmd.Parameters.AddWithValue("@isTestWo", basic.IsTestWo);
+                }
                 sqlCmd.Parameters.AddWithValue("@packageId", workOrder.PackageId);
                 sqlCmd.Parameters.AddWithValue("@productId", workOrder.ProductIds);
                 sqlCmd.Parameters.AddWithValue("@regionId", workOrder.RegionId);
@@ -478,7 +503,7 @@ namespace Grid_API.DataAccessLayer
                                 new XAttribute("ProductTypeId", speciality.ProductTypeId ?? ""),
                                 new XAttribute("ProductQuantity", speciality.ProductQuantity ?? "")))).ToString());
                 }
-                ResponseDTO<DataSet> responseData = FetchProc("Proc_Grid_WorkOrder_AddWorkOrder", sqlCmd);
+                ResponseDTO<DataSet> responseData = FetchProc(storedProc, sqlCmd);
                 response.Data = string.Join(",", FirstTable(responseData).Rows.Cast<DataRow>().Select(dr => Convert.ToString(dr["WorkOrderID"])));
                 response.Message = responseData.RCode;
             }

@@ -349,7 +349,7 @@ namespace Grid_API.DataAccessLayer
         {
             SqlCommand sqlCmd = ProcCommand();
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "invoiceNo", Value = invoiceNo, DbType = DbType.Int32 });
-            DataTable dt = FirstTable(FetchProc("Proc_Grid_Artist_FetchInvoiceDetail", sqlCmd));
+            DataTable dt = FirstTable(commonUtilityDal.FetchData("Proc_Grid_Artist_FetchInvoiceDetail", sqlCmd));
             if (dt.Rows.Count > 0)
             {
                 DataRow dr = dt.Rows[0];

@@ -105,13 +105,12 @@ namespace Grid_API.DataAccessLayer
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "artistFirmID", Value = product.ArtistFirmID, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "clientID", Value = product.ClientID, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "modifiedBy", Value = product.ModifiedBy, DbType = DbType.String });
-            ExecuteUpdateProcedure("Proc_Grid_Product_UpdateRecord", sqlCmd);
-            return "Product updated successfully";
+            return ExecuteUpdateProcedure("Proc_Grid_Product_UpdateRecord", sqlCmd).RCode;
         }
 
         /// <summary>
         /// Saves a package's own fields. The service links products and areas afterwards when
-        /// this returns "Package updated successfully".
+        /// the procedure answers "Package updated successfully".
         /// </summary>
         public string UpdatePackage(PackageDTO package)
         {
@@ -124,8 +123,7 @@ namespace Grid_API.DataAccessLayer
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "artistFirmID", Value = package.ArtistFirmID, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "clientID", Value = package.ClientID, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "modifiedBy", Value = package.ModifiedBy, DbType = DbType.String });
-            ExecuteUpdateProcedure("Proc_Grid_Package_UpdateRecord", sqlCmd);
-            return "Package updated successfully";
+            return ExecuteUpdateProcedure("Proc_Grid_Package_UpdateRecord", sqlCmd).RCode;
         }
 
         public WorkOrderResponse<List<PackageDTO>> SearchWorkOrderPackages(string searchText)
@@ -350,7 +348,10 @@ namespace Grid_API.DataAccessLayer
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "brokerageFirmID", Value = agent.Brokerage.BrokerageFirmId, DbType = DbType.String });
             }
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userTitle", Value = agent.UserTitle, DbType = DbType.String });
+            sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "officeID", Value = agent.BrokerageOffice == null ? null : agent.BrokerageOffice.OfficeID, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userWebsite", Value = agent.UserWebsite, DbType = DbType.String });
+            sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "alternateEmailAddress", Value = agent.AlternateEmailAddress, DbType = DbType.String });
+            sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "alternatePhoneNumber", Value = agent.AlternatePhoneNumber, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "editPreference", Value = agent.EditPreference, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "isZillowPremierAgent", Value = agent.IsZillowPremierAgent, DbType = DbType.Boolean });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "tokenID", Value = agent.TokenID, DbType = DbType.String });
@@ -380,6 +381,7 @@ namespace Grid_API.DataAccessLayer
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "minimumRate", Value = artist.MinRate, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "isStaffArtist", Value = artist.IsStaffArtist, DbType = DbType.Boolean });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "tokenID", Value = artist.TokenID, DbType = DbType.String });
+            AddArtistProfileGroups(sqlCmd, artist);
             CustomResponse<string> result = ExecuteUpdateProcedure("Proc_Grid_Artist_UpdateRecord", sqlCmd);
             WorkOrderResponse<ArtistDTO> response = new WorkOrderResponse<ArtistDTO>();
             response.Data = artist;
@@ -510,11 +512,12 @@ namespace Grid_API.DataAccessLayer
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "brokerageContactNumber", Value = brokerage.BrokerageContactNumber, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "brokerageLogo", Value = brokerage.AgentBrokerageLogo, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "isPreferredPartner", Value = brokerage.IsPreferredPartner, DbType = DbType.Boolean });
-            sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "leadGen", Value = brokerage.LeadGen, DbType = DbType.Boolean });
+            sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "isLeadGen", Value = brokerage.LeadGen, DbType = DbType.Boolean });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "packageIds", Value = brokerage.PackageIds, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "editPreference", Value = brokerage.EditPreference, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "artistFirmID", Value = brokerage.ArtistFirmID, DbType = DbType.String });
             sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "clientID", Value = brokerage.ClientID, DbType = DbType.String });
+            AddOfficeXml(sqlCmd, brokerage);
             return ExecuteUpdateProcedure("Proc_Grid_Brokerage_UpdateRecord", sqlCmd);
         }
 
@@ -557,7 +560,7 @@ namespace Grid_API.DataAccessLayer
                     work.NotesToArtist = row["NoteToArtist"].ToString();
                     work.ProductTypes = row["ProductTypes"].ToString();
                     work.AgentId = row["AgentID"].ToString();
-                    work.AgentName = row["AgentName"].ToString();
+                    work.AgentName = row["AgenName"].ToString();
                     work.PackageName = Convert.ToString(row["PackageName"]);
                     work.PropertyAliasName = row["PropertyAliasName"].ToString();
                     work.UserId = row["UserID"].ToString();

@@ -59,9 +59,9 @@ namespace Grid_API.DataAccessLayer
             {
                 SqlCommand sqlCmd = ProcCommand();
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userID", Value = Guid.Parse(userID), DbType = DbType.Guid });
-                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "emailId", Value = emailId, DbType = DbType.String });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "paypalEmail", Value = emailId, DbType = DbType.String });
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "operationType", Value = operationType, DbType = DbType.String });
-                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "paymentType", Value = paymentType, DbType = DbType.Int32 });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "paymentTypeId", Value = paymentType, DbType = DbType.Int32 });
                 return RCodeResponse(AddUpdateProc("Proc_Grid_BrandAmbassador_PaymentMethod", sqlCmd));
             }
             catch (Exception ex)
@@ -469,7 +469,7 @@ namespace Grid_API.DataAccessLayer
             if (!string.IsNullOrEmpty(searchObj.UserId))
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "userId", Value = Guid.Parse(searchObj.UserId), DbType = DbType.Guid });
             if (!string.IsNullOrEmpty(searchObj.SearchType))
-                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "searchType", Value = searchObj.SearchType, DbType = DbType.String });
+                sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "speciality", Value = searchObj.SearchType, DbType = DbType.String });
             if (!string.IsNullOrEmpty(searchObj.StartDate))
                 sqlCmd.Parameters.Add(new SqlParameter { ParameterName = "startDate", Value = searchObj.StartDate, DbType = DbType.String });
             if (!string.IsNullOrEmpty(searchObj.EndDate))

@@ -44,52 +44,7 @@ namespace Grid_API.DataAccessLayer
             // Each optional group (Equipment, Ratings, Info, Address, MailAddress) adds its
             // parameters only when that group is present. When a group is null, none of its
             // parameters are sent, so the procedure has to tolerate their absence.
-            if (artist.Equipment != null)
-            {
-                sqlCommand.Parameters.AddWithValue("@dslrModelName", artist.Equipment.DslrModelName);
-                sqlCommand.Parameters.AddWithValue("@wideAngleLensModelName", artist.Equipment.WideAngleLensModelName);
-                sqlCommand.Parameters.AddWithValue("@hotShoeFlashModelName", artist.Equipment.HotShoeFlashModelName);
-                sqlCommand.Parameters.AddWithValue("@stabilizerModelName", artist.Equipment.StabilizerModelName);
-                sqlCommand.Parameters.AddWithValue("@willingToBuyEquipment", artist.Equipment.WillingToBuyEquipment);
-                // The @otherVideoEquipment parameter is filled from EventTypeVideoEquipment. Keep
-                // this pairing in mind when renaming either side.
-                sqlCommand.Parameters.AddWithValue("@otherVideoEquipment", artist.Equipment.EventTypeVideoEquipment);
-                sqlCommand.Parameters.AddWithValue("@has3dCompanyCamera", Convert.ToBoolean(artist.Equipment.Has3dCompanyCamera));
-                sqlCommand.Parameters.AddWithValue("@has3DCamera", Convert.ToBoolean(artist.Equipment.Has3DCamera));
-            }
-            if (artist.Ratings != null)
-            {
-                sqlCommand.Parameters.AddWithValue("@steadyCamRating", artist.Ratings.SteadyCamRating);
-                sqlCommand.Parameters.AddWithValue("@photographyRating", artist.Ratings.PhotographyRating);
-                sqlCommand.Parameters.AddWithValue("@dslrVideogarohyRating", artist.Ratings.DSLRVideogarohyRating);
-                sqlCommand.Parameters.AddWithValue("@otherVideoGraphyRating", artist.Ratings.OtherVideoGraphyRating);
-                sqlCommand.Parameters.AddWithValue("@customerServiceRating", artist.Ratings.CustomerServiceRating);
-            }
-
-            if (artist.Info != null)
-            {
-                sqlCommand.Parameters.AddWithValue("@drivingLicenseNumber", artist.Info.DrivingLicenseNumber);
-                sqlCommand.Parameters.AddWithValue("@internetDownloadSpeed", artist.Info.InternetDownloadSpeed);
-                sqlCommand.Parameters.AddWithValue("@pcOSVersion", artist.Info.PCOSVersion);
-                sqlCommand.Parameters.AddWithValue("@macOSVersion", artist.Info.MacOSVersion);
-                sqlCommand.Parameters.AddWithValue("@internetUploadSpeed", artist.Info.InternetUploadSpeed);
-                sqlCommand.Parameters.AddWithValue("@haveVehicle", Convert.ToBoolean(artist.Info.HaveVehicle));
-                sqlCommand.Parameters.AddWithValue("@isCertified", Convert.ToBoolean(artist.Info.IsCertified));
-                sqlCommand.Parameters.AddWithValue("@isconvicted", Convert.ToBoolean(artist.Info.Isconvicted));
-                sqlCommand.Parameters.AddWithValue("@hasPC", Convert.ToBoolean(artist.Info.HasPC));
-                sqlCommand.Parameters.AddWithValue("@hasMac", Convert.ToBoolean(artist.Info.HasMac));
-                sqlCommand.Parameters.AddWithValue("@hasSmartPhone", Convert.ToBoolean(artist.Info.HasSmartPhone));
-                sqlCommand.Parameters.AddWithValue("@hasBroadbandConnection", Convert.ToBoolean(artist.Info.HasBroadbandConnection));
-                sqlCommand.Parameters.AddWithValue("@artistLevel", artist.Info.ArtistLevel);
-                sqlCommand.Parameters.AddWithValue("@hoursOfAvailabilityPerWeek", artist.Info.HoursOfAvailabilityPerWeek);
-                sqlCommand.Parameters.AddWithValue("@empOrFreelance", artist.Info.EmpOrFreelance);
-                sqlCommand.Parameters.AddWithValue("@requireTraining", Convert.ToBoolean(artist.Info.RequireTraining));
-                // TravelRadius is sent as text whatever its type on the DTO.
-                sqlCommand.Parameters.AddWithValue("@travelRadius", Convert.ToString(artist.Info.TravelRadius));
-                sqlCommand.Parameters.AddWithValue("@spOSVersion", artist.Info.SPOSVersion);
-                sqlCommand.Parameters.AddWithValue("@generalNotes", artist.Info.GeneralNotes);
-
-            }
+            AddArtistProfileGroups(sqlCommand, artist);
 
             if (artist.Address != null)
             {
@@ -203,6 +158,57 @@ namespace Grid_API.DataAccessLayer
             // RCode replaces any earlier message and is set whether or not rows came back.
             output.Message = responseData.RCode;
             return output;
+        }
+
+        // The Equipment, Ratings and Info groups, sent by AddArtist and UpdateArtistDetails alike.
+        private static void AddArtistProfileGroups(SqlCommand sqlCommand, ArtistDTO artist)
+        {
+            if (artist.Equipment != null)
+            {
+                sqlCommand.Parameters.AddWithValue("@dslrModelName", artist.Equipment.DslrModelName);
+                sqlCommand.Parameters.AddWithValue("@wideAngleLensModelName", artist.Equipment.WideAngleLensModelName);
+                sqlCommand.Parameters.AddWithValue("@hotShoeFlashModelName", artist.Equipment.HotShoeFlashModelName);
+                sqlCommand.Parameters.AddWithValue("@stabilizerModelName", artist.Equipment.StabilizerModelName);
+                sqlCommand.Parameters.AddWithValue("@willingToBuyEquipment", artist.Equipment.WillingToBuyEquipment);
+                // The @otherVideoEquipment parameter is filled from EventTypeVideoEquipment. Keep
+                // this pairing in mind when renaming either side.
+                sqlCommand.Parameters.AddWithValue("@otherVideoEquipment", artist.Equipment.EventTypeVideoEquipment);
+                sqlCommand.Parameters.AddWithValue("@has3dCompanyCamera", Convert.ToBoolean(artist.Equipment.Has3dCompanyCamera));
+                sqlCommand.Parameters.AddWithValue("@has3DCamera", Convert.ToBoolean(artist.Equipment.Has3DCamera));
+            }
+            if (artist.Ratings != null)
+            {
+                sqlCommand.Parameters.AddWithValue("@steadyCamRating", artist.Ratings.SteadyCamRating);
+                sqlCommand.Parameters.AddWithValue("@photographyRating", artist.Ratings.PhotographyRating);
+                sqlCommand.Parameters.AddWithValue("@dslrVideogarohyRating", artist.Ratings.DSLRVideogarohyRating);
+                sqlCommand.Parameters.AddWithValue("@otherVideoGraphyRating", artist.Ratings.OtherVideoGraphyRating);
+                sqlCommand.Parameters.AddWithValue("@customerServiceRating", artist.Ratings.CustomerServiceRating);
+            }
+
+            if (artist.Info != null)
+            {
+                sqlCommand.Parameters.AddWithValue("@drivingLicenseNumber", artist.Info.DrivingLicenseNumber);
+                sqlCommand.Parameters.AddWithValue("@internetDownloadSpeed", artist.Info.InternetDownloadSpeed);
+                sqlCommand.Parameters.AddWithValue("@pcOSVersion", artist.Info.PCOSVersion);
+                sqlCommand.Parameters.AddWithValue("@macOSVersion", artist.Info.MacOSVersion);
+                sqlCommand.Parameters.AddWithValue("@internetUploadSpeed", artist.Info.InternetUploadSpeed);
+                sqlCommand.Parameters.AddWithValue("@haveVehicle", Convert.ToBoolean(artist.Info.HaveVehicle));
+                sqlCommand.Parameters.AddWithValue("@isCertified", Convert.ToBoolean(artist.Info.IsCertified));
+                sqlCommand.Parameters.AddWithValue("@isconvicted", Convert.ToBoolean(artist.Info.Isconvicted));
+                sqlCommand.Parameters.AddWithValue("@hasPC", Convert.ToBoolean(artist.Info.HasPC));
+                sqlCommand.Parameters.AddWithValue("@hasMac", Convert.ToBoolean(artist.Info.HasMac));
+                sqlCommand.Parameters.AddWithValue("@hasSmartPhone", Convert.ToBoolean(artist.Info.HasSmartPhone));
+                sqlCommand.Parameters.AddWithValue("@hasBroadbandConnection", Convert.ToBoolean(artist.Info.HasBroadbandConnection));
+                sqlCommand.Parameters.AddWithValue("@artistLevel", artist.Info.ArtistLevel);
+                sqlCommand.Parameters.AddWithValue("@hoursOfAvailabilityPerWeek", artist.Info.HoursOfAvailabilityPerWeek);
+                sqlCommand.Parameters.AddWithValue("@empOrFreelance", artist.Info.EmpOrFreelance);
+                sqlCommand.Parameters.AddWithValue("@requireTraining", Convert.ToBoolean(artist.Info.RequireTraining));
+                // TravelRadius is sent as text whatever its type on the DTO.
+                sqlCommand.Parameters.AddWithValue("@travelRadius", Convert.ToString(artist.Info.TravelRadius));
+                sqlCommand.Parameters.AddWithValue("@spOSVersion", artist.Info.SPOSVersion);
+                sqlCommand.Parameters.AddWithValue("@generalNotes", artist.Info.GeneralNotes);
+
+            }
         }
 
         /// <summary>

@@ -303,6 +303,7 @@ namespace Grid_API.DataAccessLayer
                 {
                     SqlConnection mCon = new SqlConnection(ConfigurationManager.ConnectionStrings["MarketPlaceConnection"].ToString());
                     SqlCommand sqlCommand = new SqlCommand();
+                    sqlCommand.Connection = mCon;
                     sqlCommand.CommandType = CommandType.StoredProcedure;
                     // Names and display name come from the request, while email, photo, contacts
                     // and address come from the stored profile.

@@ -225,14 +225,11 @@ namespace Grid_API.DataAccessLayer
         }
 
         /// <summary>
-        /// The agent's PayPal payment for a shoot; marks the work order paid by the agent, as
-        /// the card flow does after NewShootAgentPayement.
+        /// The agent's PayPal payment for a shoot; UpdatePaymentStatus marks the work order paid.
         /// </summary>
         public WorkOrderResponse<string> NewShootPayPalAgentPayement(string workOrderId, string workOrderTitle, string agentUserId, PaymentDto charge)
         {
-            WorkOrderResponse<string> response = SavePayment("Proc_Grid_Payment_NewShootAgentPayment", AgentPaymentCommand(workOrderId, workOrderTitle, agentUserId, "PayPal"));
-            UpdateWorkOrderPayementStatus(workOrderId, "Agent");
-            return response;
+            return SavePayment("Proc_Grid_Payment_NewShootAgentPayment", AgentPaymentCommand(workOrderId, workOrderTitle, agentUserId, "PayPal"));
         }
 
         public void UpdateWorkOrderPayementStatus(string workOrderId, string paidBy)

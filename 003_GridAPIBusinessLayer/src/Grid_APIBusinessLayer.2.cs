@@ -1186,28 +1186,11 @@ namespace Grid_API.BusinessLayer
 
 
         /// <summary>
-        /// Saves an edited work order through the data layer, as AddWorkOrder does.
+        /// Saves the work order basicWorkOrderInfo.WorkOrderId names and makes its calendar entries, as AddWorkOrder does.
         /// </summary>
         public WorkOrderResponse<string> EditWorkOrder(AddWorkOrderDTO workOrderObj)
         {
-            WorkOrderResponse<string> result = new WorkOrderResponse<string>();
-            try
-            {
-                Grid_APIDataAccessLayer gridApiDal = new Grid_APIDataAccessLayer();
-                if (workOrderObj != null)
-                {
-                    result = gridApiDal.AddWorkOrder(workOrderObj);
-                }
-            }
-            catch (CustomApplicationException custom)
-            {
-                ExceptionUtility.HandleCustomApplicationException<string>(custom);
-            }
-            catch (Exception ex)
-            {
-                ExceptionUtility.LogException(ex);
-            }
-            return result;
+            return AddWorkOrder(workOrderObj, true);
         }
 
         /// <summary>

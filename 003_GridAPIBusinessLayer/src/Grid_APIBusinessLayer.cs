@@ -20,7 +20,7 @@ namespace Grid_API.BusinessLayer
         /// </summary>
         /// <param name="workOrderObj"></param>
         /// <returns></returns>
-        public WorkOrderResponse<string> AddWorkOrder(AddWorkOrderDTO workOrderObj)
+        public WorkOrderResponse<string> AddWorkOrder(AddWorkOrderDTO workOrderObj, bool isEdit = false)
         {
             WorkOrderResponse<string> result = new WorkOrderResponse<string>();
             try
@@ -28,7 +28,7 @@ namespace Grid_API.BusinessLayer
                 Grid_APIDataAccessLayer gridApiDal = new Grid_APIDataAccessLayer();
                 if (workOrderObj != null)
                 {
-                    result = gridApiDal.AddWorkOrder(workOrderObj);
+                    result = isEdit ? gridApiDal.EditWorkOrder(workOrderObj.basicWorkOrderInfo.WorkOrderId, workOrderObj) : gridApiDal.AddWorkOrder(workOrderObj);
                 }
                 List<ArtistScheduleDTO> ArtistScheduleObj = workOrderObj.workOrderDTO.ArtistScheduleObj;
                 if (ArtistScheduleObj.Count > 0)
@@ -226,7 +226,7 @@ namespace Grid_API.BusinessLayer
             try
             {
                 Grid_APIDataAccessLayer gridApiLayer = new Grid_APIDataAccessLayer();
-                result = gridApiLayer.AddWorkOrder(new AddWorkOrderDTO { workOrderDTO = workOrderObj, basicWorkOrderInfo = new WorkOrderBasicInfo() });
+                result = gridApiLayer.EditWorkOrder(workOrderObj.WorkOrderId, new AddWorkOrderDTO { workOrderDTO = workOrderObj });
             }
             catch (CustomApplicationException custom)
             {
@@ -927,7 +927,7 @@ namespace Grid_API.BusinessLayer
             try
             {
                 Grid_APIDataAccessLayer gridApiLayer = new Grid_APIDataAccessLayer();
-                result = gridApiLayer.FetchPackagesPerArea(areaId);
+                result = gridApiLayer.FetchPackagesPerArea(areaId, searchType);
             }
             catch (CustomApplicationException custom)
             {

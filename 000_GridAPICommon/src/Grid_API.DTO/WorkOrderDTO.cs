@@ -22,6 +22,7 @@ namespace Grid_API.DTO
         public string TokenID { get; set; }
         public string UserId { get; set; }
         public string WorkOrderAmountPaid { get; set; }
+        public string WorkOrderId { get; set; }
         public string WorkOrderPrice { get; set; }
     }
 }
