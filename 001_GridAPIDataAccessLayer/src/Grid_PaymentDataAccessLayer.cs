@@ -228,7 +228,7 @@ namespace Grid_API.DataAccessLayer
         /// </summary>
         public WorkOrderResponse<string> NewShootPayPalAgentPayement(string workOrderId, string workOrderTitle, string agentUserId, PaymentDto charge)
         {
-            return SavePayment("Proc_Grid_Payment_NewShootAgentPayment", AgentPaymentCommand(workOrderId, workOrderTitle, agentUserId, "PayPal"));
+            return SavePayment("Proc_Grid_Payment_NewShootAgentPayment", AddCharge(AgentPaymentCommand(workOrderId, workOrderTitle, agentUserId, "PayPal"), charge));
         }
 
         public void UpdateWorkOrderPayementStatus(string workOrderId, string paidBy)

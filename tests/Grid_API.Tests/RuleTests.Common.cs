@@ -28,6 +28,7 @@ namespace Grid_API.Tests
         {
             string folder = AppDomain.CurrentDomain.BaseDirectory + "PDFs" + '\\';
             Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PDFs"));
+            Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mail")); // as the start makes it
             File.WriteAllText(folder + "rule.pdf", "%PDF-1.4");
             string type = "AttachmentRule" + Guid.NewGuid().ToString("N");
             Assert.True(new EmailService().SendEmail(new EmailDTO
