@@ -93,9 +93,13 @@ namespace Grid_API.Tests
         [Fact]
         public void J07_Products_AddProduct()
         {
-            // The token is checked in the database.
-            var r = Post("AddProduct", "{'product':{'ProductName':'Drone','IsPackage':true},'tokenID':'t'}");
-            Expect(r, 200, "{'AddProductResult':{'Message':" + Unauthorized + ",'ProductData':null}}");
+            svc.Sql.Reset();
+            svc.Sql.Answer("Proc_Grid_Product_AddRecord", new { statusCode = 0, returnMessage = "Product added Successfully" }, new[] { new { ProductID = "p-7" } });
+            var r = Post("AddProduct", "{'product':{'ProductName':'Drone','ProductPrice':'125','ArtistFirmID':'" + Guid1 + "','Area':[]},'tokenID':'t7'}");
+            Assert.Equal("t7", svc.Sql.Call("Proc_BOS_Token_Validate")["@tokenID"]);
+            SqlCall add = svc.Sql.Call("Proc_Grid_Product_AddRecord");
+            Assert.Equal(new object[] { "Drone", "125", Guid1, false }, new[] { add["@productName"], add["@productPrice"], add["@artistFirmID"], add["@isPackage"] });
+            Expect(r, 200, "{'AddProductResult':{'Message':'Product added Successfully','ProductData':{'ProductID':'p-7'}}}");
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Configuration;
+using System.Data.SqlClient;
 using System.IO;
 using System.Net;
 using System.Net.Configuration;
@@ -27,9 +28,12 @@ namespace Grid_API.Tests
 
         public string BaseAddress { get; }
         public string PickupFolder { get; }
+        public FakeSqlServer Sql { get; }
 
         public ServiceFixture()
         {
+            string dataSource = new SqlConnectionStringBuilder(ConfigurationManager.ConnectionStrings["GridConnection"].ConnectionString).DataSource;
+            Sql = new FakeSqlServer(dataSource.Contains(",") ? int.Parse(dataSource.Substring(dataSource.IndexOf(',') + 1)) : 1433);
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
@@ -72,6 +76,8 @@ namespace Grid_API.Tests
         public void Dispose()
         {
             host.Close();
+            Sql.Dispose();
+            SqlConnection.ClearAllPools();   // their connections to the stand-in are closed
         }
     }
 
