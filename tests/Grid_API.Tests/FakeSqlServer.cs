@@ -194,7 +194,8 @@ namespace Grid_API.Tests
                 string name = new string(r.ReadChars(r.ReadByte()));
                 bool output = (r.ReadByte() & 1) != 0;
                 Type type;
-                call.Values[name] = ReadValue(r, out type);
+                try { call.Values[name] = ReadValue(r, out type); }
+                catch (NotSupportedException) { break; }   // e.g. a table-valued parameter: it and the ones after it are not read
                 if (output) outputs.Add(Tuple.Create(ordinal, name, type));
             }
             Tuple<object, object[][]> answer;

@@ -9,13 +9,15 @@ namespace Grid_API.Tests
         public StartRuleTests(ServiceFixture s) { svc = s; }
 
         // Members out of parameter order, with an unknown nested member: operationType "Add" and
-        // userObj bound by name reach the user insert, which fails on the absent database.
+        // userObj bound by name reach the user insert, which the SQL Server stand-in fails (no answer).
         [Fact]
         public void WrappedBodyBindsMembersByNameAndSkipsUnknownOnes()
         {
+            svc.Sql.Reset();
             var reply = svc.Post("AddFirmUser", "{\"firmId\":\"f1\",\"extra\":[1,{\"a\":{\"b\":2}}],\"operationType\":\"Add\",\"userObj\":{\"FirstName\":\"Pat\",\"EmailID\":\"pat@example.com\"}}");
             Assert.Equal(200, reply.Status);
             Assert.Equal("SQLException", (string)reply.Json["AddFirmUserResult"]["RCode"]);
+            Assert.Equal("pat@example.com", svc.Sql.Call("Proc_BOS_User_AddRecord")["@emailID"]);
         }
 
         [Theory]
