@@ -1,6 +1,4 @@
 using System;
-using System.Configuration;
-using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -8,15 +6,16 @@ using Xunit;
 
 namespace Grid_API.Tests
 {
-    // One test a job (J16 to J31 of the jobs map): one operation of the job over HTTP, as the program runs it.
-    // No SQL Server here: the token check answers "not valid" and data calls fail, so each test asserts the
-    // reply the operation's own code gives for that.
+    // One test a job (J16 to J31 of the jobs map): one operation of the job over HTTP, as the program runs it,
+    // against the SQL Server stand-in. Each test answers the procedures its operation calls and asserts the
+    // values that reached them and the reply built from the answer.
     [Collection("Service")]
     public class JobTests_J16_J31
     {
-        const string Unauthorized = Brarolio.Service_Helper.Constant.UnAuthorized;
+        const string AmbassadorId = "3f2504e0-4f89-11d3-9a0c-0305e82c3301";
         readonly ServiceFixture svc;
-        public JobTests_J16_J31(ServiceFixture s) { svc = s; }
+        // A pool that failed to reach a server earlier in the run refuses new connections for a while: start afresh.
+        public JobTests_J16_J31(ServiceFixture s) { svc = s; System.Data.SqlClient.SqlConnection.ClearAllPools(); }
 
         void Replies(HttpReply reply, int status, object expected)
         {
@@ -26,138 +25,236 @@ namespace Grid_API.Tests
             Assert.True(JToken.DeepEquals(want, got), "expected " + want.ToString(Newtonsoft.Json.Formatting.None) + " got " + reply.Body);
         }
 
+        // The last call of the procedure sent these values (property = parameter name without '@').
+        void Sent(string procedure, object values)
+        {
+            SqlCall call = svc.Sql.Call(procedure);
+            foreach (var p in values.GetType().GetProperties())
+                Assert.True(Equals(p.GetValue(values), call["@" + p.Name]), procedure + " @" + p.Name + ": expected " + p.GetValue(values) + ", got " + call["@" + p.Name]);
+        }
+
+        // The text of the one mail written to the pickup folder since `before` was listed.
+        string NewMail(string[] before)
+        {
+            return File.ReadAllText(Assert.Single(Directory.GetFiles(svc.PickupFolder).Except(before)));
+        }
+
         [Fact]
         public void J16_Registration_StandardRegisterUser()
         {
-            int mails = Directory.GetFiles(svc.PickupFolder).Length;
-            var reply = svc.Post("StandardRegisterUser", "{\"registrationObj\":{\"ArtistFirmName\":\"Bright Lens\",\"DisplayName\":\"Ada\",\"EmailID\":\"ada@firm.example\",\"Description\":\"Listing photos\"}}");
-            // The user is stored by the database: BaseRegisterUser fails as GenericException, so no verification mail.
-            Replies(reply, 200, new { Data = (string)null, Message = "GenericException", RCode = (string)null });
-            Assert.Equal(mails, Directory.GetFiles(svc.PickupFolder).Length);
+            svc.Sql.Reset();
+            svc.Sql.Answer("Proc_Grid_ArtistFirm_RegisterUser", new { statusCode = 0, returnMessage = "User added Successfully" }, new[] { new { UserID = "u-new-1" } });
+            string[] mails = Directory.GetFiles(svc.PickupFolder);
+            var reply = svc.Post("StandardRegisterUser", "{\"registrationObj\":{\"ArtistFirmName\":\"Bright Lens\",\"DisplayName\":\"Ada\",\"EmailID\":\"ada@firm.example\",\"Description\":\"Listing photos\",\"stripetoken\":\"tok_1\"}}");
+            Replies(reply, 200, new { Data = "u-new-1", Message = "User added Successfully", RCode = (string)null });
+            Sent("Proc_Grid_ArtistFirm_RegisterUser", new { artistFirmName = "Bright Lens", displayName = "Ada", emailID = "ada@firm.example", description = "Listing photos", stripeToken = "tok_1", licenseType = "Standard" });
+            Assert.Contains("EmailVerification.aspx?E=ada@firm.example&U=u-new-1>", NewMail(mails)); // the verification mail links the new user
         }
 
         [Fact]
         public void J17_Subscriptions_AddSubscription()
         {
+            svc.Sql.Reset();
+            svc.Sql.Answer("Proc_Grid_Subscriptions_AddRecord", new { statusCode = 0, returnMessage = "Subscription added" }, new[] { new {
+                SubscriptionID = "s-9", SubscriptionName = "Gold", ClientID = "c1", SubscriptionDescription = "10 shoots a month", SubscriptionPrice = "199.00",
+                IsActive = true, IsDeleted = false, CreatedOn = "2024-01-01", CreatedBy = "u0", LastModifiedOn = "2024-01-02", ModifiedBy = "u1" } });
             var reply = svc.Post("AddSubscription", "{\"subscription\":{\"SubscriptionName\":\"Gold\",\"ClientID\":\"c1\",\"SubscriptionDescription\":\"10 shoots a month\",\"SubscriptionPrice\":\"199.00\",\"ModifiedBy\":\"u1\"}}");
-            // The stored plan comes from the database; the business layer swallows the SQLException and answers empty.
-            Replies(reply, 200, new { AddSubscriptionResult = new { Message = (string)null, SubscriptionData = (object)null } });
+            Sent("Proc_Grid_Subscriptions_AddRecord", new { subscriptionName = "Gold", clientID = "c1", subscriptionDescription = "10 shoots a month", subscriptionPrice = "199.00", modifiedBy = "u1" });
+            Replies(reply, 200, new { AddSubscriptionResult = new { Message = "Subscription added", SubscriptionData = new {
+                ClientID = "c1", CreatedBy = "u0", CreatedOn = "2024-01-01", IsActive = "True", IsDeleted = "False", LastModifiedOn = "2024-01-02", ModifiedBy = "u1",
+                SubscriptionDescription = "10 shoots a month", SubscriptionID = "s-9", SubscriptionName = "Gold", SubscriptionPrice = "199.00" } } });
         }
 
         [Fact]
         public void J18_BrandedPagesAndEmbedCodes_GenerateWOEmbedCode()
         {
+            svc.Sql.Reset();
+            svc.Sql.Answer("Proc_Grid_Artist_GenerateWOEmbedCode", new { embedCodeID = "emb-7", statusCode = 1, returnMessage = "Embed code generated" });
             var reply = svc.Post("GenerateWOEmbedCode", "{\"embedCodeDetails\":{}}");
-            // The new embed code's id comes from the database; the service puts the DAL's error name in RData.
-            Replies(reply, 200, new { GenerateWOEmbedCodeResult = new { RCode = (string)null, RData = "GenericException", Status = 0 } });
+            svc.Sql.Call("Proc_Grid_Artist_GenerateWOEmbedCode");
+            Replies(reply, 200, new { GenerateWOEmbedCodeResult = new { RCode = "Embed code generated", RData = "emb-7", Status = 1 } });
         }
 
         [Fact]
         public void J19_StripePayments_BasePackagePurchased()
         {
-            var reply = svc.Post("BasePackagePurchased", "{\"registrationObj\":{\"UserID\":\"u1\",\"ArtistFirmID\":\"f1\",\"EmailID\":\"ada@firm.example\",\"stripetoken\":\"tok_visa\"}}");
-            // The firm's licence (which plan to charge) comes from the database: GetFirmLicense fails before Stripe is asked.
-            Replies(reply, 200, new { Data = (string)null, Message = "GenericException", RCode = (string)null });
+            svc.Sql.Reset();
+            svc.Sql.Answer("Proc_Grid_ArtistFirm_FetchLicense", null, new[] { new { LicenseType = "BASE" } });
+            svc.Sql.Answer("Proc_Grid_Payment_BasePackagePurchased", new { statusCode = 1, returnMessage = "Base package purchased" });
+            HttpReply reply;
+            Stripe.StripeStandIn.Pays = true; // this test's own call pays
+            try { reply = svc.Post("BasePackagePurchased", "{\"registrationObj\":{\"UserID\":\"u1\",\"ArtistFirmID\":\"f1\",\"EmailID\":\"ada@firm.example\",\"stripetoken\":\"tok_visa\"}}"); }
+            finally { Stripe.StripeStandIn.Pays = false; }
+            Sent("Proc_Grid_ArtistFirm_FetchLicense", new { userID = "u1" });
+            // The licence answered picks the plan and the description stored with the purchase.
+            Sent("Proc_Grid_Payment_BasePackagePurchased", new { userID = "u1", artistFirmID = "f1", licenseType = "BASE", description = "Artist Pro: Subscribed to Base Package", stripeTokenID = "tok_visa" });
+            Assert.StartsWith("cus_", (string)svc.Sql.Call("Proc_Grid_Payment_BasePackagePurchased")["@stripeCustomerID"]);
+            Replies(reply, 200, new { Data = "1", Message = "Base package purchased", RCode = (string)null });
         }
 
         [Fact]
         public void J20_VolumeBuys_PaymentEntryForWorkOrderFromNewYearVolume()
         {
+            svc.Sql.Reset();
+            svc.Sql.Answer("Proc_Grid_Payment_EntryFromNewYearVolume", new { statusCode = 1, returnMessage = "Paid from volume" });
             var reply = svc.Post("PaymentEntryForWorkOrderFromNewYearVolume", "{\"workOrderId\":\"wo1\",\"workOrderTitle\":\"12 Main St\",\"agentUserId\":\"a1\",\"charge\":{},\"tokenId\":\"t1\"}");
-            // The payment entry is written by the database; the tokenId is not checked here.
-            Replies(reply, 200, new { PaymentEntryForWorkOrderFromNewYearVolumeResult = new { Data = (string)null, Message = "GenericException", RCode = (string)null } });
+            Sent("Proc_Grid_Payment_EntryFromNewYearVolume", new { workOrderID = "wo1", workOrderTitle = "12 Main St", agentUserID = "a1", paymentType = "NewYearVolume" });
+            Replies(reply, 200, new { PaymentEntryForWorkOrderFromNewYearVolumeResult = new { Data = "1", Message = "Paid from volume", RCode = (string)null } });
         }
 
         [Fact]
         public void J21_CustomerInvoices_GenerateInvoiceByCriteria()
         {
+            svc.Sql.Reset();
+            svc.Sql.Answer("Proc_Grid_WorkOrder_GenerateInvoiceByCriteria", null,
+                new[] { new { WorkOrderID = "wo1", WorkOrderName = "12 Main St", WorkOrderStatus = "Done", WorkOrderIdentity = "INV-42", AgentID = "a1", ColisterId = "",
+                    AgenName = "Agent A", StartDate = "2024-05-01", EndDate = "2024-05-01", StartTime = "10:00", EndTime = "11:00", IsAgentPayed = false,
+                    HLPayementStatus = false, CorporateAmountPaid = "", IsTest = false, IsCancellationOrOnHoldFeesPaid = false, CancellationType = "",
+                    CancellationAmount = "", RegionID = "r1", Note = "", IsFullDay = false, AddressLine1 = "12 Main St", City = "Springfield", Latitude = "",
+                    Longitude = "", State = "ST", Country = "US", PostalCode = "00000", WorkOrderPrice = "150", PaidAmount = "0", NoteToArtist = "",
+                    NoteToEditor = "", MiscDescription = "" } },
+                new[] { new { AreaPackageID = "ap1", AreaID = "r1", PackageID = "k1", PackageName = "Gold Shoot", AreaPackagePrice = "120", PackageTime = "60", IsDefault = false } },
+                new[] { new { ProductId = "p1", ProductName = "Drone pass", ProductDescription = "", ProductTypeId = "4", ProductTime = "15", Price = "30" } });
+            svc.Sql.Answer("Proc_Grid_Payment_FetchCustomerByWorkOrderID", null, new[] { new { UserID = "cu1", UserName = "pat", DisplayName = "Pat Buyer", EmailID = "pat@buyer.example" } });
             var reply = svc.Post("GenerateInvoiceByCriteria", "{\"tokenId\":\"t1\",\"customerId\":\"c1\",\"propertyId\":\"p1\",\"regionId\":\"r1\",\"packageId\":\"k1\",\"sendMail\":true}");
-            // The token is checked in the database, which does not answer: 401 with an empty reply.
-            Replies(reply, 401, new { GenerateInvoiceByCriteriaResult = new { RCode = (string)null, RData = (string)null, Status = 0 } });
+            Sent("Proc_BOS_Token_Validate", new { tokenID = "t1" });
+            Sent("Proc_Grid_WorkOrder_GenerateInvoiceByCriteria", new { customerName = "c1", PropertyTitle = "p1", regionId = "r1", packageId = "k1" });
+            Sent("Proc_Grid_Payment_FetchCustomerByWorkOrderID", new { workOrderID = "p1", userType = "CUST" });
+            Assert.Equal(200, reply.Status);
+            JToken result = reply.Json["GenerateInvoiceByCriteriaResult"];
+            Assert.Equal("1", (string)result["RCode"]);
+            foreach (string part in new[] { "INV-42", "Pat Buyer", "12 Main St", "Package :Gold Shoot", "Add-on :Drone pass", "$150" })
+                Assert.Contains(part, (string)result["RData"]); // the invoice built from the rows
         }
 
         [Fact]
         public void J22_ArtistInvoices_CreateInvoices()
         {
+            svc.Sql.Reset();
+            svc.Sql.Answer("Proc_Grid_Artist_CreateInvoices", new { returnMessage = "3 invoices created" });
             var reply = svc.Post("CreateInvoices", "{\"tokenID\":\"t1\",\"userID\":\"u1\"}");
-            // The token is checked in the database, which does not answer: 401 with an empty reply.
-            Replies(reply, 401, new { CreateInvoicesResult = new { RCode = (string)null, RData = (string)null, Status = 0 } });
+            Sent("Proc_BOS_Token_Validate", new { tokenID = "t1" });
+            Sent("Proc_Grid_Artist_CreateInvoices", new { createdBy = "u1" });
+            Replies(reply, 200, new { CreateInvoicesResult = new { RCode = "Success", RData = "3 invoices created", Status = 0 } });
         }
 
         [Fact]
         public void J23_ArtistCompensation_SetDefaultCompensationForUsers()
         {
-            var reply = svc.Post("SetDefaultCompensationForUsers", "{\"rpComp\":{\"TokenID\":\"t1\",\"CompList\":[{\"RegionID\":\"r1\",\"PackageID\":\"k1\",\"Compensation\":\"50\",\"IsPercentage\":\"true\"}]}}");
-            // The token is checked in the database, which does not answer: the unauthorized reply.
-            Replies(reply, 200, new { SetDefaultCompensationForUsersResult = new { RCode = Unauthorized, RData = Unauthorized, Status = 1 } });
+            svc.Sql.Reset();
+            svc.Sql.Answer("Proc_Grid_Users_SetDefaultCompensation", new { statusCode = 1, returnMessage = "Compensation saved" });
+            var reply = svc.Post("SetDefaultCompensationForUsers", "{\"rpComp\":{\"TokenID\":\"t1\",\"CreatedBy\":\"u9\",\"CompList\":[{\"RegionID\":\"r1\",\"PackageID\":\"k1\",\"Compensation\":\"50\",\"IsPercentage\":\"true\"}]}}");
+            Sent("Proc_BOS_Token_Validate", new { tokenID = "t1" });
+            Sent("Proc_Grid_Users_SetDefaultCompensation", new { regionPackages = "<root><RegionPackages RegionID=\"r1\" PackageID=\"k1\" Compensation=\"50\" IsPercentage=\"true\"/></root>", loggedinUserID = "u9" });
+            Replies(reply, 200, new { SetDefaultCompensationForUsersResult = new { RCode = "Compensation saved", RData = "Compensation saved", Status = 1 } });
         }
 
         [Fact]
         public void J24_Reports_FetchPaidUnPaidReport()
         {
-            var reply = svc.Post("FetchPaidUnPaidReport", "{\"startDate\":\"2024-01-01\",\"endDate\":\"2024-01-31\",\"searchObj\":{\"TokenId\":\"t1\",\"PaymentStatus\":1},\"customerId\":\"c1\",\"firmId\":\"f1\"}");
-            // The token is checked in the database, which does not answer: the unauthorized reply.
-            Replies(reply, 200, new { FetchPaidUnPaidReportResult = new { RCode = Unauthorized, RData = (object)null, Status = 1 } });
+            svc.Sql.Reset();
+            svc.Sql.Answer("Proc_Grid_Reports_FetchPaidUnPaidWorkOrders", new { statusCode = 0, returnMessage = "Fetched" }, new object[] {
+                new { WorkOrderID = "wo1", AgentID = "a1", WorkOrderStatus = "Done", AgenName = "Agent A", IsAgentPayed = true, WorkOrderName = "12 Main St", StartDate = "2024-01-05",
+                    StartTime = "10:00", WorkOrderIdentity = "WO-1", WorkOrderPrice = "150", RegionID = "r1", AreaName = "North", CorporateAmount = "0", WorkOrderAmountPaid = "150" },
+                new { WorkOrderID = "wo2", AgentID = "a2", WorkOrderStatus = "Done", AgenName = "Agent B", IsAgentPayed = false, WorkOrderName = "3 Elm St", StartDate = "2024-01-09",
+                    StartTime = "12:00", WorkOrderIdentity = "WO-2", WorkOrderPrice = "90", RegionID = "r2", AreaName = "South", CorporateAmount = "20", WorkOrderAmountPaid = "0" } });
+            var reply = svc.Post("FetchPaidUnPaidReport", "{\"startDate\":\"2024-01-01\",\"endDate\":\"2024-01-31\",\"searchObj\":{\"TokenId\":\"t1\",\"PaymentStatus\":1,\"Pagesize\":\"10\",\"PageNumber\":\"2\"},\"customerId\":\"c1\",\"firmId\":\"f1\"}");
+            Sent("Proc_BOS_Token_Validate", new { tokenID = "t1" });
+            Sent("Proc_Grid_Reports_FetchPaidUnPaidWorkOrders", new { pageSize = "10", pageNumber = "2", startDate = "2024-01-01", endDate = "2024-01-31", customerId = "c1", paymentStatus = "1", firmId = "f1" });
+            Assert.Equal(200, reply.Status);
+            JToken result = reply.Json["FetchPaidUnPaidReportResult"];
+            Assert.Equal("Fetched", (string)result["RCode"]);
+            Assert.Equal(new[] { "wo1 Agent A True 12 Main St WO-1 150 North 0 150", "wo2 Agent B False 3 Elm St WO-2 90 South 20 0" },
+                result["RData"].Select(w => string.Join(" ", new[] { "WorkOrderId", "AgentName", "IsAgentPayed", "WorkOrderName", "WorkOrderIdentity", "WorkOrderPrice", "AreaName", "CorporateAmountPaid", "WorkorderAmountPaid" }.Select(m => (string)w[m]))));
         }
 
         [Fact]
         public void J25_PreferredAgentSignup_StartSignupPreferredAgent()
         {
-            var reply = svc.Post("StartSignupPreferredAgent", "{\"tokenID\":\"t1\",\"userID\":\"u1\",\"type\":\"monthly\",\"codeID\":\"\",\"curURL\":\"https://agent.example/signup\",\"hearFrom\":\"friend\"}");
-            // The token is checked in the database, which does not answer: 401 with an empty reply.
-            Replies(reply, 401, new { StartSignupPreferredAgentResult = new { RCode = (string)null, RData = (string)null, Status = 0 } });
+            svc.Sql.Reset();
+            svc.Sql.Answer("Proc_Grid_PreferredAgent_FetchDiscountInfoForCode", null, new[] { new {
+                CodeID = "code-9", CodeName = "Spring", Code = "SPRING25", Amount = 25.0, ValidStartDate = "2024-01-01", ValidEndDate = "2024-12-31", IsActive = true, UserID = "u0" } });
+            svc.Sql.Answer("Proc_Grid_PreferredAgent_Create", null);
+            HttpReply reply;
+            PayPal.Api.PayPalStandIn.Pays = true; // this test's own call pays
+            try { reply = svc.Post("StartSignupPreferredAgent", "{\"tokenID\":\"t1\",\"userID\":\"u1\",\"type\":\"1\",\"codeID\":\"SPRING25\",\"curURL\":\"https://agent.example/signup\",\"hearFrom\":\"friend\"}"); }
+            finally { PayPal.Api.PayPalStandIn.Pays = false; }
+            Sent("Proc_BOS_Token_Validate", new { tokenID = "t1" });
+            Sent("Proc_Grid_PreferredAgent_FetchDiscountInfoForCode", new { Code = "SPRING25" });
+            // The answered code's id is stored with the sign-up; the amount is the plan's full price.
+            Sent("Proc_Grid_PreferredAgent_Create", new { UserID = "u1", Type = 1, DiscountCodeID = "code-9", Amount = 199.0, HearFrom = "friend" });
+            Assert.StartsWith("I-", (string)svc.Sql.Call("Proc_Grid_PreferredAgent_Create")["@PPAgreementID"]);
+            Replies(reply, 200, new { StartSignupPreferredAgentResult = new { RCode = "Success", RData = (string)null, Status = 1 } });
         }
 
         [Fact]
         public void J26_PreferredAgentPage_ExportDigitalFlyerPDF()
         {
+            svc.Sql.Reset();
             var reply = svc.Post("ExportDigitalFlyerPDF", "{\"tokenID\":\"t1\",\"html\":\"<h1>Open house</h1>\",\"qrcodeContent\":\"https://agent.example/l/1\"}");
-            // The token is checked in the database, which does not answer: 401 and no flyer.
-            Replies(reply, 401, new { ExportDigitalFlyerPDFResult = new { RCode = (string)null, RData = (string)null, Status = 0 } });
+            Sent("Proc_BOS_Token_Validate", new { tokenID = "t1" }); // the only procedure: any other is refused and fails the export
+            Assert.Equal(200, reply.Status);
+            JToken result = reply.Json["ExportDigitalFlyerPDFResult"];
+            Assert.Equal("Success", (string)result["RCode"]);
+            // The flyer code writes to BaseDirectory + "PDFs\\" (the rule test reads it the same way).
+            Assert.Contains("Open house", File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory + "PDFs", (string)result["RData"])));
         }
 
         [Fact]
         public void J27_PreferredAgentEvents_CreatePreferredAgentEvent()
         {
+            svc.Sql.Reset();
+            svc.Sql.Answer("Proc_Grid_PreferredAgent_CreateEvent", null);
             var reply = svc.Post("CreatePreferredAgentEvent", "{\"tokenID\":\"t1\",\"eventName\":\"Spring open house\",\"agentID\":\"a1\",\"brokerageID\":\"b1\",\"startDate\":\"2024-04-01\",\"endDate\":\"2024-04-30\",\"paType\":2}");
-            // The token is checked in the database, which does not answer: 401 with an empty reply.
-            Replies(reply, 401, new { CreatePreferredAgentEventResult = new { RCode = (string)null, RData = (string)null, Status = 0 } });
+            Sent("Proc_BOS_Token_Validate", new { tokenID = "t1" });
+            Sent("Proc_Grid_PreferredAgent_CreateEvent", new { EventName = "Spring open house", AgentID = "a1", BrokerageID = "b1", EventStartDate = "2024-04-01", EventEndDate = "2024-04-30", PreferredAgentEventType = 2 });
+            Replies(reply, 200, new { CreatePreferredAgentEventResult = new { RCode = "Success", RData = "Success", Status = 1 } });
         }
 
         [Fact]
         public void J28_PreferredBrokers_EditPreferredBrokerSettings()
         {
-            var reply = svc.Post("EditPreferredBrokerSettings", "{\"tokenID\":\"t1\",\"brokerID\":\"b1\",\"isEnabled\":true,\"adminAgentIDs\":[\"a1\"],\"notificationIDs\":[\"n1\"],\"volumeBuyDiscount\":5.5,\"volumeBuyPercent\":10,\"payableAuthorized\":true,\"hideAmountPaidConfirmation\":false,\"changeForAll\":false}");
-            // The token is checked in the database, which does not answer: 401 with an empty reply.
-            Replies(reply, 401, new { EditPreferredBrokerSettingsResult = new { RCode = (string)null, RData = (string)null, Status = 0 } });
+            svc.Sql.Reset();
+            svc.Sql.Answer("Proc_Grid_PreferredBroker_EditBrokerSettings", null);
+            var reply = svc.Post("EditPreferredBrokerSettings", "{\"tokenID\":\"t1\",\"brokerID\":\"b1\",\"isEnabled\":true,\"adminAgentIDs\":[\"a1\",\"a2\"],\"notificationIDs\":[\"n1\"],\"volumeBuyDiscount\":5.5,\"volumeBuyPercent\":10,\"payableAuthorized\":true,\"hideAmountPaidConfirmation\":false,\"changeForAll\":true}");
+            Sent("Proc_BOS_Token_Validate", new { tokenID = "t1" });
+            Sent("Proc_Grid_PreferredBroker_EditBrokerSettings", new { BrokerID = "b1", IsEnabled = true, AdminAgentIDs = "a1,a2", NotificationIDs = "n1", VolumeBuyDiscount = 5.5,
+                VolumeBuyPercent = 10.0, PayableAuthorized = true, HidePaidConfirmation = false, ChangeForAll = true });
+            Replies(reply, 200, new { EditPreferredBrokerSettingsResult = new { RCode = "Success", RData = "Success", Status = 1 } });
         }
 
         [Fact]
         public void J29_BrandAmbassadors_RequestForBrandAmbassador()
         {
-            var reply = svc.Post("RequestForBrandAmbassador", "{\"userId\":\"u1\",\"userName\":\"Ada\",\"paymentTypeId\":\"1\",\"paypalEmail\":\"ada@pay.example\",\"userType\":\"AGENT\",\"tokenId\":\"t1\"}");
-            // The token is checked in the database, which does not answer: the unauthorized reply, no agreement PDF or mail.
-            Replies(reply, 200, new { RequestForBrandAmbassadorResult = new { RCode = Unauthorized, RData = Unauthorized, Status = 0 } });
+            svc.Sql.Reset();
+            svc.Sql.Answer("Proc_Insert_Brand_Ambassador", null);
+            svc.Sql.Answer("Proc_BOS_User_FetchBasicInformation", null, new[] { new { DisplayName = "Ada Lovelace" } });
+            string[] mails = Directory.GetFiles(svc.PickupFolder);
+            var reply = svc.Post("RequestForBrandAmbassador", "{\"userId\":\"" + AmbassadorId + "\",\"userName\":\"Ada\",\"paymentTypeId\":\"1\",\"paypalEmail\":\"ada@pay.example\",\"userType\":\"agent\",\"tokenId\":\"t1\"}");
+            Sent("Proc_BOS_Token_Validate", new { tokenID = "t1" });
+            Sent("Proc_Insert_Brand_Ambassador", new { UserId = Guid.Parse(AmbassadorId), userType = "agent", paymentTypeId = 1, paypalEmail = "ada@pay.example" });
+            Assert.Contains("<span id='ambUser'>Ada</span>", (string)svc.Sql.Call("Proc_Insert_Brand_Ambassador")["@agreement"]);
+            Sent("Proc_BOS_User_FetchBasicInformation", new { userID = Guid.Parse(AmbassadorId) });
+            Assert.Contains("<p>Name: Ada Lovelace</p><p>UserType: AGENT</p>", NewMail(mails)); // support is told, with the stored name
+            Replies(reply, 200, new { RequestForBrandAmbassadorResult = new { RCode = (string)null, RData = "success", Status = 1 } });
         }
 
         [Fact]
         public void J30_Reminders_SendWorkOrderRemainderEmail()
         {
-            string sqlError = null;
-            try { using (var con = new SqlConnection(ConfigurationManager.ConnectionStrings["GridConnection"].ConnectionString)) con.Open(); }
-            catch (SqlException ex) { sqlError = ex.Message; }
-            var reply = svc.Get("SendWorkOrderRemainderEmail");
-            // The schedules due come from the database: its SqlException (again when marking mails sent) is the reply.
-            Assert.Equal(200, reply.Status);
-            JToken result = reply.Json["SendWorkOrderRemainderEmailResult"];
-            Assert.Equal(1, (int)result["Status"]);
-            Assert.Equal(JTokenType.Null, result["RData"].Type);
-            Assert.StartsWith(sqlError.Split('\n')[0], (string)result["RCode"]); // SqlClient appends retries to the message
+            // The caller's timebefore picks the schedules procedure. No schedule is due: the stand-in cannot read
+            // the table-valued list that marks mailed schedules, so a due schedule cannot complete here.
+            svc.Sql.Reset();
+            svc.Sql.Answer("Proc_Grid_FetchWorkSchedulesBefore90Minutes", null, new object[0]);
+            var reply = svc.Get("SendWorkOrderRemainderEmail?timebefore=90Min");
+            svc.Sql.Call("Proc_Grid_FetchWorkSchedulesBefore90Minutes");
+            Replies(reply, 200, new { SendWorkOrderRemainderEmailResult = new { RCode = (string)null, RData = (string)null, Status = 0 } });
         }
 
         [Fact]
         public void J31_Diagnostics_LogExceptionFromMobile()
         {
+            svc.Sql.Reset();
             string message = "Mobile: NullReferenceException in ShootList " + Guid.NewGuid().ToString("N");
             var reply = svc.Post("LogExceptionFromMobile", JObject.FromObject(new { message }).ToString());
             Replies(reply, 200, new { LogExceptionFromMobileResult = new { RCode = "Success", RData = "Success", Status = 0 } });
