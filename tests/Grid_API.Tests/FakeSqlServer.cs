@@ -59,6 +59,7 @@ namespace Grid_API.Tests
                 answers.Clear();
                 TokenValid = true;
             }
+            System.Data.SqlClient.SqlConnection.ClearAllPools();   // a pool that failed to connect earlier (no server) blocks its next opens for a while
         }
 
         public void Answer(string procedure, object outputs, params object[][] tables)

@@ -14,8 +14,7 @@ namespace Grid_API.Tests
     {
         const string AmbassadorId = "3f2504e0-4f89-11d3-9a0c-0305e82c3301";
         readonly ServiceFixture svc;
-        // A pool that failed to reach a server earlier in the run refuses new connections for a while: start afresh.
-        public JobTests_J16_J31(ServiceFixture s) { svc = s; System.Data.SqlClient.SqlConnection.ClearAllPools(); }
+        public JobTests_J16_J31(ServiceFixture s) { svc = s; }
 
         void Replies(HttpReply reply, int status, object expected)
         {
@@ -48,7 +47,9 @@ namespace Grid_API.Tests
             var reply = svc.Post("StandardRegisterUser", "{\"registrationObj\":{\"ArtistFirmName\":\"Bright Lens\",\"DisplayName\":\"Ada\",\"EmailID\":\"ada@firm.example\",\"Description\":\"Listing photos\",\"stripetoken\":\"tok_1\"}}");
             Replies(reply, 200, new { Data = "u-new-1", Message = "User added Successfully", RCode = (string)null });
             Sent("Proc_Grid_ArtistFirm_RegisterUser", new { artistFirmName = "Bright Lens", displayName = "Ada", emailID = "ada@firm.example", description = "Listing photos", stripeToken = "tok_1", licenseType = "Standard" });
-            Assert.Contains("EmailVerification.aspx?E=ada@firm.example&U=u-new-1>", NewMail(mails)); // the verification mail links the new user
+            string mail = NewMail(mails);
+            Assert.Contains("EmailVerification.aspx?E=ada@firm.example&U=u-new-1>", mail); // the verification mail links the new user
+            Assert.Contains("Subject: noreply@example.com: Email Verification", mail); // the caller's subject
         }
 
         [Fact]
@@ -70,8 +71,8 @@ namespace Grid_API.Tests
         {
             svc.Sql.Reset();
             svc.Sql.Answer("Proc_Grid_Artist_GenerateWOEmbedCode", new { embedCodeID = "emb-7", statusCode = 1, returnMessage = "Embed code generated" });
-            var reply = svc.Post("GenerateWOEmbedCode", "{\"embedCodeDetails\":{}}");
-            svc.Sql.Call("Proc_Grid_Artist_GenerateWOEmbedCode");
+            var reply = svc.Post("GenerateWOEmbedCode", "{\"embedCodeDetails\":{\"UserID\":\"u-art\",\"HostURL\":\"https://agent.example\"}}");
+            Sent("Proc_Grid_Artist_GenerateWOEmbedCode", new { userID = "u-art", hostURL = "https://agent.example" });
             Replies(reply, 200, new { GenerateWOEmbedCodeResult = new { RCode = "Embed code generated", RData = "emb-7", Status = 1 } });
         }
 
@@ -97,8 +98,8 @@ namespace Grid_API.Tests
         {
             svc.Sql.Reset();
             svc.Sql.Answer("Proc_Grid_Payment_EntryFromNewYearVolume", new { statusCode = 1, returnMessage = "Paid from volume" });
-            var reply = svc.Post("PaymentEntryForWorkOrderFromNewYearVolume", "{\"workOrderId\":\"wo1\",\"workOrderTitle\":\"12 Main St\",\"agentUserId\":\"a1\",\"charge\":{},\"tokenId\":\"t1\"}");
-            Sent("Proc_Grid_Payment_EntryFromNewYearVolume", new { workOrderID = "wo1", workOrderTitle = "12 Main St", agentUserID = "a1", paymentType = "NewYearVolume" });
+            var reply = svc.Post("PaymentEntryForWorkOrderFromNewYearVolume", "{\"workOrderId\":\"wo1\",\"workOrderTitle\":\"12 Main St\",\"agentUserId\":\"a1\",\"charge\":{\"Amount\":12500,\"TransactionID\":\"tx-1\"},\"tokenId\":\"t1\"}");
+            Sent("Proc_Grid_Payment_EntryFromNewYearVolume", new { workOrderID = "wo1", workOrderTitle = "12 Main St", agentUserID = "a1", paymentType = "NewYearVolume", amount = 12500, transactionID = "tx-1" });
             Replies(reply, 200, new { PaymentEntryForWorkOrderFromNewYearVolumeResult = new { Data = "1", Message = "Paid from volume", RCode = (string)null } });
         }
 

@@ -34,7 +34,6 @@ namespace Grid_API.Tests
         {
             string dataSource = new SqlConnectionStringBuilder(ConfigurationManager.ConnectionStrings["GridConnection"].ConnectionString).DataSource;
             Sql = new FakeSqlServer(dataSource.Contains(",") ? int.Parse(dataSource.Substring(dataSource.IndexOf(',') + 1)) : 1433);
-            SqlConnection.ClearAllPools();   // a pool that failed to connect before (no server) blocks its next opens for a while
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
