@@ -49,6 +49,11 @@ namespace Grid_API.Tests
             return Send("POST", operation, json);
         }
 
+        public HttpReply Put(string operation, string json)
+        {
+            return Send("PUT", operation, json);
+        }
+
         public HttpReply Get(string pathAndQuery)
         {
             return Send("GET", pathAndQuery, null);
