@@ -192,12 +192,13 @@ namespace Grid_API.Tests
         public void J26_PreferredAgentPage_ExportDigitalFlyerPDF()
         {
             svc.Sql.Reset();
+            Directory.CreateDirectory(AppDomain.CurrentDomain.BaseDirectory + "PDFs"); // the test host's BaseDirectory has no trailing separator
             var reply = svc.Post("ExportDigitalFlyerPDF", "{\"tokenID\":\"t1\",\"html\":\"<h1>Open house</h1>\",\"qrcodeContent\":\"https://agent.example/l/1\"}");
             Sent("Proc_BOS_Token_Validate", new { tokenID = "t1" }); // the only procedure: any other is refused and fails the export
             Assert.Equal(200, reply.Status);
             JToken result = reply.Json["ExportDigitalFlyerPDFResult"];
             Assert.Equal("Success", (string)result["RCode"]);
-            // The flyer code writes to BaseDirectory + "PDFs\\" (the rule test reads it the same way).
+            // The flyer code writes to BaseDirectory + "PDFs\\".
             Assert.Contains("Open house", File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory + "PDFs", (string)result["RData"])));
         }
 
