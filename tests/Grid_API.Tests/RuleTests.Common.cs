@@ -26,8 +26,8 @@ namespace Grid_API.Tests
         [Fact]
         public void MailAttachesFileGivenAsPathOrAsFolderAndName()
         {
-            string folder = AppDomain.CurrentDomain.BaseDirectory + "PDFs" + '\\';
-            Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PDFs"));
+            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PDFs") + '\\';
+            Directory.CreateDirectory(folder);
             Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mail")); // as the start makes it
             File.WriteAllText(folder + "rule.pdf", "%PDF-1.4");
             string type = "AttachmentRule" + Guid.NewGuid().ToString("N");
