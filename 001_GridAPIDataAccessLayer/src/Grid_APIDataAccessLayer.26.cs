@@ -477,7 +477,7 @@ namespace Grid_API.DataAccessLayer
 
         #region Customers
         /// <summary>
-        /// Lists the customers, each row read as FetchAgentByID reads an agent's profile.
+        /// Lists the customers, each row read as FetchAgentByID reads an agent's profile, with its user and agent ids.
         /// </summary>
         public WorkOrderResponse<List<CustomerPrimaryInfo>> FetchMyCustomer(SearchByQueryDTO customerSearchObj)
         {
@@ -497,6 +497,8 @@ namespace Grid_API.DataAccessLayer
                 {
                     CustomerPrimaryInfo customer = new CustomerPrimaryInfo();
                     ReadAgentProfile(customer, dr);
+                    customer.UserID = Convert.ToString(dr["UserID"]);
+                    customer.AgentId = Convert.ToString(dr["AgentID"]);
                     response.Data.Add(customer);
                 }
                 response.Message = responseData.RCode;

@@ -235,6 +235,12 @@ namespace Grid_API.Tests
             JToken reply = r.Json["AddCustomerWithoutTokenResult"];
             Assert.Equal("Customer added", (string)reply["Message"]);
             Assert.Equal(new[] { "ag-13", "u-13", "Ann", "ann@example.com" }, new[] { "AgentId", "UserID", "FirstName", "EmailID" }.Select(m => (string)reply["Data"][m]));
+            // The artist's customer list then carries each customer's ids, which open and remove it.
+            svc.Sql.Answer("Proc_Grid_Customer_FetchMyCustomers", null, new[] { new { UserID = "u-13", AgentID = "ag-13", FirstName = "Ann", LastName = "", DisplayName = "",
+                EmailID = "ann@example.com", UserTypeCode = "CUST", AlternateEmailAddress = "", PhoneNumber = "", AlternatePhoneNumber = "", UserPhoto = "" } });
+            var list = Post("FetchMyCustomer", "{'customerSearchObj':{'UserId':'art-1','TokenId':'t13'}}");
+            Assert.Equal("art-1", svc.Sql.Call("Proc_Grid_Customer_FetchMyCustomers")["@userId"]);
+            Assert.Equal(new[] { "u-13 ag-13 Ann" }, list.Json["FetchMyCustomerResult"]["Data"].Select(c => c["UserID"] + " " + c["AgentId"] + " " + c["FirstName"]));
         }
 
         [Fact]

@@ -244,13 +244,45 @@ namespace Grid_API.Tests
         [Fact]
         public void J30_Reminders_SendWorkOrderRemainderEmail()
         {
-            // The caller's timebefore picks the schedules procedure. No schedule is due: the stand-in cannot read
-            // the table-valued list that marks mailed schedules, so a due schedule cannot complete here.
+            // A shoot due in 48 hours, for an artist who confirms by mail: the agent, the support team and the artist are
+            // mailed, the artist's mail built from the work order's tables (0 order, 1 package, 2 products, 3 schedule),
+            // and the schedule is marked mailed.
+            const string artist = "d95603ae-7ab2-4bc7-8930-03c66f04d86d";
             svc.Sql.Reset();
-            svc.Sql.Answer("Proc_Grid_FetchWorkSchedulesBefore90Minutes", null, new object[0]);
-            var reply = svc.Get("SendWorkOrderRemainderEmail?timebefore=90Min");
-            svc.Sql.Call("Proc_Grid_FetchWorkSchedulesBefore90Minutes");
-            Replies(reply, 200, new { SendWorkOrderRemainderEmailResult = new { RCode = (string)null, RData = (string)null, Status = 0 } });
+            svc.Sql.Answer("Proc_Grid_FetchWorkSchedulesBefore48Hours", null, new[] { new { WorkOrderID = "wo30", ArtistID = artist, UserID = "u30", StartDate = "2024-05-02",
+                AgentEmail = "agent@example.com", AgentName = "Agent A", ArtistEmail = "art@example.com", ArtistName = "Art Lee", WorkOrderName = "12 Oak St", ShootTime = "09:00" } });
+            var order = new { WorkOrderID = "wo30", WorkOrderName = "12 Oak St", WorkOrderStatus = "", WorkOrderIdentity = "", AgentID = "", ColisterId = "", CoListerName = "",
+                AgentCreditRemaining = 0, VolumentAmount = 0, DiscountAmount = 0, AgentCreditRemaining20 = 0, AgentCreditRemaining15 = 0, AgentCreditRemaining10 = 0,
+                SharedAgentCreditRemaining20 = 0, SharedAgentCreditRemaining15 = 0, SharedAgentCreditRemaining10 = 0, VolumeAmount20 = 0, DiscountAmount20 = 0,
+                VolumeAmount15 = 0, DiscountAmount15 = 0, VolumeAmount10 = 0, DiscountAmount10 = 0, NewYearSharedAgentCreditRemaining20 = 0,
+                NewYearSharedAgentCreditRemaining15 = 0, NewYearSharedAgentCreditRemaining10 = 0, NewYearAgentCreditRemaining20 = 0, NewYearAgentCreditRemaining15 = 0,
+                NewYearAgentCreditRemaining10 = 0, NewYearVolumeAmount20 = 0, NewYearDiscountAmount20 = 0, NewYearVolumeAmount15 = 0, NewYearDiscountAmount15 = 0,
+                NewYearVolumeAmount10 = 0, NewYearDiscountAmount10 = 0, AmbassadorCreditRemaining = 0, AmbassadorPaymentAmount = 0, AgenName = "Agent A",
+                StartDate = "", EndDate = "", StartTime = "", EndTime = "", AgentPhoneNumber = "555-0100", IsAgentPayed = 0, HLPayementStatus = 0, CorporateAmountPaid = "",
+                BrokerageFirmId = "", BrokerageFirmName = "", IsCancellationOrOnHoldFeesPaid = 0, AgentRefund = 0, AgentRefundDiscount = 0, BrokerRefund = 0,
+                BrokerRefundDiscount = 0, IsTest = 0, ShowProperty = 0, AmountToBeChargedForAgent = 0, HasDiscount = 0, DiscountAmt = 0, DiscountApprovedBy = "",
+                DiscountDescription = "", IsLeadGenEnabled = 0, CancellationType = "", CancellationAmount = "", CancellationAmountPaid = "", TotalBedroomCount = 0,
+                TotalBathroomCount = 0, ListingStatus = "", TotalSquarefootLand = "", TotalSquarefootHouse = "", TotalHalfBathRooms = "", MLSNumber = "", PropertyPrice = "",
+                PropertyType = 0, SubPropetyType = "", RegionID = "", Note = "", IsFullDay = 0, AddressLine1 = "", City = "", Latitude = "", Longitude = "", State = "",
+                Country = "", PostalCode = "", WorkOrderPrice = "", PaidAmount = "", NoteToArtist = "", NoteToEditor = "", MiscDescription = "", ArtistNames = "",
+                FirmName = "", AdditionalItemsPrice = "", IsOnline = 0 };
+            Func<string, string, object> shoot = (type, note) => new { ArtistID = artist.ToUpper(), ArtistName = "Art Lee", StartDate = "", StartTime = "", EndDate = "", EndTime = "",
+                NoteToArtist = note, ProductTypeID = type, UserPhoto = "" };
+            svc.Sql.Answer("Proc_Grid_WorkOrder_FetchWorkOrder", null, new object[] { order },
+                new[] { new { AreaPackageID = "", AreaID = "", PackageID = "", PackageName = "Gold Shoot", AreaPackagePrice = "", PackageTime = "", IsDefault = false } },
+                new object[0], new[] { shoot("4", "Gate code 12"), shoot("1", "") });
+            svc.Sql.Answer("Proc_WorkOrderSchedule_UpdateMailSentOfWorkOrderSchedule", null);
+            string[] before = Directory.GetFiles(svc.PickupFolder);
+            var reply = svc.Get("SendWorkOrderRemainderEmail?timebefore=48Hr");
+            Replies(reply, 200, new { SendWorkOrderRemainderEmailResult = new { RCode = (string)null, RData = "Success", Status = 1 } });
+            string[] mails = Directory.GetFiles(svc.PickupFolder).Except(before).Select(File.ReadAllText).ToArray();
+            Assert.Equal(3, mails.Length); // the agent's, the support team's and the artist's
+            Assert.Contains(mails, m => m.Contains("To: agent@example.com") && m.Contains("<p>Name: Agent A</p>"));
+            string mail = Assert.Single(mails, m => m.Contains("To: art@example.com"));
+            foreach (string part in new[] { "PackageName: Gold Shoot", "ShootType: Drone,Photos", "AgentPhone: 555-0100", "Notes: Gate code 12",
+                "/GridService.svc/ConfirmWorkOrderByEmail?W=wo30&U=u30&A=" + artist })
+                Assert.Contains(part, mail);
+            svc.Sql.Call("Proc_WorkOrderSchedule_UpdateMailSentOfWorkOrderSchedule");
         }
 
         [Fact]
