@@ -36,7 +36,7 @@ namespace Grid_API.DataAccessLayer
 
                 if (!string.IsNullOrEmpty(workOrderForm.ParentId))
                 {
-                    sqlCmd.Parameters.Add("@parentId", SqlDbType.UniqueIdentifier).Value = workOrderForm.ParentId;
+                    sqlCmd.Parameters.Add("@parentId", SqlDbType.UniqueIdentifier).Value = Guid.Parse(workOrderForm.ParentId);
                 }
 
                 if (!string.IsNullOrEmpty(workOrderForm.AssetTypeCode))
@@ -49,7 +49,7 @@ namespace Grid_API.DataAccessLayer
                 }
                 if (!string.IsNullOrEmpty(workOrderForm.ContextID))
                 {
-                    sqlCmd.Parameters.Add("@contextID", SqlDbType.UniqueIdentifier).Value = workOrderForm.ContextID;
+                    sqlCmd.Parameters.Add("@contextID", SqlDbType.UniqueIdentifier).Value = Guid.Parse(workOrderForm.ContextID);
                 }
 
                 sqlCmd.Parameters.Add("@clientId", SqlDbType.UniqueIdentifier).Value = Guid.Parse(workOrderForm.ClientId);
@@ -258,6 +258,10 @@ namespace Grid_API.DataAccessLayer
             {
                 LogHelper.LogException(e);
                 throw new CustomApplicationException("SQLException", e) { IsApplicationError = true, IsHandled = false };
+            }
+            finally
+            {
+                sqlConn.Close();
             }
 
             return obj;
