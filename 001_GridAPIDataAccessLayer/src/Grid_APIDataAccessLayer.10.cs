@@ -579,9 +579,9 @@ namespace Grid_API.DataAccessLayer
                         DataRow dr1 = dt1.Rows[i];
                         obj.ArtistID = Convert.ToString(dr1["ArtistID"]);
                         obj.WorkOrderID = Convert.ToString(dr1["WorkOrderId"]);
-                        // WorkOrderIdentity is converted to Int16, so an identity above 32767
-                        // throws an OverflowException, which is rethrown as a GenericException.
-                        obj.WorkOrderIdentity = Convert.ToInt16(dr1["WorkOrderIdentity"]);
+                        // WorkOrderIdentity is converted to Int32, so identities above 32767 are
+                        // read without overflow.
+                        obj.WorkOrderIdentity = Convert.ToInt32(dr1["WorkOrderIdentity"]);
                         obj.WorkorderName = Convert.ToString(dr1["WorkOrderName"]);
                         obj.Price = Convert.ToString(dr1["BasicPay"]);
                         obj.CustomPrice = Convert.ToString(dr1["CustomPay"]);

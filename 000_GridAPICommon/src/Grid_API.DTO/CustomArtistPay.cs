@@ -11,7 +11,7 @@ namespace Grid_API.DTO
         public string StartDate { get; set; }
         public string TotalPrice { get; set; }
         public string WorkOrderID { get; set; }
-        public short WorkOrderIdentity { get; set; }
+        public int WorkOrderIdentity { get; set; }
         public string WorkorderName { get; set; }
         public string WorkorderPrice { get; set; }
     }
