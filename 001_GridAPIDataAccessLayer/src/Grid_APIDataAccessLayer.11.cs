@@ -97,10 +97,10 @@ namespace Grid_API.DataAccessLayer
                             for (int j = 0; j < salesAssociateAddress.Rows.Count; j++)
                             {
                                 DataRow drAddress = salesAssociateAddress.Rows[j];
-                                // Only the associate's ID is lower-cased; the row value is
-                                // compared as it comes. For example "ABC" matches a row holding
-                                // "abc" but not one holding "ABC".
-                                if (salesAssociate1.SalesAssociateID.ToLower().Equals(Convert.ToString(drAddress["SalesAssociateID"])))
+                                // Both the associate's ID and the row value are lower-cased
+                                // before comparing. For example "ABC" matches a row holding
+                                // "abc" or "ABC".
+                                if (salesAssociate1.SalesAssociateID.ToLower().Equals(Convert.ToString(drAddress["SalesAssociateID"]).ToLower()))
                                 {
                                     addressCount++;
                                     // With no mailing address, each matching row overwrites the
@@ -160,8 +160,8 @@ namespace Grid_API.DataAccessLayer
                             for (int k = 0; k < salesAssociateArea.Rows.Count; k++)
                             {
                                 DataRow drArea = salesAssociateArea.Rows[k];
-                                // The same one-sided lower-casing applies here as for addresses.
-                                if (salesAssociate1.SalesAssociateID.ToLower().Equals(Convert.ToString(drArea["ArtistID"])))
+                                // The same two-sided lower-casing applies here as for addresses.
+                                if (salesAssociate1.SalesAssociateID.ToLower().Equals(Convert.ToString(drArea["ArtistID"]).ToLower()))
                                 {
                                     AreaDTO area = new AreaDTO();
                                     area.AreaId = Convert.ToString(drArea["AreaID"]);
