@@ -239,21 +239,14 @@ namespace Grid_API.DataAccessLayer
                             // part of their specialities.
                             if ((dt.Rows.Count - 1) != i)
                             {
-                                // The speciality string is reset to the current row's product type
-                                // on every pass. A group's email therefore only lists types that
-                                // are accumulated afterwards on the same pass. For rows A, A, B
-                                // the first email sees "A2", not "A1, A2".
-                                specialities = dt.Rows[i]["ProductTypeName"].ToString();
+                                // The current row's product type is appended to the group's
+                                // speciality string, which starts fresh after each group email.
+                                // For rows A, A, B the first email sees "A1, A2".
+                                specialities = string.IsNullOrEmpty(specialities) ? dt.Rows[i]["ProductTypeName"].ToString() : specialities + ", " + dt.Rows[i]["ProductTypeName"].ToString();
                                 if (dt.Rows[i]["DisplayName"].Equals(dt.Rows[i + 1]["DisplayName"]) && dt.Rows[i]["StartDate"].Equals(dt.Rows[i + 1]["StartDate"]) && dt.Rows[i]["StartTime"].Equals(dt.Rows[i + 1]["StartTime"]))
                                 {
-                                    // For a matching pair of rows, the first index skips the
-                                    // append. For i > 0 the current product type is appended to
-                                    // itself, so "X" becomes "X, X". Keep this in mind before
-                                    // changing how the list reads in emails.
-                                    if (i != 0)
-                                    {
-                                        specialities = specialities + ", " + dt.Rows[i]["ProductTypeName"].ToString();
-                                    }
+                                    // For a matching pair of rows, the current product type has
+                                    // already been added above, so the group simply continues.
                                 }
                                 else
                                 {
