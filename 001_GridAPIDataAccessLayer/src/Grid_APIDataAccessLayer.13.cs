@@ -670,12 +670,11 @@ namespace Grid_API.DataAccessLayer
                     }
                     break;
                 case "ArtistCancelWO":
-                    // For a cancellation, an old artist is kept only when the new list is
-                    // non-empty and holds no artist with the same UserID. An empty new list keeps
-                    // match false for everyone, so nobody is returned.
+                    // For a cancellation, an old artist is kept only when the new list holds no
+                    // artist with the same UserID. An empty new list keeps every old artist.
                     foreach (var oldArtist in oldArtistList)
                     {
-                        bool match=false;
+                        bool match=true;
                         foreach (var artist in newArtistList)
                         {
                             if (oldArtist.UserID == artist.UserID)
