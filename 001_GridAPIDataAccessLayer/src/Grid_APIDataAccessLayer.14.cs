@@ -54,9 +54,8 @@ namespace Grid_API.DataAccessLayer
                     product.ProductTypeID = Convert.ToString(dr["ProductTypeID"]);
                     product.ProductPrice = Convert.ToString(dr["ProductPrice"]);
                     product.DefaultCompensation = Convert.ToString(dr["DefaultCompensation"]);
-                    // A NULL IsPercentage is read as false, meaning a fixed amount. IsRequired
-                    // gets no such guard, so a NULL in that column makes Convert.ToBoolean throw,
-                    // and the whole fetch fails.
+                    // A NULL IsPercentage is read as false, meaning a fixed amount. A NULL
+                    // IsRequired is likewise read as false.
                     if (dr.IsNull("IsPercentage"))
                     {
                         product.IsPercentage = false;
@@ -65,7 +64,7 @@ namespace Grid_API.DataAccessLayer
                     {
                         product.IsPercentage = Convert.ToBoolean(dr["IsPercentage"]);
                     }
-                    product.IsRequired = Convert.ToBoolean(dr["IsRequired"]);
+                    product.IsRequired = dr.IsNull("IsRequired") ? false : Convert.ToBoolean(dr["IsRequired"]);
                     temp.Add(product);
                 }
             }
