@@ -53,8 +53,21 @@ namespace Grid_API.DataAccessLayer
                 try
                 {
                     responseDTO = commonUtilityDal.AddUpdateData("Proc_Grid_WorkOrder_AddWorkOrder", ref sqlCommand, true, false);
-                    SendEmailToCustmorSupport(agent, workOrderObj,  newagentObj);
-                    SendEmailToNewAgent(agent, workOrderObj, newagentObj);
+                    // Email errors are logged by the send methods; the stored work order stands.
+                    try
+                    {
+                        SendEmailToCustmorSupport(agent, workOrderObj,  newagentObj);
+                    }
+                    catch (CustomApplicationException)
+                    {
+                    }
+                    try
+                    {
+                        SendEmailToNewAgent(agent, workOrderObj, newagentObj);
+                    }
+                    catch (CustomApplicationException)
+                    {
+                    }
                 }
                 catch (SqlException sqlex)
                 {
