@@ -500,8 +500,7 @@ namespace Grid_API.DataAccessLayer
             DataTable item = new DataTable();
             try
             {
-                // This method does not close the connection itself, unlike the others in this
-                // class.
+                // The connection is closed in the finally block below.
                 sqlCon.Open();
                 parameters.Connection = sqlCon;
                 (new SqlDataAdapter(parameters)).Fill(item);
@@ -536,6 +535,10 @@ namespace Grid_API.DataAccessLayer
                     IsApplicationError = true,
                     IsHandled = false
                 };
+            }
+            finally
+            {
+                sqlCon.Close();
             }
             return workOrderResponse;
         }
