@@ -255,8 +255,8 @@ namespace Grid_API.DataAccessLayer
                 sqlCmd.Connection = sqlCon;
                 var sda = new SqlDataAdapter(sqlCmd);
                 sda.Fill(dtable);
-                // This method has no finally, so sqlCon stays open after a successful query and
-                // after a failure. Later callers that Open it again will throw.
+                // The finally block closes sqlCon after a successful query and after a failure,
+                // so later callers can Open it again.
                 if (dtable != null && dtable.Rows.Count > 0)
                 {
                     List<WorkOrderBasicInfo> properties = new List<WorkOrderBasicInfo>();
@@ -282,6 +282,10 @@ namespace Grid_API.DataAccessLayer
                 responseCtx.OutgoingResponse.StatusDescription = "Invalid Input";
                 LogHelper.LogException(ex);
                 throw new CustomApplicationException("SQLException", ex) { IsApplicationError = true, IsHandled = false };
+            }
+            finally
+            {
+                sqlCon.Close();
             }
 
             return response;
@@ -409,6 +413,10 @@ namespace Grid_API.DataAccessLayer
             {
                 throw new CustomApplicationException("SQLException", ex) { IsApplicationError = true, IsHandled = false };
             }
+            finally
+            {
+                sqlCon.Close();
+            }
 
             onlinePackageProductDTO.AreaPackageList = new List<AreaPackageDTO>();
             onlinePackageProductDTO.AreaAdOnList = new List<AreaAdOnDTO>();
@@ -476,8 +484,8 @@ namespace Grid_API.DataAccessLayer
                 sqlCmd.Parameters.Add(new SqlParameter() { ParameterName = "@artistfirmId", Value = artistFirmID, DbType = DbType.String });
                 sqlCmd.Parameters.Add(new SqlParameter() { ParameterName = "@userID", Value = userID, DbType = DbType.String });
                 DataSet dataSet = new DataSet();
-                // Only SqlException is wrapped. Any other failure propagates unwrapped, and this
-                // method does not close sqlCon.
+                // Only SqlException is wrapped. Any other failure propagates unwrapped, and the
+                // finally block closes sqlCon.
                 try
                 {
                     sqlCon.Open();
@@ -488,6 +496,10 @@ namespace Grid_API.DataAccessLayer
                 catch (SqlException ex)
                 {
                     throw new CustomApplicationException("SQLException", ex) { IsApplicationError = true, IsHandled = false };
+                }
+                finally
+                {
+                    sqlCon.Close();
                 }
 
                 // The non-short-circuit & still evaluates dataSet.Tables, which is safe here
@@ -551,9 +563,8 @@ namespace Grid_API.DataAccessLayer
                                 }
                             }
                             // A DataRow indexer returns DBNull for SQL NULL, never null, so this
-                            // check is always true. A NULL IsDefault reaches Convert.ToBoolean as
-                            // an empty string and throws.
-                            if (dt.Rows[i]["IsDefault"]!=null)
+                            // check compares against DBNull. A NULL IsDefault defaults to false.
+                            if (dt.Rows[i]["IsDefault"]!=DBNull.Value)
                             {
                                 areaPackageDTO.IsDefault = Convert.ToBoolean(dt.Rows[i]["IsDefault"].ToString());
                             }
