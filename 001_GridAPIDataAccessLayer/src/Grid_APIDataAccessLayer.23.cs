@@ -172,11 +172,17 @@ namespace Grid_API.DataAccessLayer
 
             sqlCommand.Parameters.Add(new SqlParameter() { ParameterName = "@MailSentWOList", Value = sentMails });
             sqlCommand.Parameters.Add(new SqlParameter() { ParameterName = "@TimeBefore", Value = timebefore });
-            // sqlCon is a shared field. It must be closed before the next call opens it again. An
-            // exception here skips the Close call.
+            // sqlCon is a shared field. It must be closed before the next call opens it again. The
+            // finally block closes it even when the call throws.
             sqlCon.Open();
-            sqlCommand.ExecuteNonQuery();
-            sqlCon.Close();
+            try
+            {
+                sqlCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                sqlCon.Close();
+            }
         }
 
         /// <summary>
@@ -209,6 +215,10 @@ namespace Grid_API.DataAccessLayer
                 customresponse.RData = ex.Message;
                 customresponse.Status = 0;
                 return customresponse;
+            }
+            finally
+            {
+                sqlCon.Close();
             }
 
             return customresponse;
@@ -302,8 +312,14 @@ namespace Grid_API.DataAccessLayer
                 DataTable dataTable = new DataTable();
                 SqlDataAdapter sqlSeleteCmd = new SqlDataAdapter(command);
                 sqlCon.Open();
-                sqlSeleteCmd.Fill(dataSet);
-                sqlCon.Close();
+                try
+                {
+                    sqlSeleteCmd.Fill(dataSet);
+                }
+                finally
+                {
+                    sqlCon.Close();
+                }
                 if (dataSet.Tables.Count > 0)
                 {
                     dataTable = dataSet.Tables[0];
