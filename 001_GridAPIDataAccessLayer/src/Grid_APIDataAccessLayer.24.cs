@@ -179,8 +179,8 @@ namespace Grid_API.DataAccessLayer
                     // the value is read after this call.
                     sqlAdapter.Fill(dsWorkOrder);
 
-                    // Only SqlException is caught below, so when another exception type is thrown,
-                    // this Close is skipped and the connection stays open.
+                    // The finally block below also closes the connection when any exception is
+                    // thrown.
                     sqlCon.Close();
                     // The return message is limited to 50 characters by the parameter size; a
                     // DBNull value gives an empty string.
@@ -190,6 +190,10 @@ namespace Grid_API.DataAccessLayer
                 {
                     LogHelper.LogException(serverException);
                     throw new CustomApplicationException("SQLException", serverException) { IsApplicationError = true, IsHandled = false };
+                }
+                finally
+                {
+                    sqlCon.Close();
                 }
             }
             return deliveryMethod;
