@@ -438,7 +438,7 @@ namespace Grid_API.DataAccessLayer
                 command.CommandType = CommandType.StoredProcedure;
                 command.Parameters.AddWithValue("@userID", (Guid.Parse(userId)));
                 ResponseDTO<DataSet> ds = new CommonDataAccessLayer().FetchData("Proc_BOS_User_FetchBasicInformation", command);
-                if (ds.RData.Tables.Count > 0)
+                if (approved && result.Status == 1 && ds.RData.Tables.Count > 0)
                 {
                     try
                     {

@@ -230,7 +230,7 @@ namespace Grid_API.Tests
         {
             svc.Sql.Reset();
             svc.Sql.Answer("Proc_Insert_Brand_Ambassador", null);
-            svc.Sql.Answer("Proc_BOS_User_FetchBasicInformation", null, new[] { new { DisplayName = "Ada Lovelace" } });
+            svc.Sql.Answer("Proc_BOS_User_FetchBasicInformation", null, new[] { new { DisplayName = "Ada Lovelace", EmailID = "ada@example.com" } });
             string[] mails = Directory.GetFiles(svc.PickupFolder);
             var reply = svc.Post("RequestForBrandAmbassador", "{\"userId\":\"" + AmbassadorId + "\",\"userName\":\"Ada\",\"paymentTypeId\":\"1\",\"paypalEmail\":\"ada@pay.example\",\"userType\":\"agent\",\"tokenId\":\"t1\"}");
             Sent("Proc_BOS_Token_Validate", new { tokenID = "t1" });
@@ -239,6 +239,12 @@ namespace Grid_API.Tests
             Sent("Proc_BOS_User_FetchBasicInformation", new { userID = Guid.Parse(AmbassadorId) });
             Assert.Contains("<p>Name: Ada Lovelace</p><p>UserType: AGENT</p>", NewMail(mails)); // support is told, with the stored name
             Replies(reply, 200, new { RequestForBrandAmbassadorResult = new { RCode = (string)null, RData = "success", Status = 1 } });
+            // A request turned down gets no approval mail.
+            svc.Sql.Answer("Proc_Approve_Brand_Ambassador", new { statusCode = 1, returnMessage = "Updated" });
+            mails = Directory.GetFiles(svc.PickupFolder);
+            reply = svc.Post("ApproveBrandAmbassador", "{\"tokenId\":\"t1\",\"approved\":false,\"userId\":\"" + AmbassadorId + "\"}");
+            Sent("Proc_Approve_Brand_Ambassador", new { userId = Guid.Parse(AmbassadorId), approved = false });
+            Assert.Equal(mails, Directory.GetFiles(svc.PickupFolder));
         }
 
         [Fact]
