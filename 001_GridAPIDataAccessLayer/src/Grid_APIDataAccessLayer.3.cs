@@ -28,11 +28,10 @@ namespace Grid_API.DataAccessLayer
 
             if (workOrderId != null)
             {
-                // Every exception raised inside this block ends in the empty catch below,
-                // including the CustomApplicationException thrown for a SqlException. The method
-                // then returns whatever responseWO holds at that moment. After a SQL error that is
-                // Data null and Message set to the SQL error text; after a conversion error, Data
-                // is null and Message is null.
+                // Every exception raised inside this block ends in the catch below, including the
+                // CustomApplicationException thrown for a SqlException. The method then returns
+                // Data null with the error in Message: the SQL error text after a SQL error, the
+                // exception's message (logged there) after any other error.
                 try
                 {
                     // The procedure returns multiple tables: the first holds the workorder details,
@@ -370,7 +369,7 @@ namespace Grid_API.DataAccessLayer
 
                             // WorkorderInfo is only set when table 0 had at least one row. If
                             // table 0 is empty but table 4 exists, this dereference throws and the
-                            // method returns with Data null.
+                            // exception's message is returned.
                             workOrderInfoObj.WorkorderInfo.PreferredBrokerVolumeBuyInfo = preferredBrokerVolumeBuyInfo;
                         }
 
@@ -449,8 +448,13 @@ namespace Grid_API.DataAccessLayer
                         responseWO.Message = "No Records Found";
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    if (responseWO.Message == null)
+                    {
+                        LogHelper.LogException(ex);
+                        responseWO.Message = ex.Message;
+                    }
                 }
             }
             else
