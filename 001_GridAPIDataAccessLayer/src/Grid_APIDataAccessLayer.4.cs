@@ -70,7 +70,7 @@ namespace Grid_API.DataAccessLayer
                         AgentDTO ResultCasesObj = new AgentDTO();
                         ResultCasesObj.UserId = resultsTable.Rows[iCounter]["UserId"].ToString();
                         ResultCasesObj.UserName = resultsTable.Rows[iCounter]["UserName"].ToString();
-                        ResultCasesObj.Password = resultsTable.Rows[iCounter]["Password"].ToString();
+                        ResultCasesObj.Password = null;
                         ResultCasesObj.Title = resultsTable.Rows[iCounter]["Title"].ToString();
                         ResultCasesObj.Salutation = resultsTable.Rows[iCounter]["Salutation"].ToString();
                         ResultCasesObj.FirstName = resultsTable.Rows[iCounter]["FirstName"].ToString();

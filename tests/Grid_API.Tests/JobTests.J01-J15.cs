@@ -241,6 +241,14 @@ namespace Grid_API.Tests
             var list = Post("FetchMyCustomer", "{'customerSearchObj':{'UserId':'art-1','TokenId':'t13'}}");
             Assert.Equal("art-1", svc.Sql.Call("Proc_Grid_Customer_FetchMyCustomers")["@userId"]);
             Assert.Equal(new[] { "u-13 ag-13 Ann" }, list.Json["FetchMyCustomerResult"]["Data"].Select(c => c["UserID"] + " " + c["AgentId"] + " " + c["FirstName"]));
+            // The agent search finds the customer and hands back no stored password.
+            svc.Sql.Answer("Proc_BOS_WorkOrder_SearchAgents", null, new[] { new { UserId = "u-13", UserName = "ann", Password = "secret-13", Title = "", Salutation = "", FirstName = "Ann", LastName = "",
+                DisplayName = "", EmailID = "ann@example.com", Gender = "", DateOfBirth = "", UserPhoto = "", AgentID = "ag-13", AgentType = "", PhoneNumber = "", AlternatePhoneNumber = "",
+                BrokerageFirmName = "", BrokerageFirmAddress = "", BrokerageWebsite = "", BrokerageEmailId = "", BrokerageContactNumber = "", AgentBrokerageLogo = "", CoAgentName = "",
+                CoAgentProfileImage = "", BrokerageFirmId = "", SalesAssociateID = "", NotPaidCount = "0", TotalWorkOrdersCount = "0", IsSuspended = false, IsLeadGen = "", IsZillowPremierAgent = false } });
+            JToken agent = Post("SearchAgent", "{'userAgentObj':{'SearchTag':'Ann','ClientId':'c1'}}").Json["Data"].Single();
+            Assert.Equal("ag-13", (string)agent["AgentId"]);
+            Assert.Equal(JTokenType.Null, agent["Password"].Type);
         }
 
         [Fact]
