@@ -760,7 +760,7 @@ namespace Grid_API.DataAccessLayer
                         // fails. This differs from the dashboard, which skips bad points.
                         aArea.Latitude = Convert.ToDouble(dt.Rows[i]["Latitude"]);
                         aArea.Longitude = Convert.ToDouble(dt.Rows[i]["Longitude"]);
-                        aArea.City = dt.Rows[i]["ArtistID"].ToString();
+                        aArea.City = dt.Rows[i]["City"].ToString();
                         aArea.State = dt.Rows[i]["State"].ToString();
                         aArea.Country = dt.Rows[i]["Country"].ToString();
                         aArea.SearchText = dt.Rows[i]["SearchText"].ToString();
