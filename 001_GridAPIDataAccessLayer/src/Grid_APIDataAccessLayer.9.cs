@@ -544,7 +544,7 @@ namespace Grid_API.DataAccessLayer
                 // RCode is read as the total number of matching jobs. A value that is not numeric
                 // makes Convert.ToInt32 throw, and a null gives 0, which skips the average.
                 count = Convert.ToInt32(responseDTOResponse.RCode);
-                if(count > 0 )
+                if(count > 0 && listShoots.Count > 0)
                 {
                     // The average is the total price divided by the job count. For example, a
                     // total of 1500 over 4 jobs gives 375. Only the first row carries this figure,
@@ -693,8 +693,8 @@ namespace Grid_API.DataAccessLayer
                         shoot.IsActive = Convert.ToString(shootDetailsRow["IsActive"]);
 
                         // Empty prices are skipped, but any non-empty price must parse as a double
-                        // or the call fails. The sum covers only the rows on this page, while the
-                        // count below is RCode.
+                        // or the call fails. The sum covers only the rows on this page, as does the
+                        // count it is divided by below.
                         if (!string.IsNullOrEmpty(shoot.ShootPrice))
                         {
                             totalPrice += Convert.ToDouble(shoot.ShootPrice);
@@ -722,17 +722,17 @@ namespace Grid_API.DataAccessLayer
 
                 response.Status = int.Parse(Convert.ToString(responseDTOResponse.Status));
                 response.RCode = Convert.ToString(responseDTOResponse.RCode);
-                // For example, prices of 200 and 300 on the page with an RCode of 4 give 500 / 4 =
-                // 125.
+                // For example, prices of 200 and 300 on a page of two rows give 500 / 2 =
+                // 250.
                 count = Convert.ToInt32(responseDTOResponse.RCode);
-                if (count > 0)
+                if (count > 0 && listShoots.Count > 0)
                 {
-                    averagePrice = totalPrice / count;
+                    averagePrice = totalPrice / listShoots.Count;
                     listShoots[0].AverageWorkOrderPrice = Convert.ToString(Math.Round(averagePrice, 2));
                 }
                 else
                 {
-                    // When the count is not positive, a blank ShootReport is added to carry an
+                    // When the count is not positive or the page has no rows, a blank ShootReport is added to carry an
                     // average of "0". The caller then always has a row 0 to read, even when no
                     // shoots match.
                     var shoot = new ShootReport();
