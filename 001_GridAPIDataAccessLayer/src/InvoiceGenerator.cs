@@ -173,9 +173,8 @@ namespace Grid_API.DataAccessLayer
                 body += corp_amt;
             }
 
-            // FinalPrice is taken from the agent payment before the online discount changes
-            // AgentAmount. The $5 discount therefore appears as a row but is not subtracted from
-            // the balance.
+            // FinalPrice is taken from the agent payment here. For an online order, the $5
+            // discount is subtracted from it further down.
             string AgentAmount = workOrderObj.WorkOrderObj.WorkOrderAmountPaid;
             string FinalPrice = "";
             if (!string.IsNullOrEmpty(AgentAmount))
@@ -199,9 +198,9 @@ namespace Grid_API.DataAccessLayer
             
             if(workOrderObj.WorkOrderObj.IsOnline)
             {
-                // When the order is online, the agent row shows the agent amount minus 5. For
-                // example, 50 shows as 45, and with no agent payment it shows -5.
-                AgentAmount = System.Convert.ToString(System.Convert.ToDouble(AgentAmount) - 5);
+                // When the order is online, 5 is taken off the balance. For example, a balance
+                // of 100 becomes 95.
+                FinalPrice = System.Convert.ToString(System.Convert.ToDouble(FinalPrice) - 5);
                 onlineamt = "<tr style='background:#fff; color:#000;  -webkit-box-sizing: border-box; -moz-box-sizing: border-box; box-sizing: border-box;'>" +
                        "<td style='text-align:left; border: 1px solid #ddd; padding: 8px; line-height: 1.42857143; vertical-align: top;'></td>" +
                        "<td style='border: 1px solid #ddd; padding: 8px; line-height: 1.42857143; vertical-align: top;'></td>" +

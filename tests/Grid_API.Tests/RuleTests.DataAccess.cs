@@ -40,7 +40,7 @@ namespace Grid_API.Tests
         // Agent payments are in dollars here; the balance takes off agent and corporate payments.
         [Theory]
         [InlineData("50", "20", false, true, "125", "50", "80")]    // default package: price less add-ons
-        [InlineData("50", "", true, false, "99", "45", "100")]      // online: $5 shown, not taken off the balance
+        [InlineData("50", "", true, false, "99", "50", "95")]       // online: $5 taken off the balance
         [InlineData("", "20", false, false, "99", "0", "130")]
         [InlineData("150", "20", false, false, "99", "150", "0")]   // fully paid: no corporate subtraction
         public void InvoiceTemplateWorksOutTheBalance(string agentPaid, string corpPaid, bool online, bool defaultPackage, string package, string agentRow, string balance)
