@@ -690,7 +690,15 @@ namespace Grid_API.ServiceLayer
 
             try
             {
-                response = new Grid_PaymentDataAccessLayer().PaymentEntryForWorkOrderFromNewYearVolume(workOrderId, workOrderTitle, agentUserId, charge);
+                if (CommonUtility.IsTokenValid(tokenId))
+                {
+                    response = new Grid_PaymentDataAccessLayer().PaymentEntryForWorkOrderFromNewYearVolume(workOrderId, workOrderTitle, agentUserId, charge);
+                }
+                else
+                {
+                    this.responseCtx.OutgoingResponse.StatusCode = System.Net.HttpStatusCode.Unauthorized;
+                    this.responseCtx.OutgoingResponse.StatusDescription = "Requires Authentication";
+                }
             }
             catch (CustomApplicationException ex)
             {
@@ -755,6 +763,8 @@ namespace Grid_API.ServiceLayer
                         }
                         catch (Exception ex)
                         {
+                            response.Status = 1;
+                            response.RCode = ex.Message;
                             LogHelper.LogException(ex);
                         }
                     }

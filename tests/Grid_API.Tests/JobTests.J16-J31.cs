@@ -101,6 +101,13 @@ namespace Grid_API.Tests
             var reply = svc.Post("PaymentEntryForWorkOrderFromNewYearVolume", "{\"workOrderId\":\"wo1\",\"workOrderTitle\":\"12 Main St\",\"agentUserId\":\"a1\",\"charge\":{\"Amount\":12500,\"TransactionID\":\"tx-1\"},\"tokenId\":\"t1\"}");
             Sent("Proc_Grid_Payment_EntryFromNewYearVolume", new { workOrderID = "wo1", workOrderTitle = "12 Main St", agentUserID = "a1", paymentType = "NewYearVolume", amount = 12500, transactionID = "tx-1" });
             Replies(reply, 200, new { PaymentEntryForWorkOrderFromNewYearVolumeResult = new { Data = "1", Message = "Paid from volume", RCode = (string)null } });
+
+            // A stale token enters no payment: the token check is the only call.
+            svc.Sql.TokenValid = false;
+            svc.Sql.Calls.Clear();
+            reply = svc.Post("PaymentEntryForWorkOrderFromNewYearVolume", "{\"workOrderId\":\"wo1\",\"workOrderTitle\":\"12 Main St\",\"agentUserId\":\"a1\",\"charge\":{\"Amount\":12500,\"TransactionID\":\"tx-1\"},\"tokenId\":\"stale\"}");
+            Assert.Equal("Proc_BOS_Token_Validate", svc.Sql.Calls.Single().Procedure);
+            Assert.Equal(401, reply.Status);
         }
 
         [Fact]
