@@ -128,7 +128,7 @@ namespace Grid_API.ServiceLayer
                 LogHelper.LogException(ex);
             }
 
-            if ((package.Product.Count > 0) && (results.Message.IndexOf('-') != -1))
+            if ((package.Product != null) && (package.Product.Count > 0) && (results.Message != null) && (results.Message.IndexOf('-') != -1))
             {
                 //Upon successful Package creation, associate it with Products
                 package.PackageID = results.Message;
@@ -136,7 +136,7 @@ namespace Grid_API.ServiceLayer
                 AssociatePackagesToProducts(package);
             }
 
-            if ((package.Area.Count > 0) && (results.Message.IndexOf('-') != -1))
+            if ((package.Area != null) && (package.Area.Count > 0) && (results.Message != null) && (results.Message.IndexOf('-') != -1))
             {
                 //Upon successful Package creation, associate it with Areas
                 package.PackageID = results.Message;
@@ -1009,14 +1009,14 @@ namespace Grid_API.ServiceLayer
                 }
                 catch (CustomApplicationException exCustom)
                 {
-                    userResonse.Message = exCustom.Message;
-                    userResonse.StatusCode = false;
+                    registrationUserData.Message = exCustom.Message;
+                    registrationUserData.StatusCode = false;
                     ExceptionUtility.HandleCustomApplicationException<UserDTO>(exCustom);
                 }
                 catch (Exception ex)
                 {
-                    userResonse.Message = ex.Message;
-                    userResonse.StatusCode = false;
+                    registrationUserData.Message = ex.Message;
+                    registrationUserData.StatusCode = false;
                     LogHelper.LogException(ex);
                 }
             }
