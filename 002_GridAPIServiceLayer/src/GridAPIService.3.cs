@@ -753,14 +753,26 @@ namespace Grid_API.ServiceLayer
             CustomResponse<string> Rsp = new CustomResponse<string>();
             try
             {
-                Rsp = new Grid_API.BusinessLayer.Grid_APIBusinessLayer().ChangeArtistStatus(artist);
+                if (CommonUtility.IsTokenValid(artist.TokenID))
+                {
+                    Rsp = new Grid_API.BusinessLayer.Grid_APIBusinessLayer().ChangeArtistStatus(artist);
+                }
+                else
+                {
+                    Rsp.Status = 1;
+                    Rsp.RCode = unAuthorized;
+                }
             }
             catch (CustomApplicationException ex)
             {
+                Rsp.Status = 1;
+                Rsp.RCode = ex.Message;
                 ExceptionUtility.HandleCustomApplicationException<string>(ex);
             }
             catch (Exception ex)
             {
+                Rsp.Status = 1;
+                Rsp.RCode = ex.Message;
                 LogHelper.LogException(ex);
             }
             return Rsp;
