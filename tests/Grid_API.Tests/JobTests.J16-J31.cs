@@ -48,7 +48,7 @@ namespace Grid_API.Tests
             Replies(reply, 200, new { Data = "u-new-1", Message = "User added Successfully", RCode = (string)null });
             Sent("Proc_Grid_ArtistFirm_RegisterUser", new { artistFirmName = "Bright Lens", displayName = "Ada", emailID = "ada@firm.example", description = "Listing photos", stripeToken = "tok_1", licenseType = "Standard" });
             string mail = NewMail(mails);
-            Assert.Contains("EmailVerification.aspx?E=ada@firm.example&U=u-new-1>", mail); // the verification mail links the new user
+            Assert.Contains("EmailVerification.aspx?E=ada%40firm.example&U=u-new-1>", mail); // the verification mail links the new user
             Assert.Contains("Subject: noreply@example.com: Email Verification", mail); // the caller's subject
         }
 
