@@ -409,6 +409,12 @@ namespace Grid_API.ServiceLayer
                         this.responseCtx.OutgoingResponse.StatusDescription = "OK";
                         return workorderResponseObj;
                     }
+                    else
+                    {
+                        workorderResponseObj.Message = addWorkorderResponseObj.Message;
+                        this.responseCtx.OutgoingResponse.StatusCode = (HttpStatusCode)454;
+                        this.responseCtx.OutgoingResponse.StatusDescription = "Error";
+                    }
                 }
             }
             catch (CustomApplicationException ex)
