@@ -434,6 +434,8 @@ namespace Grid_API.ServiceLayer
                 }
                 catch (Exception ex)
                 {
+                    objResponse.Status = 1;
+                    objResponse.RCode = ex.Message;
                     objResponse.RData = null;
                     LogHelper.WriteErrorLog(ex);
 
