@@ -108,7 +108,11 @@ namespace Grid_API.ServiceLayer
             try
             {
                 var businessObj = new Grid_APIBusinessLayer();
-                if (workOrderId != null)
+                if (!CommonUtility.IsTokenValid(tokenId))
+                {
+                    response.Message = unAuthorized;
+                }
+                else if (workOrderId != null)
                 {
                     response = businessObj.FetchWorkOrderDetails(workOrderId, clientId, operation);
                 }
@@ -252,7 +256,11 @@ namespace Grid_API.ServiceLayer
             try
             {
                 var businessObj = new Grid_APIBusinessLayer();
-                if (clientId != null)
+                if (!CommonUtility.IsTokenValid(tokenId))
+                {
+                    response.Message = unAuthorized;
+                }
+                else if (clientId != null)
                 {
                     response = businessObj.FetchArtistWorkOrderDetailsById(artistId, workorderId, clientId);
                 }
@@ -283,7 +291,11 @@ namespace Grid_API.ServiceLayer
             try
             {
                 var businessObj = new Grid_APIBusinessLayer();
-                if (clientId != null)
+                if (!CommonUtility.IsTokenValid(tokenId))
+                {
+                    response.Message = unAuthorized;
+                }
+                else if (clientId != null)
                 {
                     response = businessObj.FetchAllArtistWorkOrders(artistId, clientId);
                 }
@@ -354,7 +366,11 @@ namespace Grid_API.ServiceLayer
             try
             {
                 var businessObj = new Grid_APIBusinessLayer();
-                if (inputObj != null)
+                if (!CommonUtility.IsTokenValid(TokenId))
+                {
+                    response.Message = unAuthorized;
+                }
+                else if (inputObj != null)
                 {
                     response = businessObj.FetchArtistsByScheduleDate(inputObj);
                 }    

@@ -66,6 +66,13 @@ namespace Grid_API.Tests
             Assert.Equal(new[] { "Drone", "Floor plan" }, Each(view["ProductList"], "ProductName"));
             Assert.Equal(new[] { "125.00", "80.50" }, Each(view["ProductList"], "ProductPrice"));
             Assert.Equal(new[] { "Art Lee 2024-05-02 09:00 Gate code 12" }, view["schedule"].Select(s => s["ArtistName"] + " " + s["ArtistStartDate"] + " " + s["ArtistStartTime"] + " " + s["ArtistNotes"]));
+
+            // A stale token reads no details: the token check is the only call.
+            svc.Sql.TokenValid = false;
+            svc.Sql.Calls.Clear();
+            r = svc.Get("FetchWorkOrderDetails?workOrderId=" + Guid1 + "&tokenId=stale&clientId=1&operation=VIEW");
+            Assert.Equal("Proc_BOS_Token_Validate", svc.Sql.Calls.Single().Procedure);
+            Assert.Equal(JTokenType.Null, r.Json["Data"].Type);
         }
 
         [Fact]
