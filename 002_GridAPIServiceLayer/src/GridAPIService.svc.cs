@@ -85,16 +85,19 @@ namespace Grid_API.ServiceLayer
                 }
                 else
                 {
+                    obj.Status = 1;
                     obj.RCode = this.unAuthorized;
                 }
             }
             catch (CustomApplicationException ex)
             {
+                obj.Status = 1;
                 obj.RCode = ex.Message;
                 ExceptionUtility.HandleCustomApplicationException<List<CalendarDTO>>(ex);
             }
             catch (Exception ex)
             {
+                obj.Status = 1;
                 obj.RCode = ex.Message;
                 LogHelper.LogException(ex);
             }
