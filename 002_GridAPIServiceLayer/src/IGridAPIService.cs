@@ -598,12 +598,14 @@ namespace Grid_API.ServiceLayer
         /// <summary>
         /// The body carries userID and tokenID, and the reply is wrapped.
         /// </summary>
+        [OperationContract]
         [WebInvoke(Method = "POST", BodyStyle = WebMessageBodyStyle.Wrapped, ResponseFormat = WebMessageFormat.Json)]
         CustomResponse<SalesAssociateDTO> FetchSaleAssociateByID(string userID, string tokenID);
 
         /// <summary>
         /// The body carries userID and tokenID, and the reply is wrapped.
         /// </summary>
+        [OperationContract]
         [WebInvoke(Method = "POST", BodyStyle = WebMessageBodyStyle.Wrapped, ResponseFormat = WebMessageFormat.Json)]
         CustomResponse<EditorsDTO> FetchEditorByID(string userID, string tokenID);
 
@@ -2238,6 +2240,7 @@ namespace Grid_API.ServiceLayer
         /// <summary>
         /// The body carries userID and tokenID.
         /// </summary>
+        [OperationContract]
         [WebInvoke(Method = "POST", BodyStyle = WebMessageBodyStyle.Wrapped, ResponseFormat = WebMessageFormat.Json)]
         CustomResponse<BrandAmbassador> FetchBrandAmbassadorByID(string userID, string tokenID);
 
@@ -2268,6 +2271,7 @@ namespace Grid_API.ServiceLayer
         /// <summary>
         /// isAmbassador must be a JSON boolean.
         /// </summary>
+        [OperationContract]
         [WebInvoke(Method = "POST", BodyStyle = WebMessageBodyStyle.Wrapped, ResponseFormat = WebMessageFormat.Json)]
         CustomResponse<String> SendVerificationEmail(string userID, bool isAmbassador, string tokenID);
 
