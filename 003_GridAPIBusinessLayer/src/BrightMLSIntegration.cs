@@ -58,11 +58,19 @@ namespace Grid_API.BusinessLayer
 
                     // The offset of 10 skips the 8 letters of "mediaKey" plus the 2 characters
                     // that follow it, so the key starts right after them; the key ends at the next
-                    // comma, and a missing comma makes last -1 and Substring throw.
+                    // comma, or at the closing brace when it is the last field, and its quotes are trimmed.
                     int start = strContent.IndexOf("mediaKey", 0) + 10;
                     int last = strContent.IndexOf(",", start);
+                    if (last < 0)
+                    {
+                        last = strContent.IndexOf("}", start);
+                    }
+                    if (last < 0)
+                    {
+                        return null;
+                    }
 
-                    return strContent.Substring(start, last - start);
+                    return strContent.Substring(start, last - start).Trim().Trim('"');
                 }
             }
 
@@ -83,11 +91,14 @@ namespace Grid_API.BusinessLayer
             {
                 this.mkey = resp.Result;
             }
+            else
+            {
+                this.mkey = "NO KEY";
+            }
 
 
-            // The key is compared to its constructor value, so a key found on an earlier call on
-            // the same instance is kept even when a later listing has no tour, and that call goes
-            // to update.
+            // The key is compared to its constructor value, which it is reset to when the lookup
+            // finds no tour, so a listing without a tour goes to create.
             if (this.mkey == "NO KEY")
             {
                 createListingTour(listingID, url);
