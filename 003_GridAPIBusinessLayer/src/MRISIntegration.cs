@@ -139,7 +139,7 @@ namespace Grid_API.BusinessLayer
             var client = new MRISVTPortTypeClient();
             var deleteRequest = new DeleteVirtualTourRequestType();
             deleteRequest.MediaKey = mediaKey;
-            deleteRequest.password = this.soapPass;
+            deleteRequest.password = this.encryptedPass;
             deleteRequest.username = this.soapUser;
             deleteRequest.VirtualTourUrl = url;
             return client.deleteVirtualTour(deleteRequest);
