@@ -14,7 +14,7 @@ namespace Grid_API.BusinessLayer
         public LogUtility.CustomResponse<string> processURL(string mlsID, string pageURL, AddressDTO address)
         {
             LogUtility.CustomResponse<string> Result = new LogUtility.CustomResponse<string>();
-            string Street = address.AddressLine1.Split(',')[0];
+            string Street = address.AddressLine1?.Split(',')[0];
             string State = address.State;
             string City = address.City;
             string Zip = address.PostalCode;
@@ -65,9 +65,11 @@ namespace Grid_API.BusinessLayer
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                LogHelper.WriteErrorLog("Realtor API request failed: " + ex.Message);
+                Result.RData = ex.Message;
+                Result.RCode = "500";
             }
             return Result;
         }
