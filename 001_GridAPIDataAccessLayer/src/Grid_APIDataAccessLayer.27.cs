@@ -568,7 +568,7 @@ namespace Grid_API.DataAccessLayer
                 sqlCmd.Parameters.Add("@assetName", SqlDbType.NVarChar).Value = workOrderForm.AssetName;
                 if (!string.IsNullOrEmpty(workOrderForm.ParentId))
                 {
-                    sqlCmd.Parameters.Add("@parentId", SqlDbType.UniqueIdentifier).Value = workOrderForm.ParentId;
+                    sqlCmd.Parameters.Add("@parentId", SqlDbType.UniqueIdentifier).Value = Guid.Parse(workOrderForm.ParentId);
                 }
                 sqlCmd.Parameters.Add("@clientId", SqlDbType.UniqueIdentifier).Value = Guid.Parse(workOrderForm.ClientId);
                 sqlCmd.Parameters.Add("@tokenID", SqlDbType.UniqueIdentifier).Value = Guid.Parse(workOrderForm.TokenID);
