@@ -460,7 +460,7 @@ namespace Grid_API.DataAccessLayer
                 // int.Parse throws if the procedure leaves @statusCode unset, because DBNull
                 // prints as an empty string.
                 result.Status = int.Parse(sqlComm.Parameters["@statusCode"].Value.ToString());
-                result.RCode = Convert.ToString(sqlComm.Parameters["@returnMessage"].Value.ToString());
+                result.RCode = sqlComm.Parameters["@returnMessage"].Value.ToString();
             }
             
             catch (CustomApplicationException CAL)

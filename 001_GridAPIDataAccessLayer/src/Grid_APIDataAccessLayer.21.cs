@@ -188,7 +188,7 @@ namespace Grid_API.DataAccessLayer
                 // int.Parse throws if the procedure leaves @statusCode NULL; the resulting
                 // exception is caught below and rethrown as a generic error.
                 customResponse.Status = int.Parse(sqlCommand.Parameters["@statusCode"].Value.ToString());
-                customResponse.RCode = Convert.ToString(sqlCommand.Parameters["@returnMessage"].Value.ToString());
+                customResponse.RCode = sqlCommand.Parameters["@returnMessage"].Value.ToString();
             }
             catch (CustomApplicationException customApplicationException)
             {
@@ -332,7 +332,7 @@ namespace Grid_API.DataAccessLayer
                     }
                 }
                 customResponse.Status = int.Parse(sqlCommand.Parameters["@statusCode"].Value.ToString());
-                customResponse.RCode = Convert.ToString(sqlCommand.Parameters["@returnMessage"].Value.ToString());
+                customResponse.RCode = sqlCommand.Parameters["@returnMessage"].Value.ToString();
             }
             catch (CustomApplicationException customApplicationException)
             {
@@ -449,7 +449,7 @@ namespace Grid_API.DataAccessLayer
                     }
                 }
                 customResponse.Status = int.Parse(sqlCommand.Parameters["@statusCode"].Value.ToString());
-                customResponse.RCode = Convert.ToString(sqlCommand.Parameters["@returnMessage"].Value.ToString());
+                customResponse.RCode = sqlCommand.Parameters["@returnMessage"].Value.ToString();
             }
             catch (CustomApplicationException customApplicationException)
             {

@@ -605,7 +605,7 @@ namespace Grid_API.DataAccessLayer
                                 // PackageTypeID is read through Int16, so a value above 32767
                                 // throws OverflowException. FetchAllPackageType reads the same
                                 // column through Int32.
-                                types.PackageTypeID = (int)Convert.ToInt16(item["PackageTypeID"]);
+                                types.PackageTypeID = Convert.ToInt16(item["PackageTypeID"]);
                                 types.PackageTypeName = item["PackageTypeName"].ToString();
                                 typeList.Add(types);
                             }

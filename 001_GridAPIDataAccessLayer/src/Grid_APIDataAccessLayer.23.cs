@@ -740,7 +740,7 @@ namespace Grid_API.DataAccessLayer
                 // Output values are read after Fill. A NULL @statusCode makes int.Parse throw, and
                 // the catch block then returns Status 0 with "error".
                 customResponse.Status = int.Parse(command.Parameters["@statusCode"].Value.ToString());
-                customResponse.RCode = (Convert.ToString(command.Parameters["@returnMessage"].Value.ToString()));
+                customResponse.RCode = (command.Parameters["@returnMessage"].Value.ToString());
                 customResponse.RData = CustomerList;
             }
             catch (Exception ex)

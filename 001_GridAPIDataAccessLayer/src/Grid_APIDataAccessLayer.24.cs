@@ -184,7 +184,7 @@ namespace Grid_API.DataAccessLayer
                     sqlCon.Close();
                     // The return message is limited to 50 characters by the parameter size; a
                     // DBNull value gives an empty string.
-                    deliveryMethod = Convert.ToString(dcmd.Parameters["@returnMessage"].Value.ToString());
+                    deliveryMethod = dcmd.Parameters["@returnMessage"].Value.ToString();
                 }
                 catch (SqlException serverException)
                 {

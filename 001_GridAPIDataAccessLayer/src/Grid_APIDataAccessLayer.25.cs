@@ -269,7 +269,7 @@ namespace Grid_API.DataAccessLayer
                 // Status comes from the procedure, not from the row count. An empty page can still
                 // carry a non-zero status.
                 result.Status = int.Parse(command.Parameters["@statusCode"].Value.ToString());
-                result.RCode = Convert.ToString(command.Parameters["@returnMessage"].Value.ToString());
+                result.RCode = command.Parameters["@returnMessage"].Value.ToString();
                 result.RData = lstAmbassador;
             }
             catch (Exception ex)
@@ -366,7 +366,7 @@ namespace Grid_API.DataAccessLayer
                 }
 
                 result.Status = int.Parse(command.Parameters["@statusCode"].Value.ToString());
-                result.RCode = Convert.ToString(command.Parameters["@returnMessage"].Value.ToString());
+                result.RCode = command.Parameters["@returnMessage"].Value.ToString();
                 result.RData = lstAmbassador;
             }
             catch (Exception ex)
@@ -430,7 +430,7 @@ namespace Grid_API.DataAccessLayer
                 // Status and message are taken before the email step, so a failed email cannot
                 // change them.
                 result.Status = int.Parse(command.Parameters["@statusCode"].Value.ToString());
-                result.RCode = Convert.ToString(command.Parameters["@returnMessage"].Value.ToString());
+                result.RCode = command.Parameters["@returnMessage"].Value.ToString();
 
 
                 // Sending Email 
@@ -568,7 +568,7 @@ namespace Grid_API.DataAccessLayer
                 result.Status = int.Parse(command.Parameters["@statusCode"].Value.ToString());
                 // returnMessage is expected to be "agentDue;artistDue". For example, "40;12.5"
                 // yields AgentDueAmount "40.00" and ArtistDueAmount "12.50".
-                string dueAmounts = Convert.ToString(command.Parameters["@returnMessage"].Value.ToString());
+                string dueAmounts = command.Parameters["@returnMessage"].Value.ToString();
                 // RCode is always "success" on this path because the message slot is used for the
                 // totals.
                 result.RCode = "success";
@@ -642,7 +642,7 @@ namespace Grid_API.DataAccessLayer
 
                 // On success, RData is left unset. Only Status and RCode carry the outcome.
                 result.Status = int.Parse(command.Parameters["@statusCode"].Value.ToString());
-                result.RCode = Convert.ToString(command.Parameters["@returnMessage"].Value.ToString());
+                result.RCode = command.Parameters["@returnMessage"].Value.ToString();
                 
             }
             catch (Exception ex)
@@ -741,7 +741,7 @@ namespace Grid_API.DataAccessLayer
                 // returnMessage holds ';'-separated totals, one per type, in the procedure's
                 // order. Each total is rounded to two decimals and joined back. For example,
                 // "10;2.5;0" becomes "10.00;2.50;0.00".
-                List<string> totalAmountsByType = Convert.ToString(command.Parameters["@returnMessage"].Value.ToString()).Split(';').ToList();
+                List<string> totalAmountsByType = command.Parameters["@returnMessage"].Value.ToString().Split(';').ToList();
 
                 for(int i=0;i < totalAmountsByType.Count;i++)
                 {
