@@ -25,7 +25,7 @@ namespace Grid_API.DataAccessLayer
             sqlCon = new SqlConnection(ConfigurationManager.ConnectionStrings["GridConnection"].ToString());
         }
 
-        #region Helpers shared by the methods of .26 and .27
+        #region Shared helpers
         private static SqlCommand ProcCommand()
         {
             return new SqlCommand { CommandType = CommandType.StoredProcedure };
