@@ -437,9 +437,8 @@ namespace Grid_API.DataAccessLayer
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.CommandText = "dbo.Proc_Grid_PreferredAgent_UpdateSalesCommission";
                 cmd.Connection = sqlCon;
-                // The payload format matches SavePreferredAgentPricing: Price is taken from
-                // item.Price, not from SalesCommission. The procedure reads these values as
-                // commission amounts.
+                // The payload format matches SavePreferredAgentPricing: Price carries
+                // item.SalesCommission, which the procedure reads as the commission amount.
                 if (price.Count > 0)
                 {
                     _strPro = new XDocument(
@@ -447,7 +446,7 @@ namespace Grid_API.DataAccessLayer
                        from item in price
                        select new XElement("Pricing",
                                           new XAttribute("ID", item.ID),
-                                            new XAttribute("Price", item.Price)
+                                            new XAttribute("Price", item.SalesCommission)
 
                                               )
                                  )
@@ -578,11 +577,6 @@ namespace Grid_API.DataAccessLayer
                         dto.eventName = Convert.ToString(dr["EventName"]);
                         dto.eventStartDate = Convert.ToString(dr["EventStartDate"]);
                         dto.eventEndDate = Convert.ToString(dr["EventEndDate"]);
-                        // These unguarded conversions already throw on DBNull, so the null-checked
-                        // versions below never change the outcome. Convert.ToBoolean also throws
-                        // on DBNull.
-                        dto.eventIsEnabled = Convert.ToBoolean(dr["EventIsEnabled"]);
-                        dto.eventType = Convert.ToInt32(dr["EventType"]);
                         dto.agentName = Convert.ToString(dr["AgentName"]);
                         dto.agentEmailAddress = Convert.ToString(dr["AgentEmailAddress"]);
                         dto.agentPhoto = Convert.ToString(dr["AgentPhoto"]);

@@ -740,7 +740,12 @@ namespace Grid_API.ServiceLayer
             Grid_APIDataAccessLayer gridGroupDataAccessLayerObj = new Grid_APIDataAccessLayer();
             try
             {
-                if (operationType == "Add")
+                if (!CommonUtility.IsTokenValid(userObj.TokenID))
+                {
+                    response.RData = null;
+                    response.RCode = unAuthorized;
+                }
+                else if (operationType == "Add")
                 {
                     Brarolio.Service_DTO.UserResponse<UserDTO> Userresponse = new UserResponse<UserDTO>();
                     Brarolio.UserManagement_BusinessLayer.UserManagementBusinessLayer userBusinessLayerObj = new Brarolio.UserManagement_BusinessLayer.UserManagementBusinessLayer();

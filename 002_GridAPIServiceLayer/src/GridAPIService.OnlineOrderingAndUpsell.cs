@@ -164,6 +164,11 @@ namespace Grid_API.ServiceLayer
                 if (CommonUtility.IsTokenValid(tokenId))
                 {
                     ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
+                    // Only the Zillow host that App.config names is fetched, not any address a caller sends.
+                    if (new Uri(url).Host != ConfigurationManager.AppSettings["ZillowHost"])
+                    {
+                        throw new ArgumentException("Only " + ConfigurationManager.AppSettings["ZillowHost"] + " addresses are fetched.");
+                    }
                     HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
                     using (HttpWebResponse httpresponse = (HttpWebResponse)request.GetResponse())
                     {

@@ -971,6 +971,12 @@ namespace Grid_API.ServiceLayer
             {
                 string strXmlResponse = "";
                 string CustomerCredit = "";
+                if (!CommonUtility.IsTokenValid(notes.TokenID))
+                {
+                    response.Status = 1;
+                    response.RCode = unAuthorized;
+                    return response;
+                }
                if (notes.WorkOrderStatus.ToLower().Contains("cancelled") || notes.WorkOrderStatus.ToLower().Contains("hold"))
                 {
                     WorkOrderResponse<CustomerDetailForMail> custDetails = new WorkOrderResponse<CustomerDetailForMail>();

@@ -1266,7 +1266,7 @@ namespace Grid_API.ServiceLayer
         [WebInvoke(Method = "POST", BodyStyle = WebMessageBodyStyle.Wrapped, ResponseFormat = WebMessageFormat.Json)]
         CustomResponse<List<WorkOrderHistory>> FetchWorkOrderHistory(string WorkOrderID, string TokenID);
         /// <summary>
-        /// The body is {"notes": {...}}, and no separate token member is taken.
+        /// The body is {"notes": {...}}; the token is notes.TokenID, not a separate member.
         /// </summary>
         [OperationContract]
         [WebInvoke(Method = "POST", BodyStyle = WebMessageBodyStyle.Wrapped, ResponseFormat = WebMessageFormat.Json)]

@@ -1325,14 +1325,13 @@ namespace Grid_API.BusinessLayer
                         paymentDetail.WorkorderPrice = totalPrice.ToString();
                         // send mail 
                         SendMailToAgentPayementSuccess(paymentDetail, workOrderId);
-                         
+                        response.Message = "Charged Succesfully";
                     }
                     catch (Exception e)
                     {
                         response.Message = e.Message;
                         ExceptionUtility.LogException(e);
                     }
-                    response.Message = "Charged Succesfully";
 
                 }
                 else

@@ -84,11 +84,19 @@ namespace Grid_API.Tests
             svc.Sql.Answer("Proc_WorkOrder_FetchDetailsByID", null, new[] { new { EmailID = "art@example.com", DisplayName = "Art", PropertyAddress = "12 Oak St", AlternateEmailAddress = "" } });
             svc.Sql.Answer("Proc_Grid_WorkOrder_FetchArtistDetails", null, new object[0]);
             var r = Post("AddNotesAndUpdateStatus", "{'notes':{'WorkOrderID':'" + Guid1 + "','UserID':'" + Guid1
-                + "','WorkOrderStatus':'Cancelled','CancellationType':'LT4','CSNotes':'agent asked'}}");
+                + "','WorkOrderStatus':'Cancelled','CancellationType':'LT4','CSNotes':'agent asked','TokenID':'t3'}}");
+            Assert.Equal("t3", svc.Sql.Call("Proc_BOS_Token_Validate")["@tokenID"]);
             Assert.Equal(new object[] { Guid1, Guid1, "agent asked", "Cancelled", "LT4" },
                 Sent(svc.Sql.Call("Proc_Grid_WorkOrder_AddNotesAndUpdateStatus"), "@workOrderId", "@userId", "@notes", "@WorkOrderStatus", "@cancellationTpe"));
             Assert.Equal(new Guid(Guid1), svc.Sql.Call("Proc_Grid_WorkOrder_FetchArtistDetails")["@workOrderID"]);
             Expect(r, 200, "{'AddNotesAndUpdateStatusResult':{'RCode':'Status updated','RData':'Status updated','Status':0}}");
+
+            // A stale token changes no status: the token check is the only call.
+            svc.Sql.TokenValid = false;
+            svc.Sql.Calls.Clear();
+            r = Post("AddNotesAndUpdateStatus", "{'notes':{'WorkOrderID':'" + Guid1 + "','UserID':'" + Guid1 + "','WorkOrderStatus':'Cancelled','TokenID':'stale'}}");
+            Assert.Equal("Proc_BOS_Token_Validate", svc.Sql.Calls.Single().Procedure);
+            Expect(r, 200, "{'AddNotesAndUpdateStatusResult':{'RCode':'Unauthorized request: the token is not valid.','RData':null,'Status':1}}");
         }
 
         [Fact]
@@ -123,11 +131,19 @@ namespace Grid_API.Tests
         [Fact]
         public void J06_ListingSites_GetZillowDetailsByAddress()
         {
-            // With the token valid, the page at the caller's URL is fetched and returned.
+            // With the token valid, the Zillow page at the caller's URL is fetched (through a proxy on this machine) and returned.
             svc.Sql.Reset();
-            var r = Post("GetZillowDetailsByAddress", "{'tokenId':'t6','url':'" + ServeOnce("<h1>12 Oak St</h1>") + "'}");
+            IWebProxy proxy = WebRequest.DefaultWebProxy;
+            WebRequest.DefaultWebProxy = new WebProxy(ServeOnce("<h1>12 Oak St</h1>"), true);
+            HttpReply r;
+            try { r = Post("GetZillowDetailsByAddress", "{'tokenId':'t6','url':'http://www.zillow.com/homes/12-Oak-St_rb/'}"); }
+            finally { WebRequest.DefaultWebProxy = proxy; }
             Assert.Equal("t6", svc.Sql.Call("Proc_BOS_Token_Validate")["@tokenID"]);
             Expect(r, 200, "{'GetZillowDetailsByAddressResult':{'RCode':null,'RData':'<h1>12 Oak St</h1>','Status':0}}");
+
+            // An address on another host, here the service's own, is not fetched.
+            r = Post("GetZillowDetailsByAddress", "{'tokenId':'t6','url':'" + svc.BaseAddress + "FetchAreaDetails?clientId=c1&tokenId=t6'}");
+            Expect(r, 454, "{'GetZillowDetailsByAddressResult':{'RCode':'Only www.zillow.com addresses are fetched.','RData':'NOT FOUND','Status':1}}");
         }
 
         // Answers one HTTP request with the page; returns its URL.
@@ -210,10 +226,18 @@ namespace Grid_API.Tests
             svc.Sql.Reset();
             svc.Sql.Answer("Proc_BOS_User_AddRecord", new { statusCode = 0, returnMessage = "User added Successfully", userID = "u-11" });
             svc.Sql.Answer("Proc_Grid_ArtistFirm_AssociateUser", new { statusCode = 1, returnMessage = "User linked" });
-            var r = Post("AddFirmUser", "{'userObj':{'FirstName':'Eve','EmailID':'eve@example.com','UserType':'EDITR'},'operationType':'Add','firmId':'" + Guid1 + "'}");
+            var r = Post("AddFirmUser", "{'userObj':{'FirstName':'Eve','EmailID':'eve@example.com','UserType':'EDITR','TokenID':'t11'},'operationType':'Add','firmId':'" + Guid1 + "'}");
+            Assert.Equal("t11", svc.Sql.Call("Proc_BOS_Token_Validate")["@tokenID"]);
             Assert.Equal(new object[] { "Eve", "eve@example.com", "EDITR" }, Sent(svc.Sql.Call("Proc_BOS_User_AddRecord"), "@firstName", "@emailID", "@userType"));
             Assert.Equal(new object[] { "u-11", Guid1 }, Sent(svc.Sql.Call("Proc_Grid_ArtistFirm_AssociateUser"), "@userId", "@firmId"));
             Expect(r, 200, "{'AddFirmUserResult':{'RCode':'User linked','RData':'u-11','Status':1}}");
+
+            // A stale token adds no user: the token check is the only call.
+            svc.Sql.TokenValid = false;
+            svc.Sql.Calls.Clear();
+            r = Post("AddFirmUser", "{'userObj':{'FirstName':'Eve','EmailID':'eve@example.com','TokenID':'stale'},'operationType':'Add','firmId':'" + Guid1 + "'}");
+            Assert.Equal("Proc_BOS_Token_Validate", svc.Sql.Calls.Single().Procedure);
+            Expect(r, 200, "{'AddFirmUserResult':{'RCode':'Unauthorized request: the token is not valid.','RData':null,'Status':0}}");
         }
 
         [Fact]

@@ -91,6 +91,16 @@ namespace Grid_API.Tests
             Sent("Proc_Grid_Payment_BasePackagePurchased", new { userID = "u1", artistFirmID = "f1", licenseType = "BASE", description = "Artist Pro: Subscribed to Base Package", stripeTokenID = "tok_visa" });
             Assert.StartsWith("cus_", (string)svc.Sql.Call("Proc_Grid_Payment_BasePackagePurchased")["@stripeCustomerID"]);
             Replies(reply, 200, new { Data = "1", Message = "Base package purchased", RCode = (string)null });
+
+            // A shoot charge taken whose payment entry fails (unanswered here) is not answered as charged.
+            svc.Sql.Reset();
+            svc.Sql.Answer("Proc_Grid_Payment_FetchWorkOrderDetails", null, new[] { new { WorkorderTitle = "12 Main St", WorkorderPrice = "125", AmountPaid = "", ArtistUserID = "art-1" } });
+            svc.Sql.Answer("Proc_Grid_Payment_FetchConnectedAccount", null, new[] { new { StripeUserId = "acct_1", CustomerId = "" } });
+            Stripe.StripeStandIn.Pays = true; // this test's own call pays
+            try { reply = svc.Post("MakeShootPayment", "{\"workOrderId\":\"wo19\",\"ClientId\":\"c1\",\"TokenId\":\"t1\",\"StripeTokenId\":\"tok_visa\",\"agentUserId\":\"a1\"}"); }
+            finally { Stripe.StripeStandIn.Pays = false; }
+            Sent("Proc_Grid_Payment_NewShootAgentPayment", new { workOrderID = "wo19", amount = 12500 });
+            Replies(reply, 200, new { Data = (string)null, Message = "GenericException", RCode = (string)null });
         }
 
         [Fact]
@@ -193,6 +203,11 @@ namespace Grid_API.Tests
             Sent("Proc_Grid_PreferredAgent_Create", new { UserID = "u1", Type = 1, DiscountCodeID = "code-9", Amount = 199.0, HearFrom = "friend" });
             Assert.StartsWith("I-", (string)svc.Sql.Call("Proc_Grid_PreferredAgent_Create")["@PPAgreementID"]);
             Replies(reply, 200, new { StartSignupPreferredAgentResult = new { RCode = "Success", RData = (string)null, Status = 1 } });
+
+            // The sales commission pricing sends each item's commission, not its price.
+            svc.Sql.Answer("Proc_Grid_PreferredAgent_UpdateSalesCommission", null);
+            svc.Post("SavePreferredAgentSalesCommission", "{\"tokenID\":\"t1\",\"price\":[{\"ID\":\"1\",\"Price\":\"300\",\"SalesCommission\":\"25\"}]}");
+            Assert.Contains("<Pricing ID=\"1\" Price=\"25\" />", (string)svc.Sql.Call("Proc_Grid_PreferredAgent_UpdateSalesCommission")["@pricingXml"]);
         }
 
         [Fact]
@@ -218,6 +233,13 @@ namespace Grid_API.Tests
             Sent("Proc_BOS_Token_Validate", new { tokenID = "t1" });
             Sent("Proc_Grid_PreferredAgent_CreateEvent", new { EventName = "Spring open house", AgentID = "a1", BrokerageID = "b1", EventStartDate = "2024-04-01", EventEndDate = "2024-04-30", PreferredAgentEventType = 2 });
             Replies(reply, 200, new { CreatePreferredAgentEventResult = new { RCode = "Success", RData = "Success", Status = 1 } });
+
+            // An event without an enabled flag or type is listed with the defaults.
+            svc.Sql.Answer("Proc_Grid_PreferredAgent_FetchEvent", new { RowCount = 1 }, new[] { new { EventID = "e1", EventName = "Spring open house", EventStartDate = "2024-04-01", EventEndDate = "2024-04-30",
+                EventIsEnabled = (bool?)null, EventType = (int?)null, AgentName = "Ann", AgentEmailAddress = "ann@example.com", AgentPhoto = "", BrokerageName = "Oak Realty", BrokerageLogo = "" } });
+            reply = svc.Post("FetchPreferredAgentEvent", "{\"tokenID\":\"t1\",\"searchObj\":{\"PageNumber\":1,\"PageSize\":10}}");
+            JToken listed = reply.Json["FetchPreferredAgentEventResult"];
+            Assert.Equal(new object[] { 1, "Spring open house", false, 0 }, new object[] { (int)listed["Status"], (string)listed["RData"][0]["eventName"], (bool)listed["RData"][0]["eventIsEnabled"], (int)listed["RData"][0]["eventType"] });
         }
 
         [Fact]
